@@ -1,0 +1,13 @@
+/*
+ * Platform service reporting the device's current culture; TranslateExtension uses it to pick
+ * resource strings.
+ */
+using System.Globalization;
+
+namespace MemeCreator.Services
+{
+    public interface ILocalize
+    {
+        CultureInfo GetCurrentCultureInfo();
+    }
+}

@@ -1,0 +1,11 @@
+using Xamarin.Forms;
+
+namespace MemeCreator.Droid.Helpers
+{
+    public class Holder
+    {
+        public static MainActivity Main;
+
+        
+    }
+}

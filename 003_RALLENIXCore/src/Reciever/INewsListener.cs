@@ -1,0 +1,7 @@
+namespace RALLENIX.Core.Reciever
+{
+    public interface INewsListener
+    {
+        void  Update();
+    }
+}

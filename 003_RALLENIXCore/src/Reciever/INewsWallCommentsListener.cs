@@ -1,0 +1,7 @@
+namespace RALLENIX.Core.Reciever
+{
+    public interface INewsWallCommentsListener
+    {
+        void Update(int count);
+    }
+}

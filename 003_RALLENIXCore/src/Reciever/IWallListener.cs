@@ -1,0 +1,7 @@
+namespace RALLENIX.Core.Reciever
+{
+    public interface IWallListener
+    {
+        void Update();
+    }
+}

@@ -1,0 +1,101 @@
+using RALLENIX.Core.Client;
+using RALLENIX.Core.Reciever.SocialNetworkData;
+using RALLENIX.DTO.Model;
+using RALLENIX.DTO.Mongo;
+using System;
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace RALLENIX.Core.Sender
+{
+    public class PostRegistrationIds
+    {
+        public static async Task<bool> AddDeviceToPage(Token token, string registrationId, OSType osType)
+        {
+            bool result = false;
+            var tf = new TaskFactory();
+            var mre = new ManualResetEvent(false);
+
+            var push = await tf.StartNew(() =>
+            {
+                new ClientApi(token.access_token).AddDeviceToPage(
+                    success =>
+                    {
+                        result = true;
+                        mre.Set();
+                    },
+                    err =>
+                    {
+                        if (err.Message.Contains("401") && !string.IsNullOrEmpty(token.access_token))
+                        {
+                            AddDeviceToPage(token, registrationId, osType);
+                        }
+                        mre.Set();
+                    },
+                    registrationId, osType);
+                mre.WaitOne();
+                return result;
+            });
+            return push;
+        }
+
+        public static async Task<bool> RemoveDeviceFromPage(Account account, string registrationId)
+        {
+            bool result = false;
+            var tf = new TaskFactory();
+            var mre = new ManualResetEvent(false);
+
+            var push = await tf.StartNew(() =>
+            {
+                new ClientApi(account.Token).RemoveDeviceFromPage(
+                    success =>
+                    {
+                        result = true;
+                        mre.Set();
+                    },
+                    err =>
+                    {
+                        if (err.Message.Contains("401") && !string.IsNullOrEmpty(account.Token))
+                        {
+                            GetPage.RefreshTokens(account);
+                            RemoveDeviceFromPage(account, registrationId);
+                        }
+                        mre.Set();
+                    },
+                    registrationId);
+                mre.WaitOne(20000);
+                return result;
+            });
+
+            return push;
+        }
+
+        public static async Task<bool> AddDeviceToPage(Token token, string deviceId, string registrationId = null)
+        {
+            bool result = false;
+            var tf = new TaskFactory();
+            var mre = new ManualResetEvent(false);
+            var push = await tf.StartNew(() =>
+            {
+                new ClientApi(token.access_token).AddDeviceToPage(
+                    success =>
+                    {
+                        result = true;
+                        mre.Set();
+                    },
+                    err =>
+                    {
+                        if (err.Message.Contains("401") && !string.IsNullOrEmpty(token.access_token))
+                        {
+                            AddDeviceToPage(token, deviceId, registrationId);
+                        }
+                        mre.Set();
+                    },
+                    deviceId, registrationId);
+                mre.WaitOne();
+                return result;
+            });
+            return push;
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace RALLENIX.Core.Sender
+{
+    public enum TypeOfError
+    {
+        TimeOut,
+        TitleNotCorrect,
+        Uncknown,
+        CaptchaNeeded
+    }
+}

@@ -1,0 +1,10 @@
+using Newtonsoft.Json;
+
+namespace RALLENIX.DTO.Model.Facebook
+{
+    public class FbShare
+    {
+        [JsonProperty]
+        public int count { get; set; }
+    }
+}

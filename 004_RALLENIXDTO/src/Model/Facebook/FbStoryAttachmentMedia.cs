@@ -1,0 +1,10 @@
+using Newtonsoft.Json;
+
+namespace RALLENIX.DTO.Model.Facebook
+{
+    public class FbStoryAttachmentMedia
+    {
+        [JsonProperty]
+        public FbImageSource image { get; set; }
+    }
+}

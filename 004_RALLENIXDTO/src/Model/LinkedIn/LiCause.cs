@@ -1,0 +1,7 @@
+namespace RALLENIX.DTO.Model.LinkedIn
+{
+	public class LiCause
+	{
+		public string name { get; set; }
+	}
+}

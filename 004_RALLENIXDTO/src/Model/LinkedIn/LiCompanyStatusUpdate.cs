@@ -1,0 +1,7 @@
+namespace RALLENIX.DTO.Model.LinkedIn
+{
+	public class LiCompanyStatusUpdate
+	{
+		public LiShare share { get; set; }
+	}
+}

@@ -1,0 +1,7 @@
+namespace RALLENIX.DTO.Model.LinkedIn
+{
+	public class LiLike
+	{
+		public LiPerson person { get; set; }
+	}
+}

@@ -1,0 +1,8 @@
+namespace RALLENIX.DTO.Model.LinkedIn
+{
+	public class LiSkill
+	{
+		public string id { get; set; }
+		public LiSkillDetails skill { get; set; }
+	}
+}

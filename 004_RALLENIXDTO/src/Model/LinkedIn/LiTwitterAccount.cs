@@ -1,0 +1,7 @@
+namespace RALLENIX.DTO.Model.LinkedIn
+{
+	public class LiTwitterAccount
+	{
+		public string providerAccountName { get; set; }
+	}
+}

@@ -1,0 +1,7 @@
+namespace RALLENIX.DTO.Model.LinkedIn
+{
+	public class LiVisibility
+	{
+		public string code { get; set; }
+	}
+}

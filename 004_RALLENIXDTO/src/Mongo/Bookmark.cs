@@ -1,0 +1,7 @@
+namespace RALLENIX.DTO.Mongo
+{
+    public class Bookmark : Collection
+    {
+        public virtual string PostId { get; set; }
+    }
+}

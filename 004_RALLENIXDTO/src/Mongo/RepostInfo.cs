@@ -1,0 +1,7 @@
+namespace RALLENIX.DTO.Mongo
+{
+    public class RepostInfo : Collection
+    {
+        public string OwnerId;
+    }
+}

@@ -1,0 +1,7 @@
+namespace RALLENIX.DTO.Mongo
+{
+    public class WallInfo : Collection
+    {
+        public string PostId;
+    }
+}

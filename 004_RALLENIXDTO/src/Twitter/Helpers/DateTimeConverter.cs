@@ -1,0 +1,14 @@
+using Newtonsoft.Json.Converters;
+
+namespace RALLENIX.DTO.Twitter.Helpers
+{
+    // DateTime конвертер для Json.Net
+    public class DateTimeConverter : IsoDateTimeConverter
+    {
+        public DateTimeConverter()
+        {
+            //устанавливаем формат даты
+            DateTimeFormat = @"ddd MMM dd HH:mm:ss zzzz yyyy";
+        }
+    }
+}
