@@ -12,8 +12,7 @@ using System.Collections.Generic;
 using Newtonsoft.Json;
 using RALLENIX.DTO.Model;
 using RALLENIX.DTO.Model.RALLENIX;
-using RALLENIX.DTO.Model.Vkontakte;
-using RALLENIX.DTO.Model.Youtube;
+using RALLENIX.DTO.Model.VKontakte;
 
 namespace RALLENIX.DTO.Mongo
 {

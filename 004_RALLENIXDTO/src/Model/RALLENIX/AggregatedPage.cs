@@ -5,6 +5,7 @@ using System.Linq;
 
 namespace RALLENIX.DTO.Model.RALLENIX
 {
+    using School = global::RALLENIX.DTO.Mongo.School;
     public class AggregatedPage
     {
         public KeyValuePair<string, string> FirstName { get; set; }

@@ -1,0 +1,6 @@
+namespace RALLENIX.DTO.Model.RALLENIX
+{
+    public enum ActionType
+    {
+    }
+}

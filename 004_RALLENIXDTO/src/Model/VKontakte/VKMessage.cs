@@ -1,0 +1,29 @@
+/*
+ * VKontakte private message (messages.getDialogs, messages.getHistory). out is 1 for a message
+ * the user sent; chat_id is set in group chats; body holds the text.
+ */
+using System.Collections.Generic;
+
+namespace RALLENIX.DTO.Model.VKontakte
+{
+    public class VKMessage
+    {
+        public long id { get; set; }
+        public long user_id { get; set; }
+        public long from_id { get; set; }
+        public long date { get; set; }
+        public int read_state { get; set; }
+        public int @out { get; set; }
+        public string title { get; set; }
+        public string body { get; set; }
+        public long chat_id { get; set; }
+        public long admin_id { get; set; }
+        public int users_count { get; set; }
+        public string photo_50 { get; set; }
+        public string photo_100 { get; set; }
+        public string photo_200 { get; set; }
+        public List<VKAttachment> attachments { get; set; }
+        public List<VKMessage> fwd_messages { get; set; }
+        public VKGeo geo { get; set; }
+    }
+}

@@ -1,0 +1,57 @@
+using System;
+using System.Globalization;
+using Newtonsoft.Json;
+using RALLENIX.DTO.Model.Facebook.Helpers;
+using RALLENIX.DTO.Model.Twitter;
+using Xunit;
+
+namespace RALLENIX.DTO.Tests
+{
+    public class TwitterDateTimeConverterTests
+    {
+        [Fact]
+        public void ReadsTwitterDateWhateverTheCurrentCulture()
+        {
+            var saved = CultureInfo.CurrentCulture;
+            try
+            {
+                // Twitter writes English day and month names; a device may run in another language.
+                CultureInfo.CurrentCulture = new CultureInfo("uk-UA");
+                var tweet = JsonConvert.DeserializeObject<TwTweets>("{\"created_at\":\"Wed Aug 27 13:08:45 +0000 2008\",\"id\":7}");
+
+                Assert.Equal(new DateTime(2008, 8, 27, 13, 8, 45, DateTimeKind.Utc), tweet.created_at.ToUniversalTime());
+                Assert.Equal(7, tweet.id);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = saved;
+            }
+        }
+
+        [Fact]
+        public void MalformedTwitterDateIsRejected()
+        {
+            Assert.Throws<FormatException>(() => JsonConvert.DeserializeObject<TwDirectMessage>("{\"created_at\":\"yesterday\"}"));
+        }
+    }
+
+    public class BirthdayDateTimeConverterTests
+    {
+        private static readonly JsonConverter Converter = new BirthdayDateTimeConverter();
+
+        [Fact]
+        public void ReadsAndWritesMonthDayYear()
+        {
+            Assert.Equal(new DateTime(1990, 3, 14), JsonConvert.DeserializeObject<DateTime>("\"03/14/1990\"", Converter));
+            Assert.Equal("\"03/14/1990\"", JsonConvert.SerializeObject(new DateTime(1990, 3, 14, 10, 30, 0), Converter));
+        }
+
+        [Theory]
+        [InlineData("\"14/03/1990\"")]
+        [InlineData("19900314")]
+        public void UnreadableBirthdayBecomesDefault(string json)
+        {
+            Assert.Equal(default(DateTime), JsonConvert.DeserializeObject<DateTime>(json, Converter));
+        }
+    }
+}
