@@ -1,15 +1,12 @@
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using RALLENIX.Core;
-using RALLENIX.Core.Administartion;
 using RALLENIX.Core.Client;
 using RALLENIX.Core.Helpers;
 using RALLENIX.Core.Mappers;
-using RALLENIX.Core.Notification;
 using RALLENIX.Core.Reciever;
 using RALLENIX.Core.Reciever.SocialNetworkData;
 using RALLENIX.Core.Repository;
-using RALLENIX.DTO.Containers;
 using RALLENIX.DTO.Interfaces;
 using RALLENIX.DTO.Mongo;
 using RALLENIX.DTO.Model.VKontakte;
@@ -19,10 +16,7 @@ using RALLENIX.DTO.Model.RALLENIX;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
-using Tweetinvi.Models;
 using RALLENIX.DTO.Model.Facebook;
-using RALLENIX.DTO.Enums;
-using RALLENIX.DTO.RALLENIXResults;
 using System.Threading;
 
 
@@ -62,10 +56,10 @@ namespace RALLENIX.Core
                                     {
                                         mre.Set();
                                     },
-                                    owner_id: ownerId,
-                                    post_id: wallMessageId,
-                                    message: Uri.EscapeDataString(text),
-                                    sendByGroup:SendByGroup);
+                                    ownerId: ownerId,
+                                    postId: wallMessageId,
+                                    text: Uri.EscapeDataString(text),
+                                    FromGroup:SendByGroup);
                             mre.WaitOne(20000);
                             return response;
                         });
@@ -246,7 +240,7 @@ namespace RALLENIX.Core
                                     (Exception err) =>
                                     {
                                         mre.Set();
-                                    }, owner_id: ownerId, comment_id: commentId,message : text);
+                                    }, ownerId: ownerId, commentId: commentId,text : text);
                             mre.WaitOne(20000);
                         });
                         break;

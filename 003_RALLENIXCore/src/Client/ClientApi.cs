@@ -9,6 +9,7 @@ using RALLENIX.DTO.Mongo;
 using CCommunityPage = RALLENIX.DTO.Mongo.CCommunityPage;
 using ListRALLENIX = RALLENIX.DTO.Model.RALLENIX.ListRALLENIX<RALLENIX.DTO.Model.RALLENIX.GeneralImageAlbum>;
 using Token = RALLENIX.DTO.Model.Token;
+using School = RALLENIX.DTO.Mongo.School;
 
 
 namespace RALLENIX.Core.Client
@@ -50,6 +51,7 @@ namespace RALLENIX.Core.Client
         public const string BlacklistUrl = ServerUrl + "blacklist/";
         public const string PasswordUrl = ServerUrl + "password/";
 
+        public ClientApi() : this(null) { }
         public ClientApi(string token)
         {
             _nrqst = new NewRequestApi(token);

@@ -18,7 +18,6 @@ using System.Linq;
 using Newtonsoft.Json;
 using RALLENIX.DTO.Mongo;
 using System.Net;
-using RALLENIX.DTO.RequestResult.Community;
 using RALLENIX.DTO.Model.RALLENIX;
 
 

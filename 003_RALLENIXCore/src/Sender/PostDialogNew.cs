@@ -80,7 +80,7 @@ namespace RALLENIX.Core.Sender
                     {
                         newDialogId = "Blacklisted by user"; }
                     mre.Set();
-                }, text:messageText, userIds:participantIds, title:title,fileNamesList:fileNamesList, bytePhotosList:bytePhotosList, mediaItems:mediaItems, location:location);
+                }, text:messageText, participantsId:participantIds, dialogName:title,fileNamesList:fileNamesList, bytePhotosList:bytePhotosList, mediaItems:mediaItems, location:location);
                 mre.WaitOne(20000);
                 return newDialogId;
             });

@@ -1,6 +1,5 @@
 using RALLENIX.DTO.Mongo;
 using RALLENIX.DTO.Interfaces;
-using RALLENIX.Core.Utilities;
 using RALLENIX.Core.Reciever.SocialNetworkData;
 using RALLENIX.Core.Client;
 using System.Linq;

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using RALLENIX.Core.Client;
-using RALLENIX.Core.Parser.SocialNetworkParser;
 using RALLENIX.Core.Reciever.SocialNetworkData;
 using RALLENIX.Core.Repository;
 using RALLENIX.DTO.Interfaces;

@@ -9,9 +9,10 @@ using RALLENIX.DTO.Model.VKontakte;
 using RALLENIX.DTO.Model.Facebook;
 using RALLENIX.DTO.Model.RALLENIX;
 using RALLENIX.DTO.Mongo;
-using RALLENIX.DTO.Helpers;
+using RALLENIX.Core.Helpers;
 using RALLENIX.Core.Client;
 using RALLENIX.Core.Reciever;
+using SocialNetworkData = RALLENIX.Core.Reciever.SocialNetworkData;
 
 namespace RALLENIX.Core.Sender
 {

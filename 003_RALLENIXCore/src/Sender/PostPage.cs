@@ -8,7 +8,6 @@ using RALLENIX.DTO.Mongo;
 using Newtonsoft.Json;
 using RALLENIX.DTO.Model.VKontakte;
 using RALLENIX.Core.Sender;
-using Tweetinvi;
 using RALLENIX.DTO.Model;
 using RALLENIX.Core.Repository;
 using RALLENIX.Core.Client;

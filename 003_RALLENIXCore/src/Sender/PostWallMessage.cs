@@ -9,7 +9,7 @@ namespace RALLENIX.Core.Sender
   using RALLENIX.Core.Reciever.SocialNetworkData;
   using RALLENIX.Core.Repository;
   using RALLENIX.Core.Request;
-  using RALLENIX.DTO.Helper;
+  using SocialNetworkData = RALLENIX.Core.Reciever.SocialNetworkData;
   using RALLENIX.DTO.Interfaces;
   using RALLENIX.DTO.Model;
   using RALLENIX.DTO.Model.Facebook;

@@ -8,7 +8,6 @@ using RALLENIX.DTO.Model;
 using RALLENIX.DTO.Model.Facebook;
 using RALLENIX.DTO.Model.RALLENIX;
 using RALLENIX.DTO.Model.VKontakte;
-using Tweetinvi;
 
 namespace RALLENIX.Core.Sender {
     public class Repost {

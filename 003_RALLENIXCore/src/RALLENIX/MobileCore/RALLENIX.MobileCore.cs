@@ -4,7 +4,6 @@ using System.ServiceModel;
 using RALLENIX.DTO.Model;
 using RALLENIX.DTO.Model.RALLENIX;
 using RALLENIX.DTO.Mongo;
-using RALLENIX.DTO.Containers;
 
 namespace RALLENIX.MobileCore
 {

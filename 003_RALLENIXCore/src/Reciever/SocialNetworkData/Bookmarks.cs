@@ -8,7 +8,6 @@ using RALLENIX.Core.Helpers;
 using RALLENIX.Core.Mappers;
 using RALLENIX.Core.Repository;
 using RALLENIX.DTO.Model;
-using RALLENIX.DTO.Model.SoicialNetwork;
 using RALLENIX.DTO.Model.RALLENIX;
 using RALLENIX.DTO.Mongo;
 

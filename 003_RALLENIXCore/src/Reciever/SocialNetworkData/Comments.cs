@@ -6,13 +6,11 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using RALLENIX.Core.Client;
-using RALLENIX.Core.Global;
 using RALLENIX.Core.Helpers;
 using RALLENIX.Core.Mappers;
 using RALLENIX.Core.Repository;
 using RALLENIX.DTO.Model;
 using RALLENIX.DTO.Model.RALLENIX;
-using RALLENIX.DTO.Model.RALLENIX.Json;
 using RALLENIX.DTO.Mongo;
 
 #endregion

@@ -11,7 +11,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using RALLENIX.Core.Mappers;
-using RALLENIX.Core.Main;
 using RALLENIX.Core.Helpers;
 using System.Threading;
 

@@ -797,7 +797,7 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
                                 }, err =>
                                 {
                                     mre.Set();
-                                });
+                                }, "100");
                             mre.WaitOne(20000);
                             break;
                         case "RALLENIX":
@@ -864,7 +864,7 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
                                    }, err =>
                                    {
                                        mre.Set();
-                                   });
+                                   }, "100");
                             mre.WaitOne(20000);
                             break;
                         case "RALLENIX":

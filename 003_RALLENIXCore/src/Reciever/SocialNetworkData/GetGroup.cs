@@ -14,7 +14,6 @@ using RALLENIX.DTO.Model.VKontakte;
 using RALLENIX.Core.Helpers;
 using RALLENIX.Core.Mappers;
 using RALLENIX.DTO.Model.RALLENIX;
-using RALLENIX.Core.Communication;
 
 namespace RALLENIX.Core.Reciever.SocialNetworkData
 {

@@ -1,7 +1,5 @@
 using System;
-using RALLENIX.Core.Errors;
 using System.Threading.Tasks;
-using RALLENIX.DTO.Errors;
 using RALLENIX.DTO.Interfaces;
 
 using RALLENIX.Core.Client;

@@ -11,7 +11,6 @@ using RALLENIX.DTO.Model.RALLENIX;
 using RALLENIX.DTO.Model.Twitter;
 using RALLENIX.DTO.Model.VKontakte;
 using RALLENIX.DTO.Mongo;
-using RALLENIX.DTO.Mongo.Interface;
 using RALLENIX.DTO.ViewModels;
 using System;
 using System.Collections.Generic;
