@@ -7,7 +7,6 @@ using MemeCreator.DAL;
 using MemeCreator.Helpers;
 using MemeCreator.Models;
 using RALLENIX.Core.Reciever.SocialNetworkData;
-using RALLENIX.Core.Reciever.SocialNetworkData.Entities.Binding;
 using RALLENIX.Core.Sender;
 using RALLENIX.DTO.Mongo;
 using XLabs.Ioc;
@@ -16,7 +15,6 @@ using ImageInfo = RALLENIX.DTO.Mongo.ImageInfo;
 using RALLENIX.DTO.Model;
 using MemeCreator.DAL.Entities;
 using RALLENIX.DTO.Model.RALLENIX;
-using RALLENIX.Core.Sender.Entities;
 
 namespace MemeCreator.Services
 {

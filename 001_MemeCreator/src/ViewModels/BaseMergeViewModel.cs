@@ -1,17 +1,13 @@
 using System;
 using System.Collections.Generic;
 using FFImageLoading.Forms;
-using SQLite.Net;
 using System.Linq;
 using MemeCreator.Helpers;
 using MemeCreator.Models;
 using RALLENIX.DTO;
-using RALLENIX.DTO.Utility;
 using Xamarin.Forms;
 using XLabs.Ioc;
 using XLabs.Platform.Device;
-using XLabs.Platform.Services.IO;
-using Enums = RALLENIX.DTO.Enums;
 
 namespace MemeCreator.ViewModels
 {
@@ -280,7 +276,7 @@ namespace MemeCreator.ViewModels
 			this.MoveMarker(this.OverlayImageVM);
 		}
 
-		public void TranslateOverlayImage(float totalX, float totalY)
+		public virtual void TranslateOverlayImage(float totalX, float totalY)
 		{
 			this.TranslateOverlayImage(this.OverlayImageVM, totalX, totalY);
 		}

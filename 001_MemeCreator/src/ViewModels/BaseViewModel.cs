@@ -6,19 +6,11 @@ using System.Runtime.CompilerServices;
 using MemeCreator.Helpers;
 using MemeCreator.Models;
 using RALLENIX.DTO;
-using RALLENIX.DTO.Utility;
 using XLabs.Ioc;
 using XLabs.Platform.Device;
-using XLabs.Platform.Services.IO;
-using RALLENIX.DTO.Enums;
-using MemeCreator.Models.Factories;
 
 namespace MemeCreator.ViewModels
 {
-	public interface IViewModel
-	{
-	}
-
 	public abstract class BaseViewModel : IViewModel, INotifyPropertyChanged
 	{
 		private string _title;

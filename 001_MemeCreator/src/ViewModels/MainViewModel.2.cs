@@ -14,21 +14,17 @@ using MemeCreator.DAL;
 using MemeCreator.Helpers;
 using MemeCreator.Models;
 using RALLENIX.Core.Client;
-using RALLENIX.DTO.Context;
-using RALLENIX.DTO.Fields;
 using RALLENIX.DTO.Mongo;
-using RALLENIX.DTO.Dto;
 using Xamarin.Forms;
 using XLabs.Ioc;
 using XLabs.Platform.Services.Media;
-using RALLENIX.DTO.Dto.Meta;
 
 namespace MemeCreator.ViewModels
 {
     /// <summary>
     /// Модель главного представления
     /// </summary>
-    public class MainViewModel : IViewModel
+    public partial class MainViewModel
     {
         /// <summary>
         /// Public mutable field, not a property, so bindings cannot observe it; SaveFileImage uses
@@ -75,14 +71,12 @@ namespace MemeCreator.ViewModels
 
         public readonly DbRepository DbRepository;
 
-        public string Title { get; set; }
-
         /// <summary>
         /// DependencyService.Get returns null for any service without a registered platform
         /// implementation, and later calls through that field then throw. Each view model also
         /// builds its own DbRepository, which opens a separate connection.
         /// </summary>
-        public MainViewModel()
+        private MainViewModel(bool withPlatformServices)
         {
             ToastService = DependencyService.Get<IToastService>();
             SavePicture = DependencyService.Get<ISavePicture>();
@@ -93,17 +87,6 @@ namespace MemeCreator.ViewModels
             _mergeImage = DependencyService.Get<IMergeImages>();
 
             DbRepository = new DbRepository();
-        }
-
-        /// <summary>
-        /// Empty body: the interface requires it, but calling it has no effect here.
-        /// </summary>
-        public void SetState<TVModel>(Action<TVModel> action) where TVModel : class,IViewModel
-        {
-        }
-
-        public void OnAppearing()
-        {
         }
 
         /// <summary>
@@ -134,20 +117,5 @@ namespace MemeCreator.ViewModels
             var bytes = await TransformImage.ResizeAsync(imageSource, 600, 600);
             SavePicture.SavePictureToDisk(nameImage, bytes.ImageBytes);
         }
-        
-        #region Реализация INotifyPropertyChanged
-
-        public event PropertyChangedEventHandler PropertyChanged;
-
-        [NotifyPropertyChangedInvocator]
-        protected virtual void OnPropertyChanged([CallerMemberName] string propertyName = null)
-        {
-            // Copying to a local means a handler removed on another thread between the check and
-            // the call cannot cause a null invocation.
-            var handler = PropertyChanged;
-            if (handler != null) handler(this, new PropertyChangedEventArgs(propertyName));
-        }
-
-        #endregion
     }
 }

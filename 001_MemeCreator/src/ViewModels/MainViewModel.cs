@@ -18,10 +18,11 @@ using XLabs.Platform.Device;
 using XLabs.Platform.Services;
 using XLabs.Platform.Services.Media;
 using Xamarin.Forms;
+using Device = Xamarin.Forms.Device;
 
 namespace MemeCreator.ViewModels
 {
-    public class MainViewModel : BaseViewModel
+    public partial class MainViewModel : BaseViewModel
     {
         private bool _isLoading;
         private List<MemeItem> _images = new List<MemeItem>();
@@ -48,7 +49,7 @@ namespace MemeCreator.ViewModels
         private ICommand doneSelectionCommand;
         private byte[] _imageBytes;
 
-        public MainViewModel()
+        public MainViewModel() : this(true)
         {
             _memeService = new MemeLocalService();
             _mediaPicker = Resolver.Resolve<IMediaPicker>();

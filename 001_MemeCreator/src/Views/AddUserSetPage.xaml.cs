@@ -1,5 +1,4 @@
 using System;
-using MemeCreator.Extensions;
 using MemeCreator.ViewModels;
 using Xamarin.Forms;
 

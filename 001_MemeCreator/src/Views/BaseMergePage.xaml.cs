@@ -1,5 +1,4 @@
 using System;
-using MemeCreator.Controls;
 using MemeCreator.ViewModels;
 using Xamarin.Forms;
 

@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using FFImageLoading.Forms;
-using MemeCreator.Views.Controls;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using XLabs.Ioc;
