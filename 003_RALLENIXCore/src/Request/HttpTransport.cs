@@ -1,4 +1,5 @@
 using System;
+using System.Net;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Threading.Tasks;
@@ -37,7 +38,7 @@ namespace RALLENIX.Core.Request
 
         /// <summary>
         /// Returns the body of a success. A status that isn't success fails with its number in the message
-        /// ("... 401 (Unauthorized)."); a server error or a failed connection is tried again while attempts remain.
+        /// ("... (401) Unauthorized.") and its status in WebException.Response; a server error or a failed connection is tried again while attempts remain.
         /// </summary>
         private static async Task<string> Fetch(Func<HttpRequestMessage> createRequest, int attempts)
         {
@@ -53,14 +54,31 @@ namespace RALLENIX.Core.Request
                             return body;
                         int status = (int)response.StatusCode;
                         if (status < 500 || attempt >= attempts)
-                            throw new HttpRequestException(String.Format("Response status code does not indicate success: {0} ({1}).",
-                                status, response.ReasonPhrase), null, response.StatusCode);
+                            throw new WebException(String.Format("The remote server returned an error: ({0}) {1}.",
+                                status, response.ReasonPhrase), null, WebExceptionStatus.ProtocolError, 
+#pragma warning disable CS0618
+                                new StatusResponse(response.StatusCode));
+#pragma warning restore CS0618
                     }
                 }
-                catch (Exception ex) when (attempt < attempts && !(ex is HttpRequestException failed && failed.StatusCode.HasValue))
+                catch (Exception ex) when (attempt < attempts && !(ex is WebException failed && failed.Status == WebExceptionStatus.ProtocolError))
                 {
                 }
             }
+        }
+
+        /// <summary>The status of a failed answer, where callers look for it: WebException.Response.</summary>
+        private sealed class StatusResponse : HttpWebResponse
+        {
+            private readonly HttpStatusCode _status;
+
+            [Obsolete("only for WebException.Response")]
+            internal StatusResponse(HttpStatusCode status)
+            {
+                _status = status;
+            }
+
+            public override HttpStatusCode StatusCode => _status;
         }
 
         /// <summary>

@@ -1,6 +1,7 @@
 /*
  * VKontakte private message (messages.getDialogs, messages.getHistory). out is 1 for a message
- * the user sent; chat_id is set in group chats; body holds the text.
+ * the user sent; chat_id is set in group chats; body holds the text;
+ * action, action_mid and action_text describe a chat service message.
  */
 using System.Collections.Generic;
 
@@ -18,6 +19,10 @@ namespace RALLENIX.DTO.Model.VKontakte
         public string body { get; set; }
         public long chat_id { get; set; }
         public long admin_id { get; set; }
+        public List<long> chat_active { get; set; }
+        public string action { get; set; }
+        public long action_mid { get; set; }
+        public string action_text { get; set; }
         public int users_count { get; set; }
         public string photo_50 { get; set; }
         public string photo_100 { get; set; }

@@ -1,6 +1,7 @@
 /*
  * VKontakte user (profile) object as the users.get, friends.get and the profiles lists of
- * newsfeed, dialog and notification replies return it. Fields beyond id come with the fields parameter.
+ * newsfeed, dialog and notification replies return it. Fields beyond id come with the fields parameter;
+ * role comes with the managers of a community.
  */
 namespace RALLENIX.DTO.Model.VKontakte
 {
@@ -35,5 +36,6 @@ namespace RALLENIX.DTO.Model.VKontakte
         public int can_see_all_posts { get; set; }
         public int can_see_audio { get; set; }
         public int followers_count { get; set; }
+        public string role { get; set; }
     }
 }

@@ -1,0 +1,369 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using RALLENIX.Core;
+using RALLENIX.Core.Client;
+using RALLENIX.Core.Reciever.SocialNetworkData;
+using RALLENIX.Core.Request;
+using RALLENIX.Core.Sender;
+using RALLENIX.DTO.Model;
+using RALLENIX.DTO.Model.RALLENIX;
+using RALLENIX.DTO.Mongo;
+using Xunit;
+
+namespace RALLENIX.Jobs.Tests
+{
+    /// <summary>The stand-in for every host, started once on a free loopback port; BaseAddress points the library at it.</summary>
+    public sealed class StandIn : IDisposable
+    {
+        public readonly SocialServer.Server Server = SocialServer.Server.Start(0);
+
+        public StandIn()
+        {
+            BaseAddress.Value = Server.BaseAddress;
+            ClientApi.ClientId = "jobs-tests";
+        }
+
+        public void Dispose() => Server.Stop();
+    }
+
+    [CollectionDefinition("stand-in")]
+    public class StandInCollection : ICollectionFixture<StandIn> { }
+
+    [Collection("stand-in")]
+    public class JobTests
+    {
+        static readonly byte[] Png = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR4nGNgYGD4DwABBAEAwS2OUAAAAABJRU5ErkJggg==");
+        readonly StandIn standIn;
+
+        public JobTests(StandIn standIn) => this.standIn = standIn;
+
+        static async Task<T> Within<T>(Task<T> task) => await task.WaitAsync(TimeSpan.FromSeconds(30));
+
+        /// <summary>For the entry points that answer through a callback only.</summary>
+        static Task<T> Callback<T>(Action<Action<T>> start)
+        {
+            var done = new TaskCompletionSource<T>(TaskCreationOptions.RunContinuationsAsynchronously);
+            start(done.SetResult);
+            return Within(done.Task);
+        }
+
+        /// <summary>Registers a user, signs in and returns the RALLENIX account (and the same token as a VK or Twitter account).</summary>
+        static async Task<Account> NewUser(string firstName, string network = "RALLENIX")
+        {
+            string email = firstName + Guid.NewGuid().ToString("N") + "@example.org";
+            string pageId = await Within(PostPage.RegisterUser(firstName, "Tester", email, "secret"));
+            Token token = await Within(GetPage.GetToken(email, "secret"));
+            return new Account { _id = Guid.NewGuid().ToString("N"), NetworkType = network, SourceNetworkId = pageId, Token = token.access_token, TokenSecret = token.refresh_token, Name = firstName };
+        }
+
+        static Account As(Account user, string network) => new Account { _id = Guid.NewGuid().ToString("N"), NetworkType = network, SourceNetworkId = user.SourceNetworkId, Token = user.Token, TokenSecret = "secret" };
+
+        [Fact]
+        public async Task A_Login_RegisterAndRecoverPassword()
+        {
+            string email = "ann" + Guid.NewGuid().ToString("N") + "@example.org";
+            string pageId = await Within(PostPage.RegisterUser("Ann", "Lee", email, "first"));
+            Assert.Equal("409", await Within(PostPage.RegisterUser("Ann", "Lee", email, "again")));
+            Assert.Null(await Within(GetPage.GetToken(email, "wrong")));
+            Token token = await Within(GetPage.GetToken(email, "first"));
+            Assert.Equal(pageId, await Within(GetPage.GetPageId(token.access_token)));
+
+            Assert.True(await Within(PostPage.ForgotPassword(email)));
+            string code = standIn.Server.Codes[email];
+            Assert.False(await Within(PostPage.CheckRefreshingCode(email, code + "1")));
+            Assert.True(await Within(PostPage.CheckRefreshingCode(email, code)));
+            Assert.True(await Within(PostPage.RefreshPassword(email, code, "second")));
+            Assert.Null(await Within(GetPage.GetToken(email, "first")));
+            Assert.NotNull(await Within(GetPage.GetToken(email, "second")));
+        }
+
+        [Fact]
+        public async Task A_ExpiredToken_IsRefreshedAndTheCallRetried()
+        {
+            var user = await NewUser("Expiring");
+            string oldToken = user.Token;
+            standIn.Server.Expire(oldToken);
+            Assert.True(await Within(PostStatus.EditRallenixStatus(user, "back again")));
+            Assert.NotEqual(oldToken, user.Token);
+            var page = await Within(GetProfile.GetProfileAsync(user));
+            Assert.Equal("back again", page.Status);
+        }
+
+        [Fact]
+        public async Task B_LinkedAccounts()
+        {
+            var user = await NewUser("Linker");
+            string vkId = await Within(PostPage.AddAccountToPage(user, new Account { NetworkType = "VKontakte", SourceNetworkId = "77", Name = "vk" }));
+            await Within(PostPage.AddAccountToPage(user, new Account { NetworkType = "Twitter", SourceNetworkId = "78", Name = "tw" }));
+            Assert.Equal(2, (await Within(GetFilter.GetAllAccounts(user.Token))).Count);
+            Assert.True(await Within(GetPage.CheckIfAccountExists(user, "77")));
+            Assert.True(await Within(PostPage.DeleteAccountById(user, vkId.Trim('"'))));
+            Assert.Equal(new[] { "Twitter" }, (await Within(GetFilter.GetAllAccounts(user.Token))).Select(a => a.NetworkType));
+        }
+
+        [Fact]
+        public async Task C_ReadProfile_RallenixVkTwitter()
+        {
+            var user = await NewUser("Reader");
+            var page = await Within(GetProfile.GetProfileAsync(user));
+            Assert.Equal("Reader", page.FirstName);
+            Assert.Equal("Reader Tester", (await Within(GetProfile.GetProfileAsync(As(user, "Twitter")))).FirstName);
+            var vk = await Within(GetProfile.GetProfileAsync(As(user, "VKontakte")));
+            Assert.Equal(user.SourceNetworkId, vk._id);
+        }
+
+        [Fact]
+        public async Task C_VkError_GivesAnEmptyPage()
+        {
+            var page = await Within(GetProfile.GetProfileAsync(new Account { NetworkType = "VKontakte", Token = "not-issued" }));
+            Assert.Null(page.AvatarUrl);
+        }
+
+        [Fact]
+        public async Task D_EditProfile()
+        {
+            var user = await NewUser("Editor");
+            Assert.True(await Within(PostPage.EditRallenixData(user, new Dictionary<string, object> { ["LastName"] = "Changed", ["Website"] = "http://example.org" })));
+            Assert.True(await Within(PostStatus.EditRallenixStatus(user, "busy")));
+            var page = await Within(GetPage.GetGeneralPage(user, user.SourceNetworkId, new List<string> { "Profile" }));
+            Assert.Equal(("Changed", "busy", "http://example.org"), (page.LastName, page.Status, page.Profile.Website));
+        }
+
+        [Fact]
+        public async Task E_Coins()
+        {
+            var user = await NewUser("Rich");
+            Assert.True(GetPage.ChangeCoins(user, 30));
+            Assert.True(GetPage.ChangeCoins(user, 12));
+            Assert.Equal(42, await Within(GetPage.GetCoinsCount(user)));
+        }
+
+        [Fact]
+        public async Task F_G_PostWithPhotoAndReadTheWall_Rallenix()
+        {
+            var user = await NewUser("Poster");
+            var accounts = new List<Account> { user };
+            await Within(PostWallMessage.SendWallMessage(accounts, new NewWallMessageInfo { RallenixText = "first" }));
+            var sent = await Within(PostWallMessage.SendWallMessage(accounts, new NewWallMessageInfo { RallenixText = "with a photo" }, null, new List<byte[]> { Png }, new List<string> { "p.png" }));
+            string url = sent.Single().Attachment.Single().Url;
+            var wall = await Within(Wall.GetWall(accounts, null, "10", user.SourceNetworkId, true));
+            Assert.Equal(new[] { "with a photo", "first" }, wall.data.Select(p => p.Text));
+            Assert.Equal(url, wall.data[0].Attachment[0].Url);
+            Assert.Equal(sent[0]._id, Wall.GetWallMessageById(user, sent[0]._id)._id);
+        }
+
+        [Fact]
+        public async Task F_G_PostAndReadTheWall_VkAndTwitter()
+        {
+            var user = await NewUser("Cross");
+            var accounts = new List<Account> { user, As(user, "VKontakte"), As(user, "Twitter") };
+            var info = new NewWallMessageInfo { RallenixText = "hello", VkText = "hello vk", TwText = "hello tw" };
+            var sent = await Within(PostWallMessage.SendWallMessage(accounts, info, null, new List<byte[]> { Png }, new List<string> { "p.png" }));
+            await Within(PostWallMessage.SendWallMessage(accounts.Skip(1).ToList(), new NewWallMessageInfo { VkText = "second vk", TwText = "second tw" }, null, new List<byte[]>(), new List<string>()));
+            Assert.Equal(3, sent.Count);
+            var twWall = await Within(Wall.GetWallTw(accounts[2], new LoadInfo { AccountId = accounts[2]._id, Cursor = "0" }, "10", user.SourceNetworkId));
+            Assert.Equal(new[] { "second tw", "hello tw" }, twWall.data.Select(p => p.Text.TrimEnd()));
+            var vkWall = await Within(Wall.GetWallVk(accounts[1], new LoadInfo { AccountId = accounts[1]._id, Cursor = "0" }, "10", user.SourceNetworkId));
+            Assert.Equal(new[] { "second vk", "hello vk" }, vkWall.data.Select(p => p.Text));
+            Assert.NotEmpty(vkWall.data[1].Attachment);
+        }
+
+        [Fact]
+        public async Task H_DeletePost()
+        {
+            var user = await NewUser("Deleter");
+            var post = (await Within(PostWallMessage.SendWallMessage(new List<Account> { user }, new NewWallMessageInfo { RallenixText = "gone soon" })))[0];
+            Assert.True(await Within(PostWallMessage.DeleteWallMessage(user, post._id, user.SourceNetworkId)));
+            Assert.False(await Within(PostWallMessage.DeleteWallMessage(user, post._id, user.SourceNetworkId)));
+            Assert.Null(Wall.GetWallMessageById(user, post._id)?._id);
+        }
+
+        [Fact]
+        public async Task I_DeferredPost()
+        {
+            var user = await NewUser("Later");
+            await Within(PostDelayMessage.SendDefferedWallMessage(new List<Account> { user }, new NewWallMessageInfo { RallenixText = "tomorrow" }, null, null, null, null, null, null, "12/12/2030 10:30"));
+            var info = new LoadInfo { AccountId = user._id, Cursor = "0" };
+            Assert.Equal("tomorrow", (await Within(Wall.GetWallRallenix(user, info, "10", user.SourceNetworkId, true))).data.Single().Text);
+            Assert.Empty((await Within(Wall.GetWallRallenix(user, info, "10", user.SourceNetworkId))).data);
+        }
+
+        [Fact]
+        public async Task J_Repost()
+        {
+            var author = await NewUser("Author");
+            var reader = await NewUser("Reposter");
+            var post = (await Within(PostWallMessage.SendWallMessage(new List<Account> { author }, new NewWallMessageInfo { RallenixText = "worth sharing" })))[0];
+            Assert.True(await Within(RALLENIX.Core.Sender.Repost.RepostRallenix(reader, post._id, "look")));
+            var wall = await Within(Wall.GetWall(new List<Account> { author }, null, "10", author.SourceNetworkId, true));
+            Assert.Equal(1, wall.data.Single().RepostCount);
+        }
+
+        [Fact]
+        public async Task K_Comments()
+        {
+            var user = await NewUser("Talker");
+            var post = (await Within(PostWallMessage.SendWallMessage(new List<Account> { user }, new NewWallMessageInfo { RallenixText = "discuss" })))[0];
+            await Within(PostComment.AddComment(user, post._id, "one", null, null));
+            await Within(PostComment.AddComment(user, post._id, "two", null, null));
+            var comments = await Within(RALLENIX.Core.Reciever.SocialNetworkData.Comments.GetCommentsRallenix(user, new LoadInfo { AccountId = user._id, Cursor = "0" }, "10", post._id));
+            Assert.Equal(new[] { "one", "two" }, comments.data.Select(c => c.Text));
+        }
+
+        [Fact]
+        public async Task L_Likes()
+        {
+            var author = await NewUser("Liked");
+            var fan = await NewUser("Fan");
+            var post = (await Within(PostWallMessage.SendWallMessage(new List<Account> { author }, new NewWallMessageInfo { RallenixText = "like me" })))[0];
+            Assert.True(await Within(SendLike.LikeToPost(fan, post._id)));
+            Assert.True(await Within(SendLike.LikeToPost(author, post._id)));
+            var liked = Wall.GetWallMessageById(author, post._id);
+            Assert.Equal(2, liked.LikeCount);
+        }
+
+        [Fact]
+        public async Task M_Friends()
+        {
+            var ann = await NewUser("Ann");
+            var bob = await NewUser("Bob");
+            Assert.True(await Within(PostFriend.SendFriendRequest(ann, bob.SourceNetworkId)));
+            Assert.True(await Within(PostFriend.AcceptFriend(bob, ann.SourceNetworkId)));
+            var friends = await Within(GetFriend.GetFriendsAsync(new List<Account> { ann }, new List<LoadInfo> { new LoadInfo { AccountId = ann._id, Cursor = "0" } }, "10", ann.SourceNetworkId));
+            Assert.Equal(bob.SourceNetworkId, friends.data.Single().PageInfo.PageId);
+        }
+
+        [Fact]
+        public async Task N_O_Communities()
+        {
+            var owner = await NewUser("Owner");
+            var member = await NewUser("Member");
+            var created = await Within(PostGroupNew.CreateCommunity(owner, new GeneralCommunityPage { Name = "Memes", CommunityType = "Group", CommunitySubType = "Open" }));
+            var groups = await Within(GetGroup.GetGroups(new List<Account> { owner }, new List<LoadInfo> { new LoadInfo { AccountId = owner._id, Cursor = "0" } }, "10", owner.SourceNetworkId));
+            string id = groups.data.Single()._id;
+            Assert.True(await Within(PostGroupNew.JoinCommunity(member, id)));
+            var members = await Within(GetGroup.GetCommunityMembers(owner, new LoadInfo { AccountId = owner._id, Cursor = "0" }, "10", id));
+            Assert.Equal(2, members.data.Count);
+        }
+
+        [Fact]
+        public async Task P_Topics()
+        {
+            var owner = await NewUser("Moderator");
+            await Within(PostGroupNew.CreateCommunity(owner, new GeneralCommunityPage { Name = "Topics", CommunityType = "Group", CommunitySubType = "Open" }));
+            var groups = await Within(GetGroup.GetGroups(new List<Account> { owner }, new List<LoadInfo> { new LoadInfo { AccountId = owner._id, Cursor = "0" } }, "10", owner.SourceNetworkId));
+            string id = groups.data.Single()._id;
+            Assert.True(await Within(PostGroupNew.CreateTopic(owner, id, "rules", new Comment { Text = "be nice" })));
+            Assert.True(await Within(PostGroupNew.CreateTopic(owner, id, "news", new Comment { Text = "soon" })));
+            var topics = await Within(GetGroup.GetRallenixTopics(owner, id, new LoadInfo { Cursor = "0" }, 10));
+            Assert.Equal(2, topics.total);
+        }
+
+        [Fact]
+        public async Task Q_Dialogs()
+        {
+            var ann = await NewUser("Writer");
+            var bob = await NewUser("Receiver");
+            string dialogId = await Within(PostDialogNew.CreateNewMultiDialog(ann, new List<string> { bob.SourceNetworkId }, "hi"));
+            await Within(PostDialogNew.SendMessageToDialog(bob, dialogId.Trim('"'), "hello back"));
+            var messages = await Within(GetDialogNew.GetMessages(bob, new LoadInfo { AccountId = bob._id, Cursor = "0" }, dialogId.Trim('"'), "10"));
+            Assert.NotNull(messages.data);
+        }
+
+        [Fact]
+        public async Task R_S_UploadAvatarAndReadPhotos()
+        {
+            var user = await NewUser("Photographer");
+            string first = await Within(PostAlbum.UploadNewAvatar(user, user.SourceNetworkId, Png, "a.png"));
+            string second = await Within(PostAlbum.UploadNewAvatar(user, user.SourceNetworkId, Png, "b.png"));
+            var photos = await Within(GetPhoto.GetPhotosToProfileScrollView(user, user.SourceNetworkId, "20", new LoadInfo { AccountId = user._id, Cursor = "0" }));
+            Assert.Equal(new[] { second, first }, photos.data.Select(p => p.PreviewUrl));
+            Assert.Equal(second, (await Within(GetProfile.GetProfileAsync(user))).AvatarUrl);
+        }
+
+        [Fact]
+        public async Task T_SearchUsers()
+        {
+            var user = await NewUser("Zebediah");
+            await NewUser("Zebediahs");
+            var found = await Within(Search.GetUsers(new List<Account> { user }, "Zebediah", new List<LoadInfo> { new LoadInfo { AccountId = user._id, Cursor = "0" } }));
+            Assert.True(found.data.Count >= 2);
+        }
+
+        [Fact]
+        public async Task U_Geocoding()
+        {
+            var places = await Within(Search.GetOSMCoordinates("Lviv"));
+            Assert.Equal(49.8397, places.Single().Latitude, 3);
+        }
+
+        [Fact]
+        public async Task V_News()
+        {
+            var ann = await NewUser("NewsReader");
+            var bob = await NewUser("NewsWriter");
+            await Within(PostFriend.SendFriendRequest(ann, bob.SourceNetworkId));
+            await Within(PostFriend.AcceptFriend(bob, ann.SourceNetworkId));
+            await Within(PostWallMessage.SendWallMessage(new List<Account> { bob }, new NewWallMessageInfo { RallenixText = "news one" }));
+            await Within(PostWallMessage.SendWallMessage(new List<Account> { ann }, new NewWallMessageInfo { RallenixText = "news two" }));
+            var news = await Within(News.GetNews(ann, new List<LoadInfo> { new LoadInfo { AccountId = ann._id, Cursor = "0" } }));
+            Assert.Equal(new[] { "news two", "news one" }, news.data.Select(p => p.Text));
+        }
+
+        [Fact]
+        public async Task W_Notifications()
+        {
+            var author = await NewUser("Noticed");
+            var fan = await NewUser("Noticer");
+            var post = (await Within(PostWallMessage.SendWallMessage(new List<Account> { author }, new NewWallMessageInfo { RallenixText = "notice me" })))[0];
+            await Within(SendLike.LikeToPost(fan, post._id));
+            await Within(PostComment.AddComment(fan, post._id, "noticed", null, null));
+            var notifications = await Within(GetNotification.GetNotifications(new List<Account> { author }, new List<LoadInfo> { new LoadInfo { AccountId = author._id, Cursor = "0" } }));
+            Assert.Equal(2, notifications.data.Count);
+        }
+
+        [Fact]
+        public async Task X_Bookmarks()
+        {
+            var user = await NewUser("Bookmarker");
+            var bookmarks = await Within(Bookmarks.GetBookmarks(new List<Account> { user }, new List<LoadInfo> { new LoadInfo { AccountId = user._id, Cursor = "0" } }));
+            Assert.True(bookmarks.data == null || bookmarks.data.Count == 0);
+        }
+
+        [Fact]
+        public async Task Y_Blacklist()
+        {
+            var ann = await NewUser("Blocker");
+            var bob = await NewUser("Blocked");
+            Assert.True(await Within(PostBlacklist.AddToBlacklist(ann, new PageInfo { PageId = bob.SourceNetworkId })));
+            Assert.False(await Within(PostBlacklist.AddToBlacklist(ann, new PageInfo { PageId = bob.SourceNetworkId })));
+            Assert.True(await Within(GetBlacklist.IsUserInBlacklist(ann, bob.SourceNetworkId)));
+            Assert.True(await Within(GetBlacklist.IsBlacklistedByUser(bob, ann.SourceNetworkId)));
+            Assert.Single(await Within(GetBlacklist.GetList(ann)));
+        }
+
+        [Fact]
+        public async Task Z_Filters()
+        {
+            var user = await NewUser("Filterer");
+            string first = await Within(PostFilter.CreateFilter(user, "all"));
+            string second = await Within(PostFilter.CreateFilter(user, "work"));
+            Assert.True(await Within(PostFilter.SetFilterChecked(user, second.Trim('"'))));
+            Assert.Equal("work", (await Within(GetFilter.GetActiveFilter(user.Token))).Name);
+            Assert.Equal(2, (await Within(GetFilter.GetUserFilters(user.Token))).Count);
+        }
+
+        [Fact]
+        public async Task AA_TagsAndCensure()
+        {
+            var user = await NewUser("Tagger");
+            Assert.True(await Within(PostTag.AddTagToTagDirectory(user, "cats")));
+            Assert.True(await Within(PostTag.AddTagToTagDirectory(user, "dogs")));
+            Assert.True(await Within(PostTag.AddCensure(user, "badword")));
+            Assert.True(await Within(PostTag.RemoveTagFromTagDirectory(user, "cats")));
+            Assert.False(await Within(PostTag.RemoveTagFromTagDirectory(user, "cats")));
+        }
+    }
+}
