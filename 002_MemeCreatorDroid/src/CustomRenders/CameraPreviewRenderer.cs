@@ -15,7 +15,6 @@ using Android.App;
 using Android.Content;
 using Android.Graphics;
 using Android.Hardware;
-using Android.Media;
 using Android.Runtime;
 using Android.Views;
 using Android.Widget;
@@ -33,7 +32,6 @@ using Rect = Android.Graphics.Rect;
 using Point = Android.Graphics.Point;
 using Xamarin.Forms.Xaml;
 using static Android.Views.View;
-using Android.Support.V4.Media;
 using System.Collections.Generic;
 
 [assembly: ExportRenderer(typeof(CameraPreview), typeof(CameraPreviewRenderer))]

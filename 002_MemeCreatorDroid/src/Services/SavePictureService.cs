@@ -9,7 +9,7 @@ using Uri = Android.Net.Uri;
 
 namespace MemeCreator.Droid.Services
 {
-    public class SavePictureService : Models.ISavePicture
+    public class SavePictureService : MemeCreator.Models.ISavePicture
     {
         public string SavePictureToDisk(string filename, byte[] imageData)
         {

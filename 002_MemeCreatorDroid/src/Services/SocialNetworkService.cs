@@ -59,7 +59,7 @@ namespace MemeCreator.Droid.Services
                             Name = screen_name
                         };
 
-                        GeneralPage ac = await GetProfile.GetProfileAsync(account: twitterAccount, fileds: null);
+                        GeneralPage ac = await GetProfile.GetProfileAsync(account: twitterAccount, partsForRALLENIX: null);
                         twitterAccount.AvatarUrl = ac.AvatarUrl;
 
 
@@ -75,7 +75,7 @@ namespace MemeCreator.Droid.Services
                             Token = access_token
                         };
 
-                        var userProfile = await GetProfile.GetProfileAsync(account: vkAccount, fileds: null);
+                        var userProfile = await GetProfile.GetProfileAsync(account: vkAccount, partsForRALLENIX: null);
                         if (userProfile.AvatarUrl == null)
                         {
                             return;
