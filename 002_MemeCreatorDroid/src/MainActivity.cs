@@ -39,6 +39,7 @@ namespace MemeCreator.Droid
             Register<IToastService>(new ToastService());
             Register<ISavePicture>(new SavePictureService());
             Register<ITransformImage>(new TransformImageService());
+            Register<IMergeImages>(new MergeImagesService());
             Register<ICommonService>(new CommonService());
             Register<ISocialNetworkService>(new SocialNetworkService());
             Register<IAnalyticsService>(new AnalyticsService());

@@ -28,7 +28,7 @@ namespace MemeCreator.Droid.Tests
     /// <summary>Each job as a user does it: the app started by the launcher, driven through its pages.</summary>
     public class JobTests : IDisposable
     {
-        private static readonly Rgba32 HatsColour = new Rgba32(120, 60, 20);
+        internal static readonly Rgba32 HatsColour = new Rgba32(120, 60, 20);
         private readonly MainActivity _activity;
 
         static JobTests()
@@ -177,24 +177,24 @@ namespace MemeCreator.Droid.Tests
             Assert.Equal(new Rgba32(0, 255, 0), Pixel(ActivityThread.Run(() => page._viewModel.OverlayImageVM.ImageSource)));
         }
 
-        private static Page Current()
+        internal static Page Current()
         {
             return ActivityThread.Run(() => ((NavigationPage)Xamarin.Forms.Application.Current.MainPage).CurrentPage);
         }
 
-        private static MemeItem[] Items()
+        internal static MemeItem[] Items()
         {
             return ActivityThread.Run(() => (Current().BindingContext as MainViewModel)?.Images?.ToArray() ?? new MemeItem[0]);
         }
 
         /// <summary>Taps the list's image of the item, once the list shows it.</summary>
-        private static void Tap(string imageUrl)
+        internal static void Tap(string imageUrl)
         {
             Assert.True(ActivityThread.WaitFor(() => Find<Image>(Current(), image => (image.Source as FileImageSource)?.File == imageUrl) != null));
             ActivityThread.Run(() => Tapped(Find<Image>(Current(), image => (image.Source as FileImageSource)?.File == imageUrl)));
         }
 
-        private static CameraMergePage OpenCamera()
+        internal static CameraMergePage OpenCamera()
         {
             Tap("hats_cover");
             Assert.True(ActivityThread.WaitFor(() => Items().Length == 37));
@@ -210,7 +210,7 @@ namespace MemeCreator.Droid.Tests
             return page;
         }
 
-        private static MergeImagePage WaitForResultPage()
+        internal static MergeImagePage WaitForResultPage()
         {
             Assert.True(ActivityThread.WaitFor(() => (Current() as MergeImagePage)?._viewModel.BackgroundImageVM?.ImageSource != null
                                                      && ((MergeImagePage)Current())._viewModel.OverlayImagesVM.Count == 1));
@@ -233,12 +233,12 @@ namespace MemeCreator.Droid.Tests
             });
         }
 
-        private static void Tapped(View view)
+        internal static void Tapped(View view)
         {
             view.GestureRecognizers.OfType<TapGestureRecognizer>().Single().SendTapped(view);
         }
 
-        private static void Click(Button button)
+        internal static void Click(Button button)
         {
             ((IButtonController)button).SendClicked();
         }
@@ -251,7 +251,7 @@ namespace MemeCreator.Droid.Tests
                 .SelectMany(cell => cell.View.Descendants().Prepend(cell.View)));
         }
 
-        private static T Find<T>(Element root, Func<T, bool> match = null) where T : Element
+        internal static T Find<T>(Element root, Func<T, bool> match = null) where T : Element
         {
             return Elements(root).OfType<T>().FirstOrDefault(element => match == null || match(element));
         }
