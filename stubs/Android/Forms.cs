@@ -100,7 +100,7 @@ namespace Xamarin.Forms
 
             public IIsolatedStorageFile GetUserStoreForApplication()
             {
-                throw new NotSupportedException("no isolated storage on this device");
+                return new AppStorage(System.IO.Directory.CreateDirectory(System.IO.Path.Combine(System.IO.Directory.GetCurrentDirectory(), "files")).FullName);
             }
 
             public void OpenUriAction(Uri uri)
@@ -163,6 +163,33 @@ namespace Xamarin.Forms
             public override Size ScaledScreenSize => new Size(Metrics.WidthPixels / Metrics.Density, Metrics.HeightPixels / Metrics.Density);
 
             public override double ScalingFactor => Metrics.Density;
+        }
+
+        /// <summary>The app's private storage: a folder in its data folder.</summary>
+        private class AppStorage : IIsolatedStorageFile
+        {
+            private readonly string _root;
+
+            public AppStorage(string root)
+            {
+                _root = root;
+            }
+
+            private string Full(string path) => System.IO.Path.Combine(_root, path);
+
+            public Task CreateDirectoryAsync(string path) => Task.FromResult(System.IO.Directory.CreateDirectory(Full(path)));
+
+            public Task<bool> GetDirectoryExistsAsync(string path) => Task.FromResult(System.IO.Directory.Exists(Full(path)));
+
+            public Task<bool> GetFileExistsAsync(string path) => Task.FromResult(System.IO.File.Exists(Full(path)));
+
+            public Task<DateTimeOffset> GetLastWriteTimeAsync(string path) => Task.FromResult(new DateTimeOffset(System.IO.File.GetLastWriteTimeUtc(Full(path))));
+
+            public Task<System.IO.Stream> OpenFileAsync(string path, System.IO.FileMode mode, System.IO.FileAccess access) =>
+                OpenFileAsync(path, mode, access, System.IO.FileShare.Read);
+
+            public Task<System.IO.Stream> OpenFileAsync(string path, System.IO.FileMode mode, System.IO.FileAccess access, System.IO.FileShare share) =>
+                Task.FromResult<System.IO.Stream>(new System.IO.FileStream(Full(path), mode, access, share));
         }
 
         private class AndroidSystemResourcesProvider : ISystemResourcesProvider
