@@ -1,7 +1,9 @@
-// Stand-in for the other networks that 003_RALLENIXCore calls (see SocialServer.cs): VK (api.vk.com, its photo
-// upload server), Twitter (api.twitter.com, upload.twitter.com), Facebook Graph, LinkedIn, the OSM geocoder and the
-// URL shortener. A user of each network is a user registered with the RALLENIX stand-in (the same numeric id), and
-// each network accepts the tokens the RALLENIX OAuth stand-in issued. Written from the callers in
+// Stand-in for the other networks that 003_RALLENIXCore calls (see SocialServer.cs). Here: VK users, walls, news feed,
+// posts, comments, likes, reposts, photo upload and read, status, profile and friends (the rest of VK is in Vk.cs),
+// Twitter (api.twitter.com, upload.twitter.com), LinkedIn (people, connections, shares and their likes, the mailbox,
+// groups, company search), the OSM geocoder and the URL shortener; Facebook Graph is in Facebook.cs.
+// A user of each network is a user registered with the RALLENIX stand-in (the same numeric id), and each network
+// accepts the tokens the RALLENIX OAuth stand-in issued. Written from the callers in
 // 003_RALLENIXCore/src/Repository and src/Request; Twitter's OAuth signature is not checked, only its token.
 using System;
 using System.Collections.Generic;
@@ -16,6 +18,7 @@ namespace SocialServer
         void AddNetworkRoutes()
         {
             var vk = VkMethods();
+            AddVkMethods(vk);
             On("api.vk.com", "*", "method/{method}", r =>
             {
                 try
@@ -42,37 +45,55 @@ namespace SocialServer
             });
             AddTwitterRoutes();
 
-            // Facebook Graph (v2.2): profiles, feeds, photos, likes; a user is addressed by id or "me"
-            const string Fb = "graph.facebook.com";
-            On(Fb, "GET", "v2.2/{id}", r => FbUser(Need(r), r["id"]));
-            On(Fb, "GET", "v2.2/{id}/feed", r => FbList(r, C("fb.posts").Where(p => S(p, "PageId") == FbId(r)).Reverse()));
-            On(Fb, "POST", "v2.2/{id}/feed", r => new JsonObject { ["id"] = S(Add("fb.posts", new JsonObject { ["PageId"] = FbId(r), ["message"] = r["message"],
-                ["from"] = FbUser(Need(r), "me"), ["created_time"] = DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ss+0000"), ["object_attachment"] = r["object_attachment"] }, r.Me), "_id") });
-            On(Fb, "POST", "v2.2/{id}/photos", r =>
-            {
-                var file = r.Files.FirstOrDefault();
-                var photo = Add("fb.photos", new JsonObject { ["PageId"] = FbId(r), ["source"] = Store(file.Data ?? new byte[0], file.Name) }, Need(r));
-                return new JsonObject { ["id"] = S(photo, "_id"), ["post_id"] = S(photo, "_id") };
-            });
-            On(Fb, "GET", "v2.2/{id}/picture", r => new JsonObject { ["data"] = new JsonObject { ["url"] = S(Find("pages", FbId(r)), "AvatarUrl"), ["is_silhouette"] = false } });
-            On(Fb, "DELETE", "v2.2/{id}", r => { Need(r); return C("fb.posts").Remove(Find("fb.posts", r["id"])); });
-            On(Fb, "POST", "v2.2/{id}/likes", r => { Need(r); Find("fb.posts", r["id"])["liked"] = true; return true; });
-            On(Fb, "DELETE", "v2.2/{id}/likes", r => { Need(r); Find("fb.posts", r["id"])["liked"] = false; return true; });
+            AddFacebookRoutes();
 
-            // LinkedIn v1: the signed-in person, shares, likes, messages
+            // LinkedIn v1: people ("~" is the signed-in person, "id=<id>" or "url=<profile url>" another) with their
+            // connections (the confirmed friends), shares and their likes, the mailbox, groups and the company search
             const string Li = "api.linkedin.com";
-            On(Li, "GET", "v1/{person}", r =>
+            On(Li, "GET", "v1/{person}", r => r["person"].StartsWith("company-search")
+                ? LiCollection(r, C("li.companies").Where(c => Matches(S(c, "name"), r["keywords"] ?? "")).Select(c => (JsonNode)c.DeepClone()).ToList(), "companies")
+                : LiPerson(Need(r), r.Me));
+            On(Li, "GET", "v1/people/{person}", r =>
             {
-                var page = Find("pages", Need(r));
-                return new JsonObject { ["id"] = r.Me, ["firstName"] = S(page, "FirstName"), ["lastName"] = S(page, "LastName"), ["emailAddress"] = S(page, "Email"),
-                    ["pictureUrl"] = S(page, "AvatarUrl"), ["headline"] = S(page, "Status") };
+                var person = LiPerson(LiWho(r), Need(r));
+                return r["person"].EndsWith(":(current-status)") ? person["currentStatus"].DeepClone() : person;
             });
+            On(Li, "GET", "v1/people/{person}/{edge}", r =>
+            {
+                string who = LiWho(r);
+                Need(r);
+                if (r["edge"] == "connections")
+                    return LiCollection(r, FriendsOf(who).Select(f => (JsonNode)LiPerson(f, r.Me)).ToList());
+                if (r["edge"].StartsWith("group-memberships"))
+                    return LiCollection(r, C("li.groups").Where(g => Holds(g, "members", who)).Select(g => (JsonNode)new JsonObject {
+                        ["group"] = new JsonObject { ["id"] = S(g, "_id"), ["name"] = S(g, "name") }, ["membershipState"] = new JsonObject { ["code"] = "member" } }).ToList());
+                throw new Fail(404, "Unknown field " + r["edge"]);
+            });
+            On(Li, "GET", "v1/groups/{id}", r => { Need(r); var g = Find("li.groups", r["id"].Split(':')[0]); return new JsonObject { ["id"] = S(g, "_id"), ["name"] = S(g, "name"),
+                ["shortDescription"] = S(g, "description"), ["description"] = S(g, "description") }; });
             On(Li, "POST", "v1/people/~/shares", r =>
             {
                 var share = Add("li.shares", (JsonObject)(r.Body?.DeepClone() ?? new JsonObject()), Need(r));
+                share["likers"] = new JsonArray();
                 return new JsonObject { ["updateKey"] = "UPDATE-" + S(share, "_id"), ["updateUrl"] = BaseAddress + "/li/" + S(share, "_id") };
             });
-            On(Li, "PUT", "v1/people/~/network/updates/{key}/is-liked", r => { Need(r); return true; });
+            On(Li, "PUT", "v1/people/~/network/updates/{key}/is-liked", r =>
+            {
+                var likers = Field(Find("li.shares", r["key"].Split('-').Last()), "likers");
+                var mine = likers.FirstOrDefault(l => (string)l == Need(r));
+                if (r.Body?.ToJsonString().Trim('"') == "true" && mine == null)
+                    likers.Add(r.Me);
+                if (r.Body?.ToJsonString().Trim('"') == "false" && mine != null)
+                    likers.Remove(mine);
+                return true;
+            });
+            On(Li, "DELETE", "v1/posts/{id}", r =>
+            {
+                var share = Find("li.shares", r["id"].Split('-').Last());
+                if (S(share, "OwnerId") != Need(r))
+                    throw new Fail(403, "Not the author");
+                return C("li.shares").Remove(share);
+            });
             On(Li, "POST", "v1/people/~/mailbox", r => { Add("li.messages", (JsonObject)(r.Body?.DeepClone() ?? new JsonObject()), Need(r)); return true; });
 
             // OSM (MapQuest nominatim): places whose name holds the query
@@ -93,19 +114,28 @@ namespace SocialServer
         static readonly (string City, string Country, string Lat, string Lon)[] Places =
             { ("Kyiv", "Ukraine", "50.4501", "30.5234"), ("Lviv", "Ukraine", "49.8397", "24.0297"), ("Warsaw", "Poland", "52.2297", "21.0122"), ("Berlin", "Germany", "52.5200", "13.4050") };
 
-        string FbId(Req r) => r["id"] == "me" ? Need(r) : r["id"];
+        // ---- LinkedIn ----
 
-        JsonObject FbUser(string me, string id)
+        string LiWho(Req r)
         {
-            var page = Find("pages", id == "me" ? me : id);
-            return new JsonObject { ["id"] = S(page, "_id"), ["name"] = S(page, "FullName"), ["first_name"] = S(page, "FirstName"), ["last_name"] = S(page, "LastName"),
-                ["email"] = S(page, "Email"), ["picture"] = new JsonObject { ["data"] = new JsonObject { ["url"] = S(page, "AvatarUrl") } } };
+            string person = Uri.UnescapeDataString(r["person"].Split(":(")[0]);
+            return person == "~" ? Need(r) : person.StartsWith("url=") ? person.Split('/').Last() : person.StartsWith("id=") ? person.Substring(3) : person;
         }
 
-        JsonNode FbList(Req r, IEnumerable<JsonObject> items)
+        JsonObject LiPerson(string id, string me)
         {
-            var list = items.Select(p => { var o = (JsonObject)p.DeepClone(); o["id"] = S(p, "_id"); return o; }).ToList();
-            return new JsonObject { ["data"] = Paged(r, list, false), ["paging"] = new JsonObject() };
+            var page = Find("pages", id);
+            return new JsonObject { ["id"] = id, ["firstName"] = S(page, "FirstName"), ["lastName"] = S(page, "LastName"), ["formattedName"] = S(page, "FullName"),
+                ["emailAddress"] = id == me ? S(page, "Email") : null, ["pictureUrl"] = S(page, "AvatarUrl"), ["headline"] = S(page, "Status"), ["currentStatus"] = S(page, "Status"),
+                ["publicProfileUrl"] = "https://www.linkedin.com/in/" + id, ["numConnections"] = FriendsOf(id).Count() };
+        }
+
+        static JsonObject LiCollection(Req r, List<JsonNode> all, string wrapper = null)
+        {
+            int.TryParse(r["start"], out int start);
+            int count = int.TryParse(r["count"], out int c) && c > 0 ? c : all.Count;
+            var page = new JsonObject { ["_total"] = all.Count, ["_start"] = start, ["_count"] = Math.Min(count, Math.Max(0, all.Count - start)), ["values"] = Arr(all.Skip(start).Take(count)) };
+            return wrapper == null ? page : new JsonObject { [wrapper] = page };
         }
 
         // ---- VK ----

@@ -31,7 +31,7 @@ namespace SocialServer
     /// <summary>One request: route values and query in R, the parsed body, the uploaded files.</summary>
     public class Req
     {
-        public string Verb, Host, Token, Me;
+        public string Verb, Host, Token, Me, Path, Query;
         public Dictionary<string, string> R = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         public JsonNode Body;
         public List<(string Name, byte[] Data)> Files = new List<(string, byte[])>();
@@ -90,7 +90,7 @@ namespace SocialServer
                 await http.Response.Body.WriteAsync(file.Data);
                 return;
             }
-            var req = new Req { Verb = request.Method, Host = segments.FirstOrDefault()?.ToLowerInvariant() };
+            var req = new Req { Verb = request.Method, Host = segments.FirstOrDefault()?.ToLowerInvariant(), Path = string.Join("/", segments.Skip(1)), Query = request.QueryString.Value };
             foreach (var pair in request.Query)
                 req.R[pair.Key] = pair.Value.ToString();
             string auth = request.Headers.Authorization.ToString();
@@ -177,7 +177,7 @@ namespace SocialServer
 
         void SignedIn(Req req)
         {
-            if (req.Token != null)
+            if (req.Token != null && !(req.Host == "graph.facebook.com" && req.Token.Contains('|')))   // a Graph app token names no user
                 req.Me = UserOf(req.Token);
         }
 
