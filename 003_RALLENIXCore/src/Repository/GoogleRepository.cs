@@ -1,10 +1,7 @@
 namespace RALLENIX.Core.Repository
 {
-    using System;
     using System.Net.Http;
     using System.Net.Http.Headers;
-    using System.Threading.Tasks;
-    using Newtonsoft.Json;
     using Request;
 
     using RALLENIX.DTO.Interfaces;
@@ -17,36 +14,14 @@ namespace RALLENIX.Core.Repository
 
         private const string API_KEY = "YOUR_GOOGLE_API_KEY";
 
-        private static readonly HttpClient client = new HttpClient();
-
         public void ShortenUrl(RequestCallback<GoogleShortenedURLResponse> callback, ErrorCallback errorCallback, byte[] body)
         {
-            _ = this.Answer(callback, errorCallback, body);
-        }
-
-        // exactly one of the two callbacks, once
-        private async Task Answer(RequestCallback<GoogleShortenedURLResponse> callback, ErrorCallback errorCallback, byte[] body)
-        {
-            GoogleShortenedURLResponse result;
-            try
+            _ = HttpTransport.Send(callback, errorCallback, () =>
             {
                 var content = new ByteArrayContent(body);
                 content.Headers.ContentType = new MediaTypeHeaderValue("application/json");
-                using (var response = await client.PostAsync(BaseAddress.Apply(SHORTENER_URL + API_KEY), content))
-                {
-                    string answer = await response.Content.ReadAsStringAsync();
-                    if (!response.IsSuccessStatusCode)
-                        throw new HttpRequestException((int)response.StatusCode + " (" + response.ReasonPhrase + "): " + answer, null, response.StatusCode);
-                    result = JsonConvert.DeserializeObject<GoogleShortenedURLResponse>(answer);
-                }
-            }
-            catch (Exception error)
-            {
-                errorCallback(error);
-                return;
-            }
-
-            callback(result);
+                return new HttpRequestMessage(HttpMethod.Post, BaseAddress.Apply(SHORTENER_URL + API_KEY)) { Content = content };
+            }, HttpTransport.Read<GoogleShortenedURLResponse>);
         }
     }
 }
