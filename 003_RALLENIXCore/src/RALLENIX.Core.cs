@@ -58,7 +58,7 @@ namespace RALLENIX.Core
                                     },
                                     ownerId: ownerId,
                                     postId: wallMessageId,
-                                    text: Uri.EscapeDataString(text),
+                                    text: text,
                                     FromGroup:SendByGroup);
                             mre.WaitOne(20000);
                             return response;

@@ -86,7 +86,8 @@ namespace SocialServer
             switch (coll)
             {
                 case "fb.posts":
-                    var photo = FbFind(S(o, "object_attachment")).Item;
+                    var attached = Ids(S(o, "object_attachment")).Select(a => FbFind(a).Item).Where(p => p != null).ToList();
+                    var photo = attached.FirstOrDefault();
                     var post = new JsonObject { ["id"] = S(o, "PageId") + "_" + id, ["from"] = FbProfile(owner), ["to"] = new JsonObject { ["data"] = new JsonArray(FbProfile(S(o, "PageId"))) },
                         ["message"] = S(o, "message"), ["link"] = S(o, "link"), ["created_time"] = created, ["updated_time"] = created, ["type"] = photo != null ? "photo" : S(o, "link") != null ? "link" : "status",
                         ["status_type"] = photo != null ? "added_photos" : S(o, "link") != null ? "shared_story" : "mobile_status_update", ["likes"] = FbLikes(o), ["comments"] = FbComments(o, me),
@@ -94,9 +95,10 @@ namespace SocialServer
                     if (photo != null)
                     {
                         post["object_id"] = S(photo, "_id");
-                        post["picture"] = post["source"] = S(photo, "source");
-                        post["attachments"] = new JsonObject { ["data"] = new JsonArray(new JsonObject { ["type"] = "photo", ["url"] = S(photo, "source"),
-                            ["media"] = new JsonObject { ["image"] = FbImage(photo) }, ["target"] = new JsonObject { ["id"] = S(photo, "_id"), ["url"] = S(photo, "source") } }) };
+                        post["picture"] = S(photo, "source");
+                        post["source"] = S(photo, "source");
+                        post["attachments"] = new JsonObject { ["data"] = Nodes(attached, p => new JsonObject { ["type"] = "photo", ["url"] = S(p, "source"),
+                            ["media"] = new JsonObject { ["image"] = FbImage(p) }, ["target"] = new JsonObject { ["id"] = S(p, "_id"), ["url"] = S(p, "source") } }) };
                     }
                     return post;
                 case "fb.photos":
@@ -135,6 +137,13 @@ namespace SocialServer
             var member = FbProfile(id);
             member["administrator"] = Holds(group, "admins", id);
             return member;
+        }
+
+        /// <summary>An admin of the group signed in, or the token of the app that created it ("app|secret").</summary>
+        void FbNeedAdmin(Req r, JsonObject group)
+        {
+            if (!(r.Me == null && r.Token?.Split('|')[0] == S(group, "app")) && !Holds(group, "admins", Need(r)))
+                throw new Fail(403, "(#200) Requires an administrator");
         }
 
         JsonNode FbLike(Req r, bool on)
@@ -267,8 +276,7 @@ namespace SocialServer
             On(Fb, "DELETE", "v2.2/{id}/members", r =>
             {
                 var group = FbNeed(r);
-                if (!Holds(group, "admins", Need(r)))
-                    throw new Fail(403, "(#200) Requires an administrator");
+                FbNeedAdmin(r, group);
                 Drop(group, "members", r["member"]);
                 Drop(group, "admins", r["member"]);
                 return new JsonObject { ["success"] = true };
@@ -276,16 +284,16 @@ namespace SocialServer
             On(Fb, "POST", "v2.2/{id}/admins/{member}", r =>
             {
                 var group = FbNeed(r);
-                if (!Holds(group, "admins", Need(r)) || !Holds(group, "members", r["member"]))
-                    throw new Fail(403, "(#200) Requires an administrator and a member");
+                FbNeedAdmin(r, group);
+                if (!Holds(group, "members", r["member"]))
+                    throw new Fail(403, "(#200) Requires a member");
                 Put(group, "admins", r["member"]);
                 return new JsonObject { ["success"] = true };
             });
             On(Fb, "DELETE", "v2.2/{id}/admins", r =>
             {
                 var group = FbNeed(r);
-                if (!Holds(group, "admins", Need(r)))
-                    throw new Fail(403, "(#200) Requires an administrator");
+                FbNeedAdmin(r, group);
                 Drop(group, "admins", r["uid"]);
                 return new JsonObject { ["success"] = true };
             });
@@ -314,8 +322,7 @@ namespace SocialServer
             On(Fb, "DELETE", "v2.2/{app}/groups/{id}", r =>
             {
                 var group = FbNeed(r);
-                if (!Holds(group, "admins", Need(r)))
-                    throw new Fail(403, "(#200) Requires an administrator");
+                FbNeedAdmin(r, group);
                 C("fb.groups").Remove(group);
                 return new JsonObject { ["success"] = true };
             });

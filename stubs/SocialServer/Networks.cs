@@ -41,7 +41,8 @@ namespace SocialServer
                 var file = r.Files.FirstOrDefault();
                 if (file.Data == null)
                     return new JsonObject { ["error"] = "no file" };
-                return new JsonObject { ["server"] = 1, ["photo"] = Store(file.Data, file.Name), ["hash"] = file.Data.Length.ToString("x") };
+                string url = Store(file.Data, file.Name);
+                return new JsonObject { ["server"] = 1, ["photo"] = url, ["photos_list"] = url, ["aid"] = long.TryParse(r["aid"], out long aid) ? aid : 0, ["hash"] = file.Data.Length.ToString("x") };
             });
             AddTwitterRoutes();
 
@@ -94,21 +95,24 @@ namespace SocialServer
                     throw new Fail(403, "Not the author");
                 return C("li.shares").Remove(share);
             });
-            On(Li, "POST", "v1/people/~/mailbox", r => { Add("li.messages", (JsonObject)(r.Body?.DeepClone() ?? new JsonObject()), Need(r)); return true; });
+            On(Li, "POST", "v1/people/~/mailbox", r =>
+            {
+                var message = Add("li.messages", (JsonObject)(r.Body?.DeepClone() ?? new JsonObject()), Need(r));
+                return new JsonObject { ["updateKey"] = "MSG-" + S(message, "_id"), ["updateType"] = "MSG", ["timestamp"] = Unix(S(message, "CreateDate")) * 1000 };
+            });
 
             // OSM (MapQuest nominatim): places whose name holds the query
             On("open.mapquestapi.com", "GET", "nominatim/v1/search.php", r => new JsonArray(Places.Where(p => Matches(p.City + ", " + p.Country, r["q"]) || Matches(r["q"], p.City))
                 .Select(p => (JsonNode)new JsonObject { ["place_id"] = p.City, ["lat"] = p.Lat, ["lon"] = p.Lon, ["display_name"] = p.City + ", " + p.Country,
                     ["address"] = new JsonObject { ["city"] = p.City, ["country"] = p.Country } }).ToArray()));
 
-            // URL shortener: a short address for each long one, and its expansion
+            // URL shortener: a short address for each long one
             On("www.googleapis.com", "POST", "urlshortener/v1/url", r =>
             {
                 string longUrl = S(r.Body, "longUrl") ?? throw new Fail(400, "longUrl missing");
                 var entry = C("short").FirstOrDefault(s => S(s, "longUrl") == longUrl) ?? Add("short", new JsonObject { ["longUrl"] = longUrl }, null);
                 return new JsonObject { ["kind"] = "urlshortener#url", ["id"] = "https://goo.gl/" + S(entry, "_id"), ["longUrl"] = longUrl };
             });
-            On("www.googleapis.com", "GET", "urlshortener/v1/url", r => Find("short", r["shortUrl"]?.Split('/').Last()).DeepClone());
         }
 
         static readonly (string City, string Country, string Lat, string Lon)[] Places =
@@ -210,8 +214,11 @@ namespace SocialServer
                     ["attachments"] = r["attachments"], ["likes"] = new JsonArray(), ["postponed"] = r["publish_date"] != null, ["lat"] = r["lat"], ["long"] = r["long"] }, me);
                 return new JsonObject { ["post_id"] = long.Parse(S(post, "_id")) };
             },
-            ["wall.getById"] = r => new JsonArray((r["posts"] ?? "").Split(',').Select(p => Find("vk.posts", p.Split('_').Last(), false))
-                .Where(p => p != null).Select(p => (JsonNode)VkPost(p, Need(r))).ToArray()),
+            ["wall.getById"] = r =>
+            {
+                var posts = (r["posts"] ?? "").Split(',').Select(p => Find("vk.posts", p.Split('_').Last(), false)).Where(p => p != null).ToList();
+                return r["extended"] == "1" ? VkFeed(r, posts) : new JsonArray(posts.Select(p => (JsonNode)VkPost(p, Need(r))).ToArray());
+            },
             ["wall.delete"] = r => { Need(r); C("vk.posts").Remove(VkFind(r)); return 1; },
             ["wall.edit"] = r => { Need(r); var p = VkFind(r); p["text"] = r["message"]; p["attachments"] = r["attachments"] ?? S(p, "attachments"); return 1; },
             ["wall.repost"] = r =>
@@ -224,13 +231,7 @@ namespace SocialServer
             },
             ["likes.add"] = r => VkLike(r, true),
             ["likes.delete"] = r => VkLike(r, false),
-            ["wall.getComments"] = r =>
-            {
-                var comments = C("vk.comments").Where(c => S(c, "post_id") == r["post_id"]).ToList();
-                return new JsonObject { ["count"] = comments.Count, ["items"] = new JsonArray(((JsonArray)Paged(r, comments, false)).Select(c => (JsonNode)new JsonObject {
-                    ["id"] = long.Parse(S(c, "_id")), ["from_id"] = long.Parse(S(c, "OwnerId")), ["date"] = Unix(S(c, "CreateDate")), ["text"] = S(c, "text"),
-                    ["likes"] = new JsonObject { ["count"] = ((JsonArray)c["likes"]).Count, ["user_likes"] = ((JsonArray)c["likes"]).Any(l => (string)l == r.Me) ? 1 : 0 } }).ToArray()) };
-            },
+            ["wall.getComments"] = r => VkComments(r, C("vk.comments").Where(c => S(c, "post_id") == r["post_id"]).ToList()),
             ["wall.addComment"] = r =>
             {
                 VkFind(r);
@@ -240,7 +241,7 @@ namespace SocialServer
             ["wall.deleteComment"] = r => { Need(r); C("vk.comments").Remove(Find("vk.comments", r["comment_id"])); return 1; },
             ["wall.editComment"] = r => { Need(r); Find("vk.comments", r["comment_id"])["text"] = r["message"]; return 1; },
             ["photos.getWallUploadServer"] = r => new JsonObject { ["upload_url"] = BaseAddress + "/vk-upload/photo", ["album_id"] = "-14", ["user_id"] = Need(r) },
-            ["photos.getUploadServer"] = r => new JsonObject { ["upload_url"] = BaseAddress + "/vk-upload/photo", ["album_id"] = r["album_id"], ["user_id"] = Need(r) },
+            ["photos.getUploadServer"] = r => new JsonObject { ["upload_url"] = BaseAddress + "/vk-upload/photo?aid=" + r["album_id"], ["album_id"] = r["album_id"], ["user_id"] = Need(r) },
             ["photos.getOwnerPhotoUploadServer"] = r => new JsonObject { ["upload_url"] = BaseAddress + "/vk-upload/photo", ["user_id"] = Need(r) },
             ["photos.saveWallPhoto"] = r => new JsonArray(VkSavePhoto(r, r["user_id"] ?? r["group_id"] ?? Need(r), "-14")),
             ["photos.save"] = r => new JsonArray(VkSavePhoto(r, r["group_id"] ?? Need(r), r["album_id"])),
@@ -293,9 +294,10 @@ namespace SocialServer
 
         JsonObject VkSavePhoto(Req r, string owner, string album)
         {
-            if (r["photo"] == null || !r["photo"].StartsWith(BaseAddress))
+            string photo = r["photo"] ?? r["photos_list"];   // photos.save sends the album upload's photos_list
+            if (photo == null || !photo.StartsWith(BaseAddress))
                 throw new Fail(100, "One of the parameters specified was missing or invalid: photo");
-            return VkPhoto(Add("vk.photos", new JsonObject { ["owner_id"] = owner, ["album_id"] = album, ["url"] = r["photo"], ["text"] = r["caption"] }, Need(r)));
+            return VkPhoto(Add("vk.photos", new JsonObject { ["owner_id"] = owner, ["album_id"] = album, ["url"] = photo, ["text"] = r["caption"] }, Need(r)));
         }
 
         JsonObject VkPhotos(Req r, Func<JsonObject, bool> which)
@@ -327,7 +329,9 @@ namespace SocialServer
             Tw("GET", "search/tweets.json", r =>
             {
                 string query = (r["q"] ?? "").Replace(" filter:images", "");
-                return new JsonObject { ["statuses"] = Timeline(r, t => Matches(S(t, "text"), query) && (!(r["q"] ?? "").EndsWith("filter:images") || ((JsonArray)t["media"]).Count > 0)),
+                var at = (r["geocode"] ?? "").Split(',');   // "lat,long,radius": tweets sent near there
+                return new JsonObject { ["statuses"] = Timeline(r, t => Matches(S(t, "text"), query) && (!(r["q"] ?? "").EndsWith("filter:images") || ((JsonArray)t["media"]).Count > 0)
+                    && (at.Length < 2 || Near(S(t, "lat"), S(t, "long"), at[0], at[1]))),
                     ["search_metadata"] = new JsonObject { ["query"] = r["q"] } };
             });
             Tw("GET", "statuses/show.json", r => Tweet(Find("tweets", r["id"]), r.Me));

@@ -30,7 +30,7 @@ namespace SocialServer
             {
                 var page = Find("pages", S(r.Body, "PageId"));
                 page["Gender"] = S(r.Body, "Gender");
-                page["AvatarUrl"] = Get(r.Body, "Photo") != null ? Store(Bytes(Get(r.Body, "Photo")), S(r.Body, "PhotoName")) : S(r.Body, "Gravatar");
+                page["AvatarUrl"] = Get(r.Body, "PhotoBytes") != null ? Store(Bytes(Get(r.Body, "PhotoBytes")), S(r.Body, "PhotoName")) : S(r.Body, "Gravatar");
                 ((JsonObject)page["Profile"])["BirthDay"] = S(r.Body, "Birthday");
                 return true;
             });
@@ -83,7 +83,7 @@ namespace SocialServer
                 var page = Find("pages", Need(r));
                 foreach (var pair in (r.Body as JsonArray ?? new JsonArray()).OfType<JsonObject>())
                 {
-                    string key = S(pair, "Key");
+                    string key = S(pair, "Key") == "About" ? "AboutMyself" : S(pair, "Key");   // EditRallenixOtherData's name for it
                     bool top = new[] { "FirstName", "LastName", "Gender", "Email", "PhoneNumber", "Status", "FullName", "Username" }.Contains(key, StringComparer.OrdinalIgnoreCase);
                     Set(top ? page : (JsonObject)page["Profile"], key, Get(pair, "Value")?.DeepClone());
                 }
@@ -186,6 +186,7 @@ namespace SocialServer
                     var comment = FromContent(r.Body, Need(r));
                     comment["PostId"] = r["postId"];
                     comment["LikeCount"] = 0;
+                    comment["Like"] = new JsonArray();
                     Add("comments", comment, r.Me);
                     Set(item, "CommentCount", C("comments").Count(c => S(c, "PostId") == r["postId"]));
                     Notify(S(item, "OwnerId"), r.Me, 0, r["postId"], S(comment, "Text"));
@@ -215,10 +216,15 @@ namespace SocialServer
 
             // R, S. photos and albums
             Api("GET", "photos", r => Paged(r, C("photos").Where(p => S(p, "PageId") == r["pageId"]).Reverse().Select(ImageInfo).ToList(), true));
-            Api("GET", "photos/{id}", Read("photos"));
+            Api("GET", "photos/{id}", r =>
+            {
+                var photo = (JsonObject)Find("photos", r["id"]).DeepClone();
+                photo["CommentList"] = Arr(C("comments").Where(c => S(c, "PostId") == r["id"]));
+                return photo;
+            });
             Api("POST", "photos/{id}/likes", Like("photos", "id", true));
             Api("DELETE", "photos/{id}/likes", Like("photos", "id", false));
-            Api("PUT", "photos/{id}/description", Update("photos", "id", o => S(o, "Description"), "description", "Description"));
+            Api("PUT", "photos/{id}/description", Update("photos", "id", o => "True", "description", "Description"));
             Api("GET", "users/{id}/photos", r => Arr(C("photos").Where(p => S(p, "PageId") == r["id"] && S(p, "IsAvatar") == "true").Reverse().Select(p => p["url"])));
             Api("GET", "albums", r =>
             {
@@ -234,12 +240,14 @@ namespace SocialServer
             Api("PUT", "albums/{id}/cover", Update("albums", "id", True, "cover", "Cover"));
             Api("POST", "fileupload/newPhotoToAlbum/{pageId}", r => Arr(Upload(r, r["albumId"] ?? AlbumOf(r["pageId"], r["albumName"] ?? "Photos"), false).Select(ImageInfo)));
             Api("POST", "fileupload/newAvatar/{pageId}", r => Arr(Upload(r, AlbumOf(r["pageId"], "Avatars"), true).Select(ImageInfo)));
-            Api("PUT", "fileupload/changeProfilePicture/{pageId}", r => SetAvatar(r["pageId"], r["picture"]));
+            Api("PUT", "fileupload/changeProfilePicture/{pageId}", r => { SetAvatar(r["pageId"], r["picture"]); return "True"; });
+            Api("PUT", "fileupload/ChangeProfilePicture", r => SetAvatar(r["pageId"], r["picture"] ?? S(Find("photos", r["photoId"]), "url")) != null);
             Api("DELETE", "fileupload/DeleteRALLENIXProfilePicture", r =>
             {
                 C("photos").RemoveAll(p => S(p, "PageId") == r["myRALLENIXPageId"] && S(p, "url") == r["src"]);
                 var last = C("photos").LastOrDefault(p => S(p, "PageId") == r["myRALLENIXPageId"] && S(p, "IsAvatar") == "true");
-                return SetAvatar(r["myRALLENIXPageId"], last == null ? null : S(last, "url"));
+                SetAvatar(r["myRALLENIXPageId"], last == null ? null : S(last, "url"));
+                return "True";
             });
             Api("POST", "fileupload/newCover/{pageId}", r => SetCover(r["pageId"], S(Upload(r, AlbumOf(r["pageId"], "Covers"), false).First(), "url")));
             Api("POST", "cover", r => SetCover(Need(r), Store(Bytes(r.Body), "cover.jpg")));
@@ -273,9 +281,8 @@ namespace SocialServer
 
             // N-P. communities, members, topics, sub-communities, admin roles
             Api("GET", "users/{id}/communities", r => Paged(r, C("members").Where(m => S(m["PageInfo"], "PageId") == r["id"]
-                && (r["confirmed"] == null || !bool.TryParse(r["confirmed"], out bool c) || S(m, "IsConfirmed") == c.ToString().ToLower()))
-                .Select(m => Find("communities", S(m, "CommunityId"), false)).Where(c => c != null
-                && (r["groupType"] == null || S(c, "CommunityType") == r["groupType"])).ToList(), true));
+                && MembershipOfType(m, r["confirmed"])).Select(m => Find("communities", S(m, "CommunityId"), false)).Where(c => c != null
+                && (r["groupType"] == null || r["groupType"] == "All" || S(c, "CommunityType") == r["groupType"])).ToList(), true));
             Api("GET", "communities/{id}", r =>
             {
                 var community = (JsonObject)Find("communities", r["id"]).DeepClone();
@@ -316,7 +323,7 @@ namespace SocialServer
             Api("POST", "communities/{id}/members/{memberId}/admin", r => SetMember(r, "Role", "Admin"));
             Api("DELETE", "communities/{id}/members/{memberId}/admin", r => SetMember(r, "Role", "Member"));
             Api("POST", "communities/{id}/members/{memberId}/accept", r => SetMember(r, "IsConfirmed", true));
-            Api("POST", "communities/{id}/invite", r => AddMember(r["id"], r["memberId"], "Member", false));
+            Api("POST", "communities/{id}/invite", r => { AddMember(r["id"], r["memberId"], "Member", false); Member(r["id"], r["memberId"])["Invited"] ??= true; return "true"; });
             Api("POST", "communities/{id}/topics", r =>
             {
                 var topic = Add("topics", new JsonObject { ["CommunityId"] = r["id"], ["Title"] = r["title"], ["Header"] = r.Body?.DeepClone(),
@@ -520,7 +527,7 @@ namespace SocialServer
 
         static bool Matches(string text, string query) => text != null && query != null && text.Contains(query, StringComparison.OrdinalIgnoreCase);
 
-        static bool Tagged(JsonObject item, string tag) => (Get(item, "Tags") as JsonArray)?.Any(t => string.Equals(S(t, "Name"), tag, StringComparison.OrdinalIgnoreCase)) == true;
+        static bool Tagged(JsonObject item, string tag) => (Get(item, "Tags") as JsonArray)?.Any(t => string.Equals(S(t, "Name"), tag?.TrimStart('#'), StringComparison.OrdinalIgnoreCase)) == true;
 
         static bool Near(JsonObject post, string latitude, string longitude) =>
             Get(post, "Location") is JsonObject at && double.TryParse(latitude, System.Globalization.CultureInfo.InvariantCulture, out double la)
@@ -551,6 +558,14 @@ namespace SocialServer
         static bool MemberOfType(JsonObject member, string type) => type == null || (type.StartsWith("Request") ? S(member, "IsConfirmed") == "false"
             : S(member, "IsConfirmed") == "true" && (!type.StartsWith("Admin") || S(member, "Role") != "Member"));
 
+        /// <summary>confirmed: "Communities" = confirmed, "Requests" = asked to join, "Invites" = invited; a bool as it says; else any.</summary>
+        static bool MembershipOfType(JsonObject member, string confirmed) => confirmed switch
+        {
+            "Communities" => S(member, "IsConfirmed") == "true",
+            "Requests" or "Invites" => S(member, "IsConfirmed") == "false" && (S(member, "Invited") == "true") == (confirmed == "Invites"),
+            _ => !bool.TryParse(confirmed, out bool c) || S(member, "IsConfirmed") == c.ToString().ToLower()
+        };
+
         JsonObject Member(string communityId, string pageId) =>
             C("members").FirstOrDefault(m => S(m, "CommunityId") == communityId && S(m["PageInfo"], "PageId") == pageId);
 
@@ -565,7 +580,7 @@ namespace SocialServer
         JsonNode SetMember(Req r, string field, JsonNode value)
         {
             (Member(r["id"], r["memberId"]) ?? throw new Fail(404, "not a member"))[field] = value;
-            return "true";
+            return "True";
         }
 
         JsonObject Relation(string a, string b, bool eitherWay = true) => C("friends").FirstOrDefault(f =>

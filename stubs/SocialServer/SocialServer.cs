@@ -317,7 +317,7 @@ namespace SocialServer
             for (int i = 0; photos != null && i < photos.Count; i++)
             {
                 string name = names != null && i < names.Count ? names[i] : "photo" + i + ".png";
-                attachments.Add(new JsonObject { ["Url"] = Store(Bytes(photos[i]), name), ["Type"] = "Photo", ["Title"] = name });
+                attachments.Add(new JsonObject { ["Url"] = Store(Bytes(photos[i]), name), ["Type"] = "photo", ["Title"] = name });
             }
             item["Attachment"] = attachments;
             if (S(content, "latitude") != null)

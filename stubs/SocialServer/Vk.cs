@@ -129,6 +129,18 @@ namespace SocialServer
         JsonObject VkComment(JsonObject c, string me) => new JsonObject { ["id"] = long.Parse(S(c, "_id")), ["from_id"] = long.Parse(S(c, "OwnerId")), ["date"] = Unix(S(c, "CreateDate")),
             ["text"] = S(c, "text"), ["likes"] = new JsonObject { ["count"] = Likers(c).Count(), ["user_likes"] = Likers(c).Contains(me) ? 1 : 0 } };
 
+        /// <summary>Comments as wall.getComments and photos.getComments answer them: count, items, and their authors' profiles.</summary>
+        JsonObject VkComments(Req r, List<JsonObject> comments)
+        {
+            string me = Need(r);
+            if (r["sort"] == "desc")
+                comments.Reverse();
+            var feed = VkList(r, comments, c => VkComment(c, me));
+            feed["profiles"] = Nodes(comments.Select(c => S(c, "OwnerId")).Distinct(), id => VkUser(id, me));
+            feed["groups"] = new JsonArray();
+            return feed;
+        }
+
         JsonObject VkNotifications(Req r)
         {
             string me = Need(r);
@@ -379,17 +391,7 @@ namespace SocialServer
                 C("vk.albums").Remove(album);
                 return 1;
             };
-            vk["photos.getComments"] = r =>
-            {
-                string me = Need(r);
-                var comments = C("vk.comments").Where(c => S(c, "photo_id") == r["photo_id"]).ToList();
-                if (r["sort"] == "desc")
-                    comments.Reverse();
-                var feed = VkList(r, comments, c => VkComment(c, me));
-                feed["profiles"] = Nodes(comments.Select(c => S(c, "OwnerId")).Distinct(), id => VkUser(id, me));
-                feed["groups"] = new JsonArray();
-                return feed;
-            };
+            vk["photos.getComments"] = r => VkComments(r, C("vk.comments").Where(c => S(c, "photo_id") == r["photo_id"]).ToList());
             vk["photos.createComment"] = r =>
             {
                 Find("vk.photos", r["photo_id"]);

@@ -66,9 +66,11 @@ namespace RALLENIX.Jobs.Tests
             string email = "ann" + Guid.NewGuid().ToString("N") + "@example.org";
             string pageId = await Within(PostPage.RegisterUser("Ann", "Lee", email, "first"));
             Assert.Equal("409", await Within(PostPage.RegisterUser("Ann", "Lee", email, "again")));
+            Assert.True(await Within(PostPage.AfterRegisterUser(pageId, email, null, "female", new DateTime(1990, 1, 1), Png, "ann.png")));
             Assert.Null(await Within(GetPage.GetToken(email, "wrong")));
             Token token = await Within(GetPage.GetToken(email, "first"));
             Assert.Equal(pageId, await Within(GetPage.GetPageId(token.access_token)));
+            Assert.NotNull((await Within(GetProfile.GetProfileAsync(new Account { NetworkType = "RALLENIX", SourceNetworkId = pageId, Token = token.access_token }))).AvatarUrl);
 
             Assert.True(await Within(PostPage.ForgotPassword(email)));
             string code = standIn.Server.Codes[email];
@@ -125,10 +127,13 @@ namespace RALLENIX.Jobs.Tests
         public async Task D_EditProfile()
         {
             var user = await NewUser("Editor");
-            Assert.True(await Within(PostPage.EditRallenixData(user, new Dictionary<string, object> { ["LastName"] = "Changed", ["Website"] = "http://example.org" })));
+            Assert.True(await Within(PostPage.EditRallenixGeneralData(user.Token, "Eddie", "Tester", "male")));
+            Assert.True(await Within(PostPage.EditRallenixData(user, new Dictionary<string, object> { ["LastName"] = "Changed" })));
+            Assert.True(await Within(PostPage.EditRallenixContactData(user.Token, "eddie" + Guid.NewGuid().ToString("N") + "@example.org", "http://example.org")));
+            Assert.True(await Within(PostPage.EditRallenixOtherData(user.Token, "Eddie", "bio", "about me")));
             Assert.True(await Within(PostStatus.EditRallenixStatus(user, "busy")));
             var page = await Within(GetPage.GetGeneralPage(user, user.SourceNetworkId, new List<string> { "Profile" }));
-            Assert.Equal(("Changed", "busy", "http://example.org"), (page.LastName, page.Status, page.Profile.Website));
+            Assert.Equal(("Eddie", "Changed", "busy", "http://example.org", "about me"), (page.FirstName, page.LastName, page.Status, page.Profile.Website, page.Profile.AboutMyself));
         }
 
         [Fact]
@@ -155,19 +160,22 @@ namespace RALLENIX.Jobs.Tests
         }
 
         [Fact]
-        public async Task F_G_PostAndReadTheWall_VkAndTwitter()
+        public async Task F_G_PostAndReadTheWall_VkTwitterFacebook()
         {
             var user = await NewUser("Cross");
-            var accounts = new List<Account> { user, As(user, "VKontakte"), As(user, "Twitter") };
-            var info = new NewWallMessageInfo { RallenixText = "hello", VkText = "hello vk", TwText = "hello tw" };
-            var sent = await Within(PostWallMessage.SendWallMessage(accounts, info, null, new List<byte[]> { Png }, new List<string> { "p.png" }));
-            await Within(PostWallMessage.SendWallMessage(accounts.Skip(1).ToList(), new NewWallMessageInfo { VkText = "second vk", TwText = "second tw" }, null, new List<byte[]>(), new List<string>()));
-            Assert.Equal(3, sent.Count);
+            var accounts = new List<Account> { user, As(user, "VKontakte"), As(user, "Twitter"), As(user, "Facebook") };
+            var info = new NewWallMessageInfo { RallenixText = "hello", VkText = "hello vk & #1", TwText = "hello tw", FbText = "hello fb" };
+            var sent = await Within(PostWallMessage.SendWallMessage(accounts, info, null, new List<byte[]> { Png, Png }, new List<string> { "p.png", "q.png" }));
+            await Within(PostWallMessage.SendWallMessage(accounts.Skip(1).Take(2).ToList(), new NewWallMessageInfo { VkText = "second vk", TwText = "second tw" }, null, new List<byte[]>(), new List<string>()));
+            Assert.Equal(4, sent.Count);
             var twWall = await Within(Wall.GetWallTw(accounts[2], new LoadInfo { AccountId = accounts[2]._id, Cursor = "0" }, "10", user.SourceNetworkId));
             Assert.Equal(new[] { "second tw", "hello tw" }, twWall.data.Select(p => p.Text.TrimEnd()));
             var vkWall = await Within(Wall.GetWallVk(accounts[1], new LoadInfo { AccountId = accounts[1]._id, Cursor = "0" }, "10", user.SourceNetworkId));
-            Assert.Equal(new[] { "second vk", "hello vk" }, vkWall.data.Select(p => p.Text));
+            Assert.Equal(new[] { "second vk", "hello vk & #1" }, vkWall.data.Select(p => p.Text));
             Assert.NotEmpty(vkWall.data[1].Attachment);
+            Assert.Equal("second vk", (await Within(Wall.GetWallMessageById(accounts[1], vkWall.data[0]._id, user.SourceNetworkId))).Text);
+            var fbWall = await Within(Wall.GetWallFb(accounts[3], new LoadInfo { AccountId = accounts[3]._id, Cursor = "0" }, "10", user.SourceNetworkId));
+            Assert.Equal(2, fbWall.data.Single().Attachment.Count);
         }
 
         [Fact]
@@ -210,6 +218,11 @@ namespace RALLENIX.Jobs.Tests
             await Within(PostComment.AddComment(user, post._id, "two", null, null));
             var comments = await Within(RALLENIX.Core.Reciever.SocialNetworkData.Comments.GetCommentsRallenix(user, new LoadInfo { AccountId = user._id, Cursor = "0" }, "10", post._id));
             Assert.Equal(new[] { "one", "two" }, comments.data.Select(c => c.Text));
+            var vk = As(user, "VKontakte");
+            var vkPost = (await Within(PostWallMessage.SendWallMessage(new List<Account> { vk }, new NewWallMessageInfo { VkText = "discuss vk" }, null, new List<byte[]>(), new List<string>())))[0];
+            await Within(PostComment.AddComment(vk, vkPost._id, "vk hi & #1", null, null, user.SourceNetworkId));
+            var vkComments = await Within(RALLENIX.Core.Reciever.SocialNetworkData.Comments.GetCommentsVk(vk, new LoadInfo { AccountId = vk._id, Cursor = "0" }, "10", user.SourceNetworkId, vkPost._id));
+            Assert.Equal("vk hi & #1", vkComments.data.Single().Text);
         }
 
         [Fact]
@@ -246,6 +259,20 @@ namespace RALLENIX.Jobs.Tests
             Assert.True(await Within(PostGroupNew.JoinCommunity(member, id)));
             var members = await Within(GetGroup.GetCommunityMembers(owner, new LoadInfo { AccountId = owner._id, Cursor = "0" }, "10", id));
             Assert.Equal(2, members.data.Count);
+            Assert.True(await Within(PostGroupNew.EditCommunityMemberRights(owner, member.SourceNetworkId, id, "Admin")));
+
+            var invitee = await NewUser("Invitee");
+            var infos = new List<LoadInfo> { new LoadInfo { AccountId = invitee._id, Cursor = "0" } };
+            Assert.True(await Within(PostGroupNew.InviteMembers(owner, id, invitee.SourceNetworkId)));
+            Assert.Equal(id, (await Within(GetGroup.GetUserInvitesFromCommunities(new List<Account> { invitee }, infos, "10"))).data.Single()._id);
+            Assert.Empty((await Within(GetGroup.GetGroups(new List<Account> { invitee }, infos, "10", invitee.SourceNetworkId))).data);
+            Assert.True(await Within(PostGroupNew.AcceptCommunityRequest(invitee, id, invitee.SourceNetworkId)));
+            Assert.Single((await Within(GetGroup.GetGroups(new List<Account> { invitee }, infos, "10", invitee.SourceNetworkId))).data);
+
+            var fb = As(owner, "Facebook");
+            string fbGroup = (await Within(PostGroupNew.CreateCommunity(fb, new GeneralCommunityPage { Name = "FbMemes", CommunityType = "Group", Profile = new CommunityProfile() }))).Result;
+            Assert.True(await Within(PostGroupNew.PromoteGroupAdmin(fb, fbGroup, owner.SourceNetworkId)));
+            Assert.True(await Within(PostGroupNew.DeleteGroupMember(fb, fbGroup, owner.SourceNetworkId)));
         }
 
         [Fact]
@@ -270,6 +297,11 @@ namespace RALLENIX.Jobs.Tests
             await Within(PostDialogNew.SendMessageToDialog(bob, dialogId.Trim('"'), "hello back"));
             var messages = await Within(GetDialogNew.GetMessages(bob, new LoadInfo { AccountId = bob._id, Cursor = "0" }, dialogId.Trim('"'), "10"));
             Assert.NotNull(messages.data);
+            var (vkAnn, vkBob) = (As(ann, "VKontakte"), As(bob, "VKontakte"));
+            Assert.NotNull(await Within(PostDialogNew.SendMessageToDialog(vkAnn, bob.SourceNetworkId, "vk hi & #1")));
+            var vkMessages = await Within(GetDialogNew.GetMessages(vkBob, new LoadInfo { AccountId = vkBob._id, Cursor = "0" }, ann.SourceNetworkId, "10"));
+            Assert.Equal("vk hi & #1", vkMessages.data[0].FullDialogs[0].DialogMessageList.Single().Text);
+            Assert.NotNull(await Within(PostDialogNew.SendMessageToDialog(As(ann, "LinkedIn"), bob.SourceNetworkId, "li hi")));
         }
 
         [Fact]
@@ -281,6 +313,19 @@ namespace RALLENIX.Jobs.Tests
             var photos = await Within(GetPhoto.GetPhotosToProfileScrollView(user, user.SourceNetworkId, "20", new LoadInfo { AccountId = user._id, Cursor = "0" }));
             Assert.Equal(new[] { second, first }, photos.data.Select(p => p.PreviewUrl));
             Assert.Equal(second, (await Within(GetProfile.GetProfileAsync(user))).AvatarUrl);
+            string photoId = photos.data[1].ImageId;
+            Assert.True(await Within(PostPhoto.SetPhotoAsRALLENIXProfilePicture(user, first)));
+            Assert.Equal(first, (await Within(GetProfile.GetProfileAsync(user))).AvatarUrl);
+            Assert.True(await Within(PostPhoto.ChangeProfilePicture(user, photos.data[0].ImageId, null, true, second)));
+            Assert.Equal(second, (await Within(GetProfile.GetProfileAsync(user))).AvatarUrl);
+            Assert.True(await Within(PostPhoto.DeleteRALLENIXProfilePicture(user, second)));
+            Assert.True(await Within(PostPhoto.UpdateImageDescription(user, photoId, "sunset")));
+            await Within(PostPhoto.SendCommentToPhotoRallenix(user, null, photoId, "nice"));
+            Assert.Equal("nice", (await Within(GetPhoto.GetFullImage(user, photoId))).CommentList.Single().Text);
+
+            var vk = As(user, "VKontakte");
+            Assert.Equal("0", await Within(PostAlbum.AddPhotoToAlbumFromFile(vk, "7", Png, "v.png", null)));
+            Assert.Single((await Within(GetPhoto.GetVkPageAllPhotos(vk, user.SourceNetworkId, "10", new LoadInfo { AccountId = vk._id, Cursor = "0" }))).data);
         }
 
         [Fact]
@@ -290,6 +335,10 @@ namespace RALLENIX.Jobs.Tests
             await NewUser("Zebediahs");
             var found = await Within(Search.GetUsers(new List<Account> { user }, "Zebediah", new List<LoadInfo> { new LoadInfo { AccountId = user._id, Cursor = "0" } }));
             Assert.True(found.data.Count >= 2);
+            var tw = As(user, "Twitter");
+            await Within(PostWallMessage.SendWallMessage(new List<Account> { tw }, new NewWallMessageInfo { TwText = "zebras at dawn" }));
+            var tweets = await Within(Search.GetTweets(tw, "{\"0\":\"zebras\"}", new LoadInfo { AccountId = tw._id, Cursor = "0" }));
+            Assert.Equal("zebras at dawn", tweets.data.Single().Text.TrimEnd());
         }
 
         [Fact]
@@ -297,6 +346,11 @@ namespace RALLENIX.Jobs.Tests
         {
             var places = await Within(Search.GetOSMCoordinates("Lviv"));
             Assert.Equal(49.8397, places.Single().Latitude, 3);
+            var user = await NewUser("Traveller");
+            var accounts = new List<Account> { As(user, "VKontakte"), As(user, "Twitter") };
+            await Within(PostWallMessage.SendWallMessage(accounts, new NewWallMessageInfo { VkText = "in lviv", TwText = "in lviv" }, null, new List<byte[]>(), new List<string>(), null, 49.8397, 24.0297));
+            var found = await Within(Wall.GetPostsByLocation(accounts, 49.8397, 24.0297, accounts.Select(a => new LoadInfo { AccountId = a._id, Cursor = "0" }).ToList()));
+            Assert.Equal(new[] { "in lviv", "in lviv" }, found.Select(p => p.Text.TrimEnd()));
         }
 
         [Fact]
@@ -322,6 +376,10 @@ namespace RALLENIX.Jobs.Tests
             await Within(PostComment.AddComment(fan, post._id, "noticed", null, null));
             var notifications = await Within(GetNotification.GetNotifications(new List<Account> { author }, new List<LoadInfo> { new LoadInfo { AccountId = author._id, Cursor = "0" } }));
             Assert.Equal(2, notifications.data.Count);
+            var twAuthor = As(author, "Twitter");
+            await Within(PostWallMessage.SendWallMessage(new List<Account> { As(fan, "Twitter") }, new NewWallMessageInfo { TwText = "@user" + author.SourceNetworkId + " hi" }));
+            var mentions = await Within(GetNotification.GetNotifications(new List<Account> { twAuthor }, new List<LoadInfo> { new LoadInfo { AccountId = twAuthor._id, Cursor = "0", RequestAttribute = "Mentions" } }));
+            Assert.Single(mentions.data);
         }
 
         [Fact]
@@ -364,6 +422,10 @@ namespace RALLENIX.Jobs.Tests
             Assert.True(await Within(PostTag.AddCensure(user, "badword")));
             Assert.True(await Within(PostTag.RemoveTagFromTagDirectory(user, "cats")));
             Assert.False(await Within(PostTag.RemoveTagFromTagDirectory(user, "cats")));
+            var post = (await Within(PostWallMessage.SendWallMessage(new List<Account> { user }, new NewWallMessageInfo { RallenixText = "a robin" })))[0];
+            Assert.True(await Within(PostTag.EditItemTags(user, new ItemTagChange { ItemId = post._id, Tags = new List<string> { "birds" } }, new PageTagChange { Changes = new List<TagChange>() })));
+            var tagged = await Within(Search.GetPosts(new List<Account> { user }, "{\"0\":\"#birds\"}", new List<LoadInfo> { new LoadInfo { AccountId = user._id, Cursor = "0" } }));
+            Assert.Equal(post._id, tagged.data.Single()._id);
         }
     }
 }

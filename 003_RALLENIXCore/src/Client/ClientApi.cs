@@ -614,6 +614,7 @@ namespace RALLENIX.Core.Client
         public void ChangeProfilePicture(RequestCallback<bool> callback, ErrorCallback errorCallback, string pageId, string photoId, string albumId, bool isProfilePic, string picture)
         {
             string url = FileUploadUrl + String.Format("ChangeProfilePicture?pageId={0}&photoId={1}&albumId={2}&isProfilePic={3}&picture={4}", pageId, photoId, albumId, isProfilePic, picture);
+            _nrqst.Request(callback, errorCallback, url, NewRequestApi.MethodType.PUT, null, 1);
         }
 
         public void UploadNewAvatar(RequestCallback<List<GeneralImageInfo>> callback, ErrorCallback errorCallback, byte[] file, string fileName, string pageId)

@@ -1,12 +1,11 @@
+using System.Net.Http;
+using System.Net.Http.Headers;
+using RALLENIX.Core.Request;
+using RALLENIX.DTO.Interfaces;
+using RALLENIX.DTO.Model;
+
 namespace RALLENIX.Core.Repository
 {
-    using System.Net.Http;
-    using System.Net.Http.Headers;
-    using Request;
-
-    using RALLENIX.DTO.Interfaces;
-    using RALLENIX.DTO.Model;
-
     /// <summary>Google URL shortener: POST {"longUrl" : "..."} answers {"id" : "short url", "longUrl" : "..."}.</summary>
     public class GoogleRepository
     {

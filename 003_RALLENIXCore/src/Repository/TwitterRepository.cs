@@ -1,23 +1,23 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using System.Security.Cryptography;
+using System.Text;
+using System.Threading.Tasks;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using RALLENIX.Core.Request;
+using RALLENIX.DTO.Interfaces;
+using RALLENIX.DTO.Model.Twitter;
+using static RALLENIX.DTO.Constants.SearchAttributes;
+
 [assembly: System.Runtime.CompilerServices.InternalsVisibleTo("RALLENIX.Twitter.Tests")]
 
 namespace RALLENIX.Core.Repository
 {
-    using System;
-    using System.Collections.Generic;
-    using System.Globalization;
-    using System.Linq;
-    using System.Net.Http;
-    using System.Net.Http.Headers;
-    using System.Security.Cryptography;
-    using System.Text;
-    using System.Threading.Tasks;
-    using Newtonsoft.Json;
-    using Newtonsoft.Json.Linq;
-    using Request;
-
-    using RALLENIX.DTO.Interfaces;
-    using RALLENIX.DTO.Model.Twitter;
-
     /// <summary>Twitter REST API 1.1, each request signed with OAuth 1.0a (HMAC-SHA1).</summary>
     public class TwitterRepository
     {
@@ -37,174 +37,178 @@ namespace RALLENIX.Core.Repository
 
         public TwitterRepository(string token, string tokenSecret)
         {
-            this.Token = token;
-            this.TokenSecret = tokenSecret;
+            Token = token;
+            TokenSecret = tokenSecret;
         }
 
         public void GetProfile(RequestCallback<TwUsers> callback, ErrorCallback errorCallback, string userId)
         {
             if (userId == null)
-                this.Get(callback, errorCallback, "account/verify_credentials.json");
+                Get(callback, errorCallback, "account/verify_credentials.json");
             else
-                this.Get(callback, errorCallback, "users/show.json", "user_id", userId);
+                Get(callback, errorCallback, "users/show.json", "user_id", userId);
         }
 
         public void GetWall(RequestCallback<List<TwTweets>> callback, ErrorCallback errorCallback, string userId, int count, string cursor, bool flag)
         {
-            this.Get(callback, errorCallback, "statuses/user_timeline.json", "user_id", userId, "count", count.ToString(), "max_id", cursor, "exclude_replies", Flag(flag));
+            Get(callback, errorCallback, "statuses/user_timeline.json", "user_id", userId, "count", count.ToString(), "max_id", cursor, "exclude_replies", Flag(flag));
         }
 
         public void GetNews(RequestCallback<List<TwTweets>> callback, ErrorCallback errorCallback, string count, string cursor)
         {
-            this.Get(callback, errorCallback, "statuses/home_timeline.json", "count", count, "max_id", cursor);
+            Get(callback, errorCallback, "statuses/home_timeline.json", "count", count, "max_id", cursor);
         }
 
         public void GetWallMessageById(RequestCallback<TwTweets> callback, ErrorCallback errorCallback, string tweetId)
         {
-            this.Get(callback, errorCallback, "statuses/show.json", "id", tweetId);
+            Get(callback, errorCallback, "statuses/show.json", "id", tweetId);
         }
 
         public void GetMentions(RequestCallback<List<TwTweets>> callback, ErrorCallback errorCallback, string count, string cursor, string sinceId)
         {
-            this.Get(callback, errorCallback, "statuses/mentions_timeline.json", "count", count, "max_id", cursor, "since_id", sinceId);
+            Get(callback, errorCallback, "statuses/mentions_timeline.json", "count", count, "max_id", cursor, "since_id", sinceId);
         }
 
         public void GetRetweetsOfMe(RequestCallback<List<TwTweets>> callback, ErrorCallback errorCallback, string count, string cursor, string sinceId)
         {
-            this.Get(callback, errorCallback, "statuses/retweets_of_me.json", "count", count, "max_id", cursor, "since_id", sinceId);
+            Get(callback, errorCallback, "statuses/retweets_of_me.json", "count", count, "max_id", cursor, "since_id", sinceId);
         }
 
         public void GetFavourites(RequestCallback<List<TwTweets>> callback, ErrorCallback errorCallback, string userId, string count, string cursor)
         {
-            this.Get(callback, errorCallback, "favorites/list.json", "user_id", userId, "count", count, "max_id", cursor);
+            Get(callback, errorCallback, "favorites/list.json", "user_id", userId, "count", count, "max_id", cursor);
         }
 
         // mediaIds come joined by an escaped comma ("%2C")
         public void PostToWallInTime(RequestCallback<TwTweets> callback, ErrorCallback errorCallback, string text, double? latitude, double? longitude, string mediaIds)
         {
-            this.Post(callback, errorCallback, "statuses/update.json", "status", text,
+            Post(callback, errorCallback, "statuses/update.json", "status", text,
                 "lat", latitude?.ToString(CultureInfo.InvariantCulture), "long", longitude?.ToString(CultureInfo.InvariantCulture),
                 "media_ids", string.IsNullOrEmpty(mediaIds) ? null : Uri.UnescapeDataString(mediaIds));
         }
 
         public void ReplyToTweet(RequestCallback<TwTweets> callback, ErrorCallback errorCallback, string tweetId, string comment, string user)
         {
-            this.Post(callback, errorCallback, "statuses/update.json", "status", string.IsNullOrEmpty(user) ? comment : "@" + user + " " + comment, "in_reply_to_status_id", tweetId);
+            Post(callback, errorCallback, "statuses/update.json", "status", string.IsNullOrEmpty(user) ? comment : "@" + user + " " + comment, "in_reply_to_status_id", tweetId);
         }
 
         public void RemoveTweet(RequestCallback<TwTweets> callback, ErrorCallback errorCallback, string tweetId)
         {
-            this.Post(callback, errorCallback, "statuses/destroy/" + tweetId + ".json");
+            Post(callback, errorCallback, "statuses/destroy/" + tweetId + ".json");
         }
 
         public void Retweet(RequestCallback<TwTweets> callback, ErrorCallback errorCallback, string tweetId)
         {
-            this.Post(callback, errorCallback, "statuses/retweet/" + tweetId + ".json");
+            Post(callback, errorCallback, "statuses/retweet/" + tweetId + ".json");
         }
 
         public void AddToFavourites(RequestCallback<TwTweets> callback, ErrorCallback errorCallback, string tweetId)
         {
-            this.Post(callback, errorCallback, "favorites/create.json", "id", tweetId);
+            Post(callback, errorCallback, "favorites/create.json", "id", tweetId);
         }
 
         public void RemoveFromFavourites(RequestCallback<TwTweets> callback, ErrorCallback errorCallback, string tweetId)
         {
-            this.Post(callback, errorCallback, "favorites/destroy.json", "id", tweetId);
+            Post(callback, errorCallback, "favorites/destroy.json", "id", tweetId);
         }
 
         public void UploadMedia(RequestCallback<MediaUpload> callback, ErrorCallback errorCallback, byte[] media)
         {
             var body = new MultipartFormDataContent();
             body.Add(new ByteArrayContent(media), "media", "media");
-            _ = this.Answer(callback, errorCallback, this.Send<MediaUpload>(HttpMethod.Post, UPLOAD_API + "media/upload.json", new string[0], body));
+            _ = Answer(callback, errorCallback, Send<MediaUpload>(HttpMethod.Post, UPLOAD_API + "media/upload.json", new string[0], body));
         }
 
         public void GetFriends(RequestCallback<TwUsersList> callback, ErrorCallback errorCallback, string userId, string cursor, int count, bool flag)
         {
-            this.Get(callback, errorCallback, "friends/list.json", "user_id", userId, "cursor", cursor, "count", count.ToString(), "skip_status", Flag(flag));
+            Get(callback, errorCallback, "friends/list.json", "user_id", userId, "cursor", cursor, "count", count.ToString(), "skip_status", Flag(flag));
         }
 
         public void GetFollowers(RequestCallback<TwUsersList> callback, ErrorCallback errorCallback, string userId, string cursor, int count, bool flag)
         {
-            this.Get(callback, errorCallback, "followers/list.json", "user_id", userId, "cursor", cursor, "count", count.ToString(), "skip_status", Flag(flag));
+            Get(callback, errorCallback, "followers/list.json", "user_id", userId, "cursor", cursor, "count", count.ToString(), "skip_status", Flag(flag));
         }
 
         public void GetIncomingFriends(RequestCallback<TwUsersIds> callback, ErrorCallback errorCallback)
         {
-            this.Get(callback, errorCallback, "friendships/incoming.json", "stringify_ids", "true");
+            Get(callback, errorCallback, "friendships/incoming.json", "stringify_ids", "true");
         }
 
         public void GetRelation(RequestCallback<List<TwFriends>> callback, ErrorCallback errorCallback, string userId)
         {
-            this.Get(callback, errorCallback, "friendships/lookup.json", "user_id", userId);
+            Get(callback, errorCallback, "friendships/lookup.json", "user_id", userId);
         }
 
         public void AddFriend(RequestCallback<TwUsers> callback, ErrorCallback errorCallback, string userId)
         {
-            this.Post(callback, errorCallback, "friendships/create.json", "user_id", userId);
+            Post(callback, errorCallback, "friendships/create.json", "user_id", userId);
         }
 
         public void RemoveFriend(RequestCallback<TwUsers> callback, ErrorCallback errorCallback, string userId)
         {
-            this.Post(callback, errorCallback, "friendships/destroy.json", "user_id", userId);
+            Post(callback, errorCallback, "friendships/destroy.json", "user_id", userId);
         }
 
         public void BlockUser(RequestCallback<TwTweets> callback, ErrorCallback errorCallback, string userId)
         {
-            this.Post(callback, errorCallback, "blocks/create.json", "user_id", userId);
+            Post(callback, errorCallback, "blocks/create.json", "user_id", userId);
         }
 
         public void GetAllDirectMessages(RequestCallback<List<TwDialog>> callback, ErrorCallback errorCallback, int count)
         {
-            _ = this.Answer(callback, errorCallback, this.GetDialogs(count.ToString()));
+            _ = Answer(callback, errorCallback, GetDialogs(count.ToString()));
         }
 
         // the text comes escaped (Uri.EscapeDataString)
         public void PostMessage(RequestCallback<TwDirectMessage> callback, ErrorCallback errorCallback, string userId, string text)
         {
-            this.Post(callback, errorCallback, "direct_messages/new.json", "user_id", userId, "text", Uri.UnescapeDataString(text));
+            Post(callback, errorCallback, "direct_messages/new.json", "user_id", userId, "text", Uri.UnescapeDataString(text));
         }
 
-        public void SearchTweets(RequestCallback<SearchResult> callback, ErrorCallback errorCallback, string query, string count, string cursor)
+        // query: the search attributes as JSON, keyed by TweetsSearchAtributes (Location is "latitude,longitude,radius")
+        public void SearchTweets(RequestCallback<SearchResult> callback, ErrorCallback errorCallback, string query, string count, string cursor, string filter = "")
         {
-            this.Get(callback, errorCallback, "search/tweets.json", "q", query, "count", count, "max_id", cursor);
+            var attributes = JsonConvert.DeserializeObject<Dictionary<int, string>>(query);
+            Get(callback, errorCallback, "search/tweets.json", "q", (attributes.GetValueOrDefault((int)TweetsSearchAtributes.Query) + filter).Trim(),
+                "lang", attributes.GetValueOrDefault((int)TweetsSearchAtributes.Language), "geocode", attributes.GetValueOrDefault((int)TweetsSearchAtributes.Location),
+                "count", count, "max_id", cursor);
         }
 
         public void SearchTweetImages(RequestCallback<SearchResult> callback, ErrorCallback errorCallback, string query, string count, string cursor)
         {
-            this.SearchTweets(callback, errorCallback, query + " filter:images", count, cursor);
+            SearchTweets(callback, errorCallback, query, count, cursor, " filter:images");
         }
 
         public void SearchUsers(RequestCallback<List<TwUsers>> callback, ErrorCallback errorCallback, string query, string count, string cursor)
         {
-            this.Get(callback, errorCallback, "users/search.json", "q", query, "count", count, "page", cursor);
+            Get(callback, errorCallback, "users/search.json", "q", query, "count", count, "page", cursor);
         }
 
         public void ChangeTwitterData(RequestCallback<TwUsers> callback, ErrorCallback errorCallback, Dictionary<string, string> fields)
         {
-            this.Post(callback, errorCallback, "account/update_profile.json", fields.SelectMany(field => new[] { field.Key, field.Value }).ToArray());
+            Post(callback, errorCallback, "account/update_profile.json", fields.SelectMany(field => new[] { field.Key, field.Value }).ToArray());
         }
 
         public void ChangeTwitterName(RequestCallback<TwUsers> callback, ErrorCallback errorCallback, string name)
         {
-            this.Post(callback, errorCallback, "account/update_profile.json", "name", name);
+            Post(callback, errorCallback, "account/update_profile.json", "name", name);
         }
 
         public void ChangeTwitterBio(RequestCallback<TwUsers> callback, ErrorCallback errorCallback, string bio)
         {
-            this.Post(callback, errorCallback, "account/update_profile.json", "description", bio);
+            Post(callback, errorCallback, "account/update_profile.json", "description", bio);
         }
 
         public void ChangeTwitterLocation(RequestCallback<TwUsers> callback, ErrorCallback errorCallback, string location)
         {
-            this.Post(callback, errorCallback, "account/update_profile.json", "location", location);
+            Post(callback, errorCallback, "account/update_profile.json", "location", location);
         }
 
         // received and sent messages, one dialog per opponent, newest first
         private async Task<List<TwDialog>> GetDialogs(string count)
         {
-            var received = await this.Send<List<TwDirectMessage>>(HttpMethod.Get, API + "direct_messages.json", new[] { "count", count });
-            var sent = await this.Send<List<TwDirectMessage>>(HttpMethod.Get, API + "direct_messages/sent.json", new[] { "count", count });
+            var received = await Send<List<TwDirectMessage>>(HttpMethod.Get, API + "direct_messages.json", new[] { "count", count });
+            var sent = await Send<List<TwDirectMessage>>(HttpMethod.Get, API + "direct_messages/sent.json", new[] { "count", count });
             return received.Select(message => new { opponent = message.sender, message })
                 .Concat(sent.Select(message => new { opponent = message.recipient, message }))
                 .OrderByDescending(item => item.message.id)
@@ -220,12 +224,12 @@ namespace RALLENIX.Core.Repository
 
         private void Get<T>(RequestCallback<T> callback, ErrorCallback errorCallback, string path, params string[] parameters)
         {
-            _ = this.Answer(callback, errorCallback, this.Send<T>(HttpMethod.Get, API + path, parameters));
+            _ = Answer(callback, errorCallback, Send<T>(HttpMethod.Get, API + path, parameters));
         }
 
         private void Post<T>(RequestCallback<T> callback, ErrorCallback errorCallback, string path, params string[] parameters)
         {
-            _ = this.Answer(callback, errorCallback, this.Send<T>(HttpMethod.Post, API + path, parameters));
+            _ = Answer(callback, errorCallback, Send<T>(HttpMethod.Post, API + path, parameters));
         }
 
         // exactly one of the two callbacks, once (what a callback throws stays in the unobserved task)
@@ -261,7 +265,7 @@ namespace RALLENIX.Core.Repository
             var request = new HttpRequestMessage(verb, verb == HttpMethod.Get && query != string.Empty ? url + "?" + query : url);
             if (verb != HttpMethod.Get)
                 request.Content = multipart ?? new StringContent(query, Encoding.ASCII, "application/x-www-form-urlencoded");
-            request.Headers.Authorization = new AuthenticationHeaderValue("OAuth", this.Authorization(verb.Method, new Uri(url), pairs));
+            request.Headers.Authorization = new AuthenticationHeaderValue("OAuth", Authorization(verb.Method, new Uri(url), pairs));
 
             using (var response = await client.SendAsync(request))
             {
@@ -293,11 +297,11 @@ namespace RALLENIX.Core.Repository
                 { "oauth_nonce", Guid.NewGuid().ToString("N") },
                 { "oauth_signature_method", "HMAC-SHA1" },
                 { "oauth_timestamp", DateTimeOffset.UtcNow.ToUnixTimeSeconds().ToString() },
-                { "oauth_token", this.Token },
+                { "oauth_token", Token },
                 { "oauth_version", "1.0" },
             };
             string baseString = SignatureBaseString(verb, url, parameters.Concat(oauth));
-            oauth.Add("oauth_signature", Signature(baseString, CONSUMER_SECRET, this.TokenSecret));
+            oauth.Add("oauth_signature", Signature(baseString, CONSUMER_SECRET, TokenSecret));
             return string.Join(", ", oauth.Select(pair => pair.Key + "=\"" + Escape(pair.Value) + "\""));
         }
 

@@ -386,7 +386,7 @@ namespace RALLENIX.Core.Sender
 
                         mre.Set();
                     },
-                    dialogId, string.IsNullOrEmpty(messageText) ? messageText : Uri.EscapeDataString(messageText),
+                    dialogId, messageText,
                     isMultiDialog, latitude, longitude, tempNameList, tempPhotoList,link);
                 mre.WaitOne(60000);
 

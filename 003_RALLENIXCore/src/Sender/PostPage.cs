@@ -342,7 +342,7 @@ namespace RALLENIX.Core.Sender
                     {
                         lock (obje)
                         {
-                            if(success == "true")
+                            if (String.Equals(success, "True", StringComparison.OrdinalIgnoreCase))
                             {
                                 result = true;
                             }                                                       
@@ -372,7 +372,7 @@ namespace RALLENIX.Core.Sender
 				{
 					lock (obje)
 					{
-						if (success == "True")
+						if (String.Equals(success, "True", StringComparison.OrdinalIgnoreCase))
 						{
 							result = true;
 						}
@@ -403,7 +403,7 @@ namespace RALLENIX.Core.Sender
 				{
 					lock (obje)
 					{
-						if (success == "True")
+						if (String.Equals(success, "True", StringComparison.OrdinalIgnoreCase))
 						{
 							result = true;
 						}

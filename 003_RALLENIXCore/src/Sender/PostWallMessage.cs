@@ -335,7 +335,7 @@ namespace RALLENIX.Core.Sender
             GeneralPost vkPost =
               await
               SendWallMessageToVKontakte(
-                text.Replace("#", "%23"), 
+                text, 
                 recipientId, 
                 account.SourceNetworkId, 
                 account.Token, 
@@ -1117,7 +1117,7 @@ namespace RALLENIX.Core.Sender
         case "VKontakte":
           await
             EditWallMessageVKontakte(
-              message.Replace("#", "%23"), 
+              message, 
               pageId, 
               wallMessageId, 
               account.SourceNetworkId, 

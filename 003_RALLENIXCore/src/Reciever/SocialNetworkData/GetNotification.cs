@@ -217,7 +217,7 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
 
                             mre.Set();
                         }, count,
-                            helper.Cursor,
+                            helper.Cursor == "0" ? null : helper.Cursor,
                             null);
                         mre.WaitOne(20000);
                         break;
@@ -246,7 +246,7 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
                         {
                             mre1.Set();
                         }, count,
-                            helper.Cursor,
+                            helper.Cursor == "0" ? null : helper.Cursor,
                             null);
                         mre1.WaitOne(20000);
                         break;
