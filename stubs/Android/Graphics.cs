@@ -1,6 +1,6 @@
 // Stand-in for Mono.Android's Android.Graphics and Android.Graphics.Drawables: bitmaps, matrices and canvases hand
 // their pixel work on to SixLabors.ImageSharp, so decoding, scaling, turning, drawing and compressing give real
-// pixels. Canvas.DrawText draws no glyphs.
+// pixels. Canvas.DrawText draws each character but a space as a filled block of the paint's colour.
 using System;
 using System.IO;
 using System.Numerics;
@@ -292,8 +292,24 @@ namespace Android.Graphics
                 _bitmap.Image.Mutate(c => c.DrawImage(scaled, new SixLabors.ImageSharp.Point((int)dst.Left, (int)dst.Top), 1f));
         }
 
+        /// <summary>
+        /// Each character a block as wide as BreakText measures it (half the text size) and the text size high, standing
+        /// on the baseline y; x is the text's left, centre or right as the paint's TextAlign says. Spaces stay blank.
+        /// </summary>
         public void DrawText(string text, float x, float y, Paint paint)
         {
+            var width = paint.TextSize / 2;
+            var left = x - text.Length * width * (paint.TextAlign == Paint.Align.Center ? 0.5f : paint.TextAlign == Paint.Align.Right ? 1 : 0);
+            int top = Math.Max(0, (int)Math.Round(y - paint.TextSize)), bottom = Math.Min(_bitmap.Height, (int)Math.Round(y));
+            for (var i = 0; i < text.Length; i++)
+            {
+                if (text[i] == ' ')
+                    continue;
+                int from = Math.Max(0, (int)Math.Round(left + i * width)), to = Math.Min(_bitmap.Width, (int)Math.Round(left + (i + 1) * width));
+                for (var px = from; px < to; px++)
+                    for (var py = top; py < bottom; py++)
+                        _bitmap.Image[px, py] = paint.Color.ToRgba32();
+            }
         }
     }
 }

@@ -194,12 +194,23 @@ namespace Xamarin.Forms.Platform.Android
                 navigation.Pushed += (sender, e) => Appear(navigation, e.Page, navigation.Pages.Reverse().Skip(1).FirstOrDefault());
                 navigation.Popped += (sender, e) => Appear(navigation, navigation.CurrentPage, e.Page);
                 navigation.PoppedToRoot += (sender, e) => Appear(navigation, navigation.CurrentPage, null);
+                ((INavigationPageController)navigation).PushRequested += Transition;
+                ((INavigationPageController)navigation).PopRequested += Transition;
+                ((INavigationPageController)navigation).PopToRootRequested += Transition;
             }
             Attach(page);
             foreach (var element in page.Descendants())
                 Attach(element);
             page.Layout(Screen);
             page.SendAppearing();
+        }
+
+        /// <summary>A page's transition completes after the current message on the main thread, as on a device.</summary>
+        private static void Transition(object sender, NavigationRequestedEventArgs e)
+        {
+            var done = new TaskCompletionSource<bool>();
+            global::Android.OS.Looper.MainLooper.Post(() => done.SetResult(true));
+            e.Task = done.Task;
         }
 
         private static void Appear(NavigationPage navigation, Page shown, Page hidden)

@@ -69,6 +69,13 @@ namespace MemeCreator.Droid.Tests
             ActivityThread.Run(() => _activity.OnBackPressed());
             Assert.True(ActivityThread.WaitFor(() => Items().Length == 8));
             Assert.False(_activity.IsFinishing);
+
+            OpenCamera();
+            ActivityThread.Run(() => _activity.OnBackPressed());
+            Assert.True(ActivityThread.WaitFor(() => Current() is NewMainPage));
+            ActivityThread.WaitIdle();
+            Assert.False(_activity.IsFinishing);
+            Assert.True(ActivityThread.Run(() => Current() is NewMainPage && Items().Length == 37));
         }
 
         [Fact]

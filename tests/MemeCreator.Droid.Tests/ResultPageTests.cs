@@ -115,20 +115,35 @@ namespace MemeCreator.Droid.Tests
             Assert.DoesNotContain(first, ActivityThread.Run(() => field.Children.ToList()));
         }
 
-        [Fact]
-        public void DemotivatorFramesThePictureAndBreaksTheCaption()
+        [Theory]
+        [InlineData("a caption that is far too long for one line", "a caption that is far too", "long for one line")]
+        [InlineData("Monday, again", "Monday, again")]
+        [InlineData("Hello", "Hello")]
+        public void DemotivatorFramesThePictureAndBreaksTheCaption(string caption, params string[] lines)
         {
             var background = ActivityThread.Run(() => _viewModel.BackgroundImageVM.RealHeight);
             ActivityThread.Run(() => ((CustomSwitchRenderer)Platform.GetRenderer(Find<CustomSwitch>(_page))).Control.Checked = true);
             Assert.True(ActivityThread.Run(() => _viewModel.IsDemotivator && _page.FindByName<MyEntry>("EntryText").IsVisible));
-            ActivityThread.Run(() => _page.FindByName<MyEntry>("EntryText").Text = "a caption that is far too long for one line");
-            Assert.Equal("a caption that is far too long for one line", ActivityThread.Run(() => _viewModel.DemoText));
+            ActivityThread.Run(() => _page.FindByName<MyEntry>("EntryText").Text = caption);
+            Assert.Equal(caption, ActivityThread.Run(() => _viewModel.DemoText));
 
             using (var saved = SavedPicture(() => Tapped(_page.FindByName<RelativeLayout>("SaveRelativeLayout"))))
             {
-                // a 5 px black, white and black border, 100 px more below, and 80 px for the caption's second line
-                Assert.Equal(background - 30 + 20 + 150 + 80, saved.Height);
+                // a 5 px black, white and black border, 100 px more below, and 80 px for each more line of the caption
+                Assert.Equal(background - 30 + 20 + 150 + 80 * (lines.Length - 1), saved.Height);
                 AssertNear(new Rgba32(0, 0, 0), saved[2, 2]);
+                // each line a row of blocks on its baseline, one per letter, half the text size wide and the text size
+                // high, centred; the last baseline is the text size and 20 px above the bottom, nothing below it (looked at
+                // a quarter of the text size above each baseline: the top of a single line stands over the picture's frame)
+                var size = (int)((saved.Height - 80 * (lines.Length - 1)) * 0.05);
+                for (var i = 0; i < lines.Length; i++)
+                {
+                    var y = saved.Height - 20 - (lines.Length - i) * size - size / 4;
+                    var left = saved.Width / 2 - lines[i].Length * size / 4f;
+                    for (var j = -1; j <= lines[i].Length; j++)
+                        AssertNear(j >= 0 && j < lines[i].Length && lines[i][j] != ' ' ? White : new Rgba32(0, 0, 0), saved[(int)(left + (j + 0.5f) * size / 2), y]);
+                }
+                AssertNear(new Rgba32(0, 0, 0), saved[saved.Width / 2, saved.Height - 20 - size / 2]);
             }
         }
 

@@ -124,7 +124,7 @@ namespace MemeCreator.Droid.Services
 
             for (int i = 0; i < text.Length; i++)
             {
-                if (currChar == maxCharLen - 1)
+                if (currChar == maxCharLen)
                 {
                     currChar = -1;
                     list.Add(text.Substring(currentCycleBegin, lastWordEnd - currentCycleBegin));
