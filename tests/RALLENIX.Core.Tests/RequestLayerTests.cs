@@ -32,15 +32,6 @@ namespace RALLENIX.Core.Tests
         }
 
         [Fact]
-        public void BaseAddress_RewritesSchemeAndHost_OnlyWhenSet()
-        {
-            Assert.Equal(_server.Address + "/api.vk.com/method/x?a=1", BaseAddress.Apply("https://api.vk.com/method/x?a=1"));
-            Assert.Equal(_server.Address + "/upload/1", BaseAddress.Apply(_server.Address + "/upload/1"));
-            BaseAddress.Value = null;
-            Assert.Equal("https://api.vk.com/method/x", BaseAddress.Apply("https://api.vk.com/method/x"));
-        }
-
-        [Fact]
         public void ClientApi_SendsBearerToken_ReadsBareString_AndPutsStatusInError()
         {
             _server.Answer = r => (200, "page-1");

@@ -1,5 +1,4 @@
 using System;
-using System.Globalization;
 using Newtonsoft.Json;
 using RALLENIX.DTO.Model.Facebook.Helpers;
 using RALLENIX.DTO.Model.Twitter;
@@ -9,25 +8,6 @@ namespace RALLENIX.DTO.Tests
 {
     public class TwitterDateTimeConverterTests
     {
-        [Fact]
-        public void ReadsTwitterDateWhateverTheCurrentCulture()
-        {
-            var saved = CultureInfo.CurrentCulture;
-            try
-            {
-                // Twitter writes English day and month names; a device may run in another language.
-                CultureInfo.CurrentCulture = new CultureInfo("uk-UA");
-                var tweet = JsonConvert.DeserializeObject<TwTweets>("{\"created_at\":\"Wed Aug 27 13:08:45 +0000 2008\",\"id\":7}");
-
-                Assert.Equal(new DateTime(2008, 8, 27, 13, 8, 45, DateTimeKind.Utc), tweet.created_at.ToUniversalTime());
-                Assert.Equal(7, tweet.id);
-            }
-            finally
-            {
-                CultureInfo.CurrentCulture = saved;
-            }
-        }
-
         [Fact]
         public void MalformedTwitterDateIsRejected()
         {

@@ -1,8 +1,8 @@
 /*
  * Main view model that holds the platform services and the local database used by the meme pages.
  * It also holds the sticker placement values. Services are resolved once in the constructor and
- * exposed as readonly fields for other code to use. Only LogoImage and MenuIsVissible raise change
- * notifications, so bindings to the other properties do not see later changes. Saving resizes the
+ * exposed as readonly fields for other code to use. In this part only LogoImage and MenuIsVissible
+ * raise change notifications; bindings to the others here miss later changes. Saving resizes the
  * image to a fixed 600 by 600 before writing it to disk.
  */
 using System;

@@ -11,12 +11,8 @@ namespace RALLENIX.DTO.Model.VKontakte
         public long id { get; set; }
         public long comment_id { get; set; }
         public long from_id { get; set; }
-        public long owner_id { get; set; }
-        public long post_id { get; set; }
         public long date { get; set; }
         public string text { get; set; }
-        public long reply_to_user { get; set; }
-        public long reply_to_comment { get; set; }
         public VKLikes likes { get; set; }
         public List<VKAttachment> attachments { get; set; }
     }

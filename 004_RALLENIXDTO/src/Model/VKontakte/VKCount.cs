@@ -1,5 +1,5 @@
 /*
- * Counter object of a VKontakte post or photo (comments, reposts, views): a count and what the
+ * Counter object of a VKontakte post or photo (comments, reposts): a count and what the
  * current user may do.
  */
 namespace RALLENIX.DTO.Model.VKontakte
@@ -8,6 +8,5 @@ namespace RALLENIX.DTO.Model.VKontakte
     {
         public int count { get; set; }
         public int can_post { get; set; }
-        public int user_reposted { get; set; }
     }
 }

@@ -5,7 +5,6 @@ namespace RALLENIX.DTO.Model.VKontakte
 {
     public class VKCountry
     {
-        public int id { get; set; }
         public string title { get; set; }
     }
 }

@@ -8,9 +8,7 @@ namespace RALLENIX.DTO.Model.VKontakte
     {
         public long id { get; set; }
         public string name { get; set; }
-        public string screen_name { get; set; }
         public int is_closed { get; set; }
-        public string deactivated { get; set; }
         public string type { get; set; }
         public int is_admin { get; set; }
         public int admin_level { get; set; }
@@ -19,12 +17,8 @@ namespace RALLENIX.DTO.Model.VKontakte
         public string photo_100 { get; set; }
         public string photo_200 { get; set; }
         public string description { get; set; }
-        public string status { get; set; }
         public string site { get; set; }
-        public string activity { get; set; }
-        public int members_count { get; set; }
         public int can_post { get; set; }
-        public int verified { get; set; }
         public VKCity city { get; set; }
         public VKCountry country { get; set; }
     }

@@ -1,11 +1,9 @@
 /*
- * Community that invites the user (groups.getInvites): a community object with the id of the
- * user who invited.
+ * Community that invites the user (groups.getInvites): a community object, so it is VKGroup.
  */
 namespace RALLENIX.DTO.Model.VKontakte
 {
     public class VKInviteGroups : VKGroup
     {
-        public long invited_by { get; set; }
     }
 }

@@ -1,6 +1,5 @@
 /*
- * Likes of a VKontakte object; likes.add and likes.delete answer with likes (the new count),
- * likes.isLiked with liked and copied.
+ * Likes of a VKontakte object: their count and whether the current user likes it.
  */
 namespace RALLENIX.DTO.Model.VKontakte
 {
@@ -8,10 +7,5 @@ namespace RALLENIX.DTO.Model.VKontakte
     {
         public int count { get; set; }
         public int user_likes { get; set; }
-        public int can_like { get; set; }
-        public int can_publish { get; set; }
-        public int likes { get; set; }
-        public int liked { get; set; }
-        public int copied { get; set; }
     }
 }

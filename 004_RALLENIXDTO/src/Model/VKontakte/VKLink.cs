@@ -8,8 +8,6 @@ namespace RALLENIX.DTO.Model.VKontakte
     {
         public string url { get; set; }
         public string title { get; set; }
-        public string caption { get; set; }
-        public string description { get; set; }
         public string image_src { get; set; }
         public VKPhoto photo { get; set; }
     }

@@ -18,17 +18,11 @@ namespace RALLENIX.DTO.Model.VKontakte
         public string title { get; set; }
         public string body { get; set; }
         public long chat_id { get; set; }
-        public long admin_id { get; set; }
         public List<long> chat_active { get; set; }
         public string action { get; set; }
         public long action_mid { get; set; }
         public string action_text { get; set; }
-        public int users_count { get; set; }
-        public string photo_50 { get; set; }
-        public string photo_100 { get; set; }
-        public string photo_200 { get; set; }
         public List<VKAttachment> attachments { get; set; }
-        public List<VKMessage> fwd_messages { get; set; }
         public VKGeo geo { get; set; }
     }
 }

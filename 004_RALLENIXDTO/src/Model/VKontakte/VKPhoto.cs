@@ -11,13 +11,8 @@ namespace RALLENIX.DTO.Model.VKontakte
         public long id { get; set; }
         public long album_id { get; set; }
         public long owner_id { get; set; }
-        public long user_id { get; set; }
-        public long post_id { get; set; }
         public string text { get; set; }
         public long date { get; set; }
-        public int width { get; set; }
-        public int height { get; set; }
-        public string access_key { get; set; }
         public string photo_75 { get; set; }
         public string photo_130 { get; set; }
         public string photo_604 { get; set; }
@@ -27,7 +22,5 @@ namespace RALLENIX.DTO.Model.VKontakte
         public List<VKSizes> sizes { get; set; }
         public VKLikes likes { get; set; }
         public VKCount comments { get; set; }
-        public VKCount reposts { get; set; }
-        public int can_comment { get; set; }
     }
 }

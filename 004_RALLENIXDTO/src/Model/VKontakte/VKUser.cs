@@ -11,9 +11,7 @@ namespace RALLENIX.DTO.Model.VKontakte
         public string first_name { get; set; }
         public string last_name { get; set; }
         public string screen_name { get; set; }
-        public string nickname { get; set; }
         public string deactivated { get; set; }
-        public bool is_closed { get; set; }
         public int sex { get; set; }
         public string bdate { get; set; }
         public VKCity city { get; set; }
@@ -22,20 +20,16 @@ namespace RALLENIX.DTO.Model.VKontakte
         public string photo_100 { get; set; }
         public string photo_200 { get; set; }
         public string photo_max { get; set; }
-        public string photo_max_orig { get; set; }
         public int online { get; set; }
         public string status { get; set; }
         public string site { get; set; }
         public string about { get; set; }
-        public string mobile_phone { get; set; }
         public int is_friend { get; set; }
         public int friend_status { get; set; }
         public int can_post { get; set; }
         public int can_write_private_message { get; set; }
-        public int can_send_friend_request { get; set; }
         public int can_see_all_posts { get; set; }
         public int can_see_audio { get; set; }
-        public int followers_count { get; set; }
         public string role { get; set; }
     }
 }

@@ -50,17 +50,8 @@ namespace RALLENIX.DTO.Model.VKontakte
         public long id { get; set; }
         public long owner_id { get; set; }
         public string title { get; set; }
-        public string description { get; set; }
-        public int duration { get; set; }
         public string photo_130 { get; set; }
         public string photo_320 { get; set; }
-        public string photo_640 { get; set; }
-        public string photo_800 { get; set; }
-        public long date { get; set; }
-        public long adding_date { get; set; }
-        public int views { get; set; }
-        public int comments { get; set; }
         public string player { get; set; }
-        public string access_key { get; set; }
     }
 }

@@ -18,18 +18,11 @@ namespace RALLENIX.DTO.Model.VKontakte
         public string type { get; set; }
         public string post_type { get; set; }
         public string text { get; set; }
-        public long signer_id { get; set; }
-        public int can_pin { get; set; }
-        public int is_pinned { get; set; }
-        public int can_delete { get; set; }
-        public int friends_only { get; set; }
         public VKCount comments { get; set; }
         public VKLikes likes { get; set; }
         public VKCount reposts { get; set; }
-        public VKCount views { get; set; }
         public List<VKAttachment> attachments { get; set; }
         public VKGeo geo { get; set; }
-        public VKPostSource post_source { get; set; }
         public List<VKWallPost> copy_history { get; set; }
     }
 }

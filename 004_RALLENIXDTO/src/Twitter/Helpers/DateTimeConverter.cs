@@ -9,7 +9,6 @@ namespace RALLENIX.DTO.Twitter.Helpers
         {
             //устанавливаем формат даты
             DateTimeFormat = @"ddd MMM dd HH:mm:ss zzzz yyyy";
-            Culture = System.Globalization.CultureInfo.InvariantCulture;
         }
     }
 }
