@@ -238,6 +238,9 @@ namespace Android.Graphics
         public Color Color { get; set; }
         public Align TextAlign { get; set; }
 
+        /// <summary>The width the stand-in gives every character: half the text size.</summary>
+        internal float CharWidth => TextSize / 2;
+
         public enum Align
         {
             Left,
@@ -258,9 +261,9 @@ namespace Android.Graphics
         /// <summary>How many characters fit in maxWidth, each taken as half the text size wide.</summary>
         public int BreakText(string text, bool measureForwards, float maxWidth, float[] measuredWidth)
         {
-            var count = Math.Min(text.Length, (int)(maxWidth / (TextSize / 2)));
+            var count = Math.Min(text.Length, (int)(maxWidth / CharWidth));
             if (measuredWidth != null && measuredWidth.Length > 0)
-                measuredWidth[0] = count * TextSize / 2;
+                measuredWidth[0] = count * CharWidth;
             return count;
         }
     }
@@ -298,7 +301,8 @@ namespace Android.Graphics
         /// </summary>
         public void DrawText(string text, float x, float y, Paint paint)
         {
-            var width = paint.TextSize / 2;
+            var width = paint.CharWidth;
+            var color = paint.Color.ToRgba32();
             var left = x - text.Length * width * (paint.TextAlign == Paint.Align.Center ? 0.5f : paint.TextAlign == Paint.Align.Right ? 1 : 0);
             int top = Math.Max(0, (int)Math.Round(y - paint.TextSize)), bottom = Math.Min(_bitmap.Height, (int)Math.Round(y));
             for (var i = 0; i < text.Length; i++)
@@ -308,7 +312,7 @@ namespace Android.Graphics
                 int from = Math.Max(0, (int)Math.Round(left + i * width)), to = Math.Min(_bitmap.Width, (int)Math.Round(left + (i + 1) * width));
                 for (var px = from; px < to; px++)
                     for (var py = top; py < bottom; py++)
-                        _bitmap.Image[px, py] = paint.Color.ToRgba32();
+                        _bitmap.Image[px, py] = color;
             }
         }
     }

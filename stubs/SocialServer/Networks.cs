@@ -214,11 +214,7 @@ namespace SocialServer
                     ["attachments"] = r["attachments"], ["likes"] = new JsonArray(), ["postponed"] = r["publish_date"] != null, ["lat"] = r["lat"], ["long"] = r["long"] }, me);
                 return new JsonObject { ["post_id"] = long.Parse(S(post, "_id")) };
             },
-            ["wall.getById"] = r =>
-            {
-                var posts = (r["posts"] ?? "").Split(',').Select(p => Find("vk.posts", p.Split('_').Last(), false)).Where(p => p != null).ToList();
-                return r["extended"] == "1" ? VkFeed(r, posts) : new JsonArray(posts.Select(p => (JsonNode)VkPost(p, Need(r))).ToArray());
-            },
+            ["wall.getById"] = r => VkFeed(r, (r["posts"] ?? "").Split(',').Select(p => Find("vk.posts", p.Split('_').Last(), false)).Where(p => p != null).ToList()),   // callers ask extended=1
             ["wall.delete"] = r => { Need(r); C("vk.posts").Remove(VkFind(r)); return 1; },
             ["wall.edit"] = r => { Need(r); var p = VkFind(r); p["text"] = r["message"]; p["attachments"] = r["attachments"] ?? S(p, "attachments"); return 1; },
             ["wall.repost"] = r =>
