@@ -220,6 +220,18 @@ namespace SocialServer
                     tokens[accessToken] = (issued.Page, DateTime.UtcNow.AddSeconds(-1));
         }
 
+        /// <summary>Puts a bookmark on a post on the token's page, as another client of the service would.</summary>
+        public void Bookmark(string accessToken, string postId)
+        {
+            lock (db)
+            {
+                var page = Find("pages", UserOf(accessToken));
+                if (Get(page, "Bookmark") is not JsonArray list)
+                    Set(page, "Bookmark", list = new JsonArray());
+                list.Add(new JsonObject { ["PostId"] = postId });
+            }
+        }
+
         JsonObject PasswordGrant(string email, string password)
         {
             var page = FindUser(email, null);

@@ -134,6 +134,8 @@ namespace RALLENIX.Jobs.Tests
             Assert.True(await Within(PostStatus.EditRallenixStatus(user, "busy")));
             var page = await Within(GetPage.GetGeneralPage(user, user.SourceNetworkId, new List<string> { "Profile" }));
             Assert.Equal(("Eddie", "Changed", "busy", "http://example.org", "about me"), (page.FirstName, page.LastName, page.Status, page.Profile.Website, page.Profile.AboutMyself));
+            Assert.True(await Within(PostPage.EditTwitterName(As(user, "Twitter"), "Eddie T")));
+            Assert.False(await Within(PostPage.EditTwitterName(new Account { NetworkType = "Twitter", Token = "not-issued", TokenSecret = "secret" }, "Nobody")));
         }
 
         [Fact]
@@ -235,6 +237,9 @@ namespace RALLENIX.Jobs.Tests
             Assert.True(await Within(SendLike.LikeToPost(author, post._id)));
             var liked = Wall.GetWallMessageById(author, post._id);
             Assert.Equal(2, liked.LikeCount);
+            var vk = As(author, "VKontakte");
+            var vkPost = (await Within(PostWallMessage.SendWallMessage(new List<Account> { vk }, new NewWallMessageInfo { VkText = "like me on vk" }, null, new List<byte[]>(), new List<string>())))[0];
+            Assert.Equal(1, (await Within(SendLike.SetLikeVKObject(vk, vkPost._id, null, "post"))).likes);
         }
 
         [Fact]
@@ -296,7 +301,7 @@ namespace RALLENIX.Jobs.Tests
             string dialogId = await Within(PostDialogNew.CreateNewMultiDialog(ann, new List<string> { bob.SourceNetworkId }, "hi"));
             await Within(PostDialogNew.SendMessageToDialog(bob, dialogId.Trim('"'), "hello back"));
             var messages = await Within(GetDialogNew.GetMessages(bob, new LoadInfo { AccountId = bob._id, Cursor = "0" }, dialogId.Trim('"'), "10"));
-            Assert.NotNull(messages.data);
+            Assert.Equal(new[] { "hello back", "hi" }, messages.data.SelectMany(d => d.FullDialogs).SelectMany(d => d.DialogMessageList).Select(m => m.Text));
             var (vkAnn, vkBob) = (As(ann, "VKontakte"), As(bob, "VKontakte"));
             Assert.NotNull(await Within(PostDialogNew.SendMessageToDialog(vkAnn, bob.SourceNetworkId, "vk hi & #1")));
             var vkMessages = await Within(GetDialogNew.GetMessages(vkBob, new LoadInfo { AccountId = vkBob._id, Cursor = "0" }, ann.SourceNetworkId, "10"));
@@ -351,6 +356,9 @@ namespace RALLENIX.Jobs.Tests
             await Within(PostWallMessage.SendWallMessage(accounts, new NewWallMessageInfo { VkText = "in lviv", TwText = "in lviv" }, null, new List<byte[]>(), new List<string>(), null, 49.8397, 24.0297));
             var found = await Within(Wall.GetPostsByLocation(accounts, 49.8397, 24.0297, accounts.Select(a => new LoadInfo { AccountId = a._id, Cursor = "0" }).ToList()));
             Assert.Equal(new[] { "in lviv", "in lviv" }, found.Select(p => p.Text.TrimEnd()));
+            int ukraine = Search.GetAllVkCountry(accounts[0]).items.Single(c => c.title == "Ukraine").id;
+            var lviv = await Within(Search.GetVkCityByName(accounts[0], ukraine, "Lviv"));
+            Assert.Equal(new[] { "Lviv" }, Cities.GetVkontakteCities(accounts[0], lviv.id.ToString()));
         }
 
         [Fact]
@@ -386,8 +394,12 @@ namespace RALLENIX.Jobs.Tests
         public async Task X_Bookmarks()
         {
             var user = await NewUser("Bookmarker");
+            var post = (await Within(PostWallMessage.SendWallMessage(new List<Account> { user }, new NewWallMessageInfo { RallenixText = "keep this" })))[0];
+            standIn.Server.Bookmark(user.Token, post._id);
             var bookmarks = await Within(Bookmarks.GetBookmarks(new List<Account> { user }, new List<LoadInfo> { new LoadInfo { AccountId = user._id, Cursor = "0" } }));
-            Assert.True(bookmarks.data == null || bookmarks.data.Count == 0);
+            Assert.Equal("keep this", bookmarks.data.Single().Text);
+            Assert.Equal(post._id, (await Within(Search.GetBookmarksBySubstring(user.Token, "keep", "0", "10"))).Single()._id);
+            Assert.Empty(await Within(Search.GetBookmarksBySubstring(user.Token, "other", "0", "10")));
         }
 
         [Fact]

@@ -492,7 +492,7 @@ namespace RALLENIX.Core.Sender
                 mre.WaitOne(20000);
                 return result.id != 0;
             });
-            return true;
+            return layerResult;
         }
 
         public async static Task<bool> EditTwitterBIO(Account twAccount, String newBIO)
@@ -530,7 +530,7 @@ namespace RALLENIX.Core.Sender
                 mre.WaitOne(20000);
                 return result.id != 0;
             });
-            return true;
+            return layerResult;
         }
 
         public async static Task<bool> EditTwitterLocation(Account twAccount, String newLocation)
@@ -568,7 +568,7 @@ namespace RALLENIX.Core.Sender
                 mre.WaitOne(20000);
                 return result.id != 0;
             });
-            return true;
+            return layerResult;
         }
 
         public async static Task<bool> EditRallenixSchools(String token, List<DTO.Mongo.School> schools)

@@ -5,6 +5,7 @@ namespace RALLENIX.DTO.Model.VKontakte
 {
     public class VKCountry
     {
+        public int id { get; set; }
         public string title { get; set; }
     }
 }
