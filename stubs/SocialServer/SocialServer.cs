@@ -224,12 +224,7 @@ namespace SocialServer
         public void Bookmark(string accessToken, string postId)
         {
             lock (db)
-            {
-                var page = Find("pages", UserOf(accessToken));
-                if (Get(page, "Bookmark") is not JsonArray list)
-                    Set(page, "Bookmark", list = new JsonArray());
-                list.Add(new JsonObject { ["PostId"] = postId });
-            }
+                Field(Find("pages", UserOf(accessToken)), "Bookmark").Add(new JsonObject { ["PostId"] = postId });
         }
 
         JsonObject PasswordGrant(string email, string password)
