@@ -17,14 +17,15 @@ namespace MemeCreator.Helpers
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
             // A VisibleColor left unset equals default(Color), so the fixed hex color is used
-            // instead; ConvertBack compares against that same fixed hex.
+            // instead; ConvertBack compares against that same effective color.
             var color = this.VisibleColor == default(Color) ? Color.FromHex("ff009688") : this.VisibleColor;
             return (bool) value ? color : Color.FromHex("0fff");
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            return (Color)value == Color.FromHex("ff009688");
+            var color = this.VisibleColor == default(Color) ? Color.FromHex("ff009688") : this.VisibleColor;
+            return (Color)value == color;
         }
 
         #endregion
