@@ -18,9 +18,8 @@ namespace MemeCreator.Helpers
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            // Back conversion does not reverse Convert: it unboxes the bound value as bool and
-            // negates it, so an int coming back throws InvalidCastException.
-            return !(bool) value;
+            // Back conversion reverses Convert: a non-zero value gives true and zero gives false.
+            return System.Convert.ToInt32(value, culture) != 0;
         }
 
         #endregion
