@@ -60,8 +60,8 @@ namespace MemeCreator.Services
 				else
 					wall = await GetWall(accounts, infos, communityId);
 
-                if (wall == null && memes == null)
-                    memes = await _dbRepository.GetItems(communityId);
+                if (wall == null && (memes == null || currentAccount == null))
+                    memes = await _dbRepository.GetItems(communityId) ?? new List<MemeItem>();
                 else if(wall != null)
 				{
 	                    memes = CreateMemes(wall);
@@ -77,7 +77,7 @@ namespace MemeCreator.Services
 				}
 				return memes;
 			} else {
-				if(cached && memeItemsCache.ContainsKey(AvatarsCacheKey) && memeItemsCache[AvatarsCacheKey].Any())
+				if(cached && memeItemsCache.ContainsKey(AvatarsCacheKey) && memeItemsCache[AvatarsCacheKey] != null && memeItemsCache[AvatarsCacheKey].Any())
 				{
 					return memeItemsCache[AvatarsCacheKey];
 				}
@@ -86,7 +86,7 @@ namespace MemeCreator.Services
 				var res = await GetCommunitiesIdsFromCommunity("-57b2b6e3a3e884f8ac40f798");
 				var communityIds =  res;
 				if (communityIds == null)
-					memes = await _dbRepository.GetItems(communityId);
+					memes = await _dbRepository.GetItems(AvatarsCacheKey) ?? new List<MemeItem>();
 				else
 				{
 				    listIds.AddRange(communityIds);
@@ -163,6 +163,8 @@ namespace MemeCreator.Services
 		public async Task<List<MemeItem>> GetAccountAlbum (Account account)
 		{
 			var photosHelper = await RALLENIX.Core.Reciever.SocialNetworkData.GetPhoto.GetPhotosToProfileScrollView (account, account.SourceNetworkId, "20", LoadInfoHelper.CreateLoadInfo(account));
+			if (photosHelper?.data == null)
+				return null;
 			return CreateMemesFromImageInfo (photosHelper.data.Take (20).ToList());
 		}
 
