@@ -12,10 +12,12 @@ namespace MemeCreator.Tests
 {
     public class MergeTests
     {
-        [Fact]
-        public void AQuarterOfTheStickerStaysOnThePhoto()
+        [Theory]
+        [InlineData(0f, 1f)]
+        [InlineData(0f, 0.5f)]
+        [InlineData(30f, 2f)]
+        public void AQuarterOfTheStickerStaysOnThePhoto(float angle, float scale)
         {
-            float angle = 0, scale = 1;
             var vm = new BaseMergeViewModel
             {
                 BackgroundImageVM = new ImageViewModel(400, 300) { X = 20, Y = 10 },

@@ -250,8 +250,7 @@ namespace MemeCreator.ViewModels
 		private float GetMaxX(float startX, float width, ImageViewModel overlayImage)
 		{
 			return (startX
-			        + (width - (Math.Abs(overlayImage.Scale * overlayImage.RombWith - overlayImage.DisplayWidth) + 0.5f * overlayImage.Scale * overlayImage.RombWith)
-			           / 2));
+			        + (width - (overlayImage.DisplayWidth - 0.5f * overlayImage.Scale * overlayImage.RombWith) / 2));
 		}
 
 		private float GetMaxY(ImageViewModel overlayImage)
@@ -262,7 +261,7 @@ namespace MemeCreator.ViewModels
 		private float GetMaxY(float startY, float height, ImageViewModel overlayImage)
 		{
 			return (startY
-			        + (height - (overlayImage.Scale * overlayImage.RombHeight - overlayImage.DisplayHeight + 0.5f * overlayImage.Scale * overlayImage.RombHeight) / 2));
+			        + (height - (overlayImage.DisplayHeight - 0.5f * overlayImage.Scale * overlayImage.RombHeight) / 2));
 		}
 
 		protected void MoveMarker(ImageViewModel overlayImage)
