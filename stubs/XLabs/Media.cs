@@ -26,7 +26,7 @@ namespace XLabs.Platform.Services.Media
         Task<MediaFile> SelectPhotoAsync(CameraMediaStorageOptions options);
     }
 
-    public class MediaFile
+    public class MediaFile : IDisposable
     {
         private readonly Func<Stream> _streamGetter;
         private JpegInfo _exif;
@@ -54,6 +54,11 @@ namespace XLabs.Platform.Services.Media
                 }
                 return _exif;
             }
+        }
+
+        /// <summary>The picture stays on the device; each <see cref="Source"/> stream is closed by its reader.</summary>
+        public void Dispose()
+        {
         }
     }
 

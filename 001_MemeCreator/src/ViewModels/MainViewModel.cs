@@ -139,9 +139,11 @@ namespace MemeCreator.ViewModels
                 return;
             }
 
+            using (gallerySelected)
+            using (var source = gallerySelected.Source)
             using (var memoryStream = new MemoryStream())
             {
-                gallerySelected.Source.CopyTo(memoryStream);
+                source.CopyTo(memoryStream);
                 imageByteArray = memoryStream.ToArray();
             }
 
@@ -169,7 +171,7 @@ namespace MemeCreator.ViewModels
                  Resolver.Resolve<IDevice>().Network.InternetConnectionStatus() !=
                  NetworkStatus.NotReachable)
             {
-                foreach (var image in Images)
+                foreach (var image in Images ?? Enumerable.Empty<MemeItem>())
                 {
                     try
                     {
