@@ -87,6 +87,7 @@ namespace MemeCreator.ViewModels
 				}
 				catch
 				{
+					IsBusy = false;
 					return false;
 				}
 			}
@@ -103,8 +104,12 @@ namespace MemeCreator.ViewModels
 					default: rotate = 0; break;
 				}
 
-				var im = await InitBackgroundImage(photoFile?.Source, containerWidth, containerHeight, Math.Min(2, scale), rotate);
-				_view.SetPhotoBytes(im);
+				using (photoFile)
+				using (var photoSource = photoFile.Source)
+				{
+					var im = await InitBackgroundImage(photoSource, containerWidth, containerHeight, Math.Min(2, scale), rotate);
+					_view.SetPhotoBytes(im);
+				}
 			}
 
 			if (_overlayImageSource != null && _overlayImageSource.Any())
