@@ -87,7 +87,15 @@ namespace MemeCreator.Views
         protected override async void OnAppearing()
         {
             base.OnAppearing();
+            App.OrientationChanged -= AppOnOrientationChanged;
+            App.OrientationChanged += AppOnOrientationChanged;
             await ShowCameraView();
+        }
+
+        protected override void OnDisappearing()
+        {
+            App.OrientationChanged -= AppOnOrientationChanged;
+            base.OnDisappearing();
         }
 
         private async Task ReShowCameraView()
@@ -113,6 +121,10 @@ namespace MemeCreator.Views
         private async Task ShowCameraView()
         {
             InitCamera();
+            if (_preview == null)
+            {
+                return;
+            }
             bool imgLoaded =
                await ((MergeCameraViewModel)_viewModel).LoadBackgroundImage((float)_preview.Width, (float)_preview.Height,
                    (float)_device.Display.Scale);
@@ -159,6 +171,7 @@ namespace MemeCreator.Views
             catch (Exception ex)
             {
                 //no access camera
+                _preview = null;
                 await Navigation.PopToRootAsync();
             }
         }
@@ -278,7 +291,7 @@ namespace MemeCreator.Views
         protected override bool OnBackButtonPressed()
         {
             Navigation.PopAsync();
-            return base.OnBackButtonPressed();
+            return true;
         }
     }
 }
