@@ -312,10 +312,6 @@ namespace MemeCreator.Views
             get => rotationInfo;
             set
             {
-                if (rotationInfo == value)
-                {
-                    return;
-                }
                 rotationInfo = value;
                 OnPropertyChanged(nameof(ScaleInfo));
                 OnPropertyChanged(nameof(RotationInfo));
@@ -323,16 +319,13 @@ namespace MemeCreator.Views
             }
         }
 
+        private float scaleInfo;
         public float ScaleInfo
         {
-            get => rotationInfo;
+            get => scaleInfo;
             set
             {
-                if (rotationInfo == value)
-                {
-                    return;
-                }
-                rotationInfo = value;
+                scaleInfo = value;
                 OnPropertyChanged(nameof(ScaleInfo));
                 ScaleChanged?.Invoke(this, value);
             }
