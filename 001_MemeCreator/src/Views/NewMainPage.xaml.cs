@@ -63,7 +63,6 @@ namespace MemeCreator.Views
                 IsNeedConfirmSelection = IsNeedConfirmation
             };
             BindingContext = _viewModel;
-	        App.OrientationChanged += AppOnOrientationChanged;
 	        _soundService = Resolver.Resolve<ISoundService>();
 
             _viewModel.OnOpenCamera += ViewModelOnOpenCamera;
@@ -76,11 +75,13 @@ namespace MemeCreator.Views
 	    {
 	        base.OnAppearing();
 	        _viewModel.ReturnSelection += ViewModelOnReturnSelection;
+	        App.OrientationChanged += AppOnOrientationChanged;
 	    }
 
 	    protected override void OnDisappearing()
 	    {
 	        _viewModel.ReturnSelection -= ViewModelOnReturnSelection;
+	        App.OrientationChanged -= AppOnOrientationChanged;
 	        base.OnDisappearing();
 	    }
 
