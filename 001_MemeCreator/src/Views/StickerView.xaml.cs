@@ -9,6 +9,8 @@ namespace MemeCreator.Views
 {
 	public partial class StickerView : Grid
 	{
+		private ViewModels.ImageViewModel _currentVm;
+
 		public StickerView ()
 		{
 			InitializeComponent ();
@@ -18,7 +20,12 @@ namespace MemeCreator.Views
 		private void OnBindingContextChanged(object sender, EventArgs eventArgs)
 		{
 			ChangeFrameColor();
+			if (_currentVm != null)
+			{
+				_currentVm.PropertyChanged -= ViewmodelOnPropertyChanged;
+			}
 			ViewModels.ImageViewModel oldVm = BindingContext as ViewModels.ImageViewModel;
+			_currentVm = oldVm;
 			if (oldVm == null)
 			{
 				return;
