@@ -81,8 +81,8 @@ namespace MemeCreator.Droid.CustomRenders
 
                 SetNativeControl(surfaceView);
                 // Every new renderer resets the shared id, so a fresh preview starts on the camera
-                // whose id equals the Front facing value.
-                CommonHelper.FrontCamera = (int)CameraFacing.Front;
+                // whose id equals the Front facing value, or the Back one when only one camera exists.
+                CommonHelper.FrontCamera = Camera.NumberOfCameras > 1 ? (int)CameraFacing.Front : (int)CameraFacing.Back;
             }
         }
 
@@ -115,31 +115,21 @@ namespace MemeCreator.Droid.CustomRenders
                 {
                     PictureTaken = async (bytes, camera) =>
                     {
-                        MemoryStream ms = null;
                         try
                         {
                             // Decoding, rotating and re-encoding run through Task.Run, off the
                             // camera callback thread.
                             var b = await RotateResult(bytes, preview.RotationFactor);
-                            var s = (b.Length);
-                            ms = new MemoryStream(s);
-                            ms.Write(b, 0, b.Length);
-                            ms.Flush();
-                            // Rewinds to the start so the ImageSource reads the whole JPEG; the
-                            // factory returns this same stream instance each time it is called.
-                            ms.Seek(0, SeekOrigin.Begin);
+                            // The factory opens a fresh stream over the bytes each time it is called.
                             preview.OnPictureTaken(new AndroidImage
                             {
-                                ImageSource = ImageSource.FromStream(() => ms),
+                                ImageSource = ImageSource.FromStream(() => new MemoryStream(b)),
                                 ImageBytes = b
                             });
                         }
                         catch
                         {
-                            // The stream is disposed only on failure, and the exception is
-                            // rethrown; on success it stays open for the ImageSource.
-                            ms?.Dispose();
-                            throw;
+                            // The exception is not passed on, since no caller awaits this callback.
                         }
                     }
                 });
@@ -198,6 +188,10 @@ namespace MemeCreator.Droid.CustomRenders
             else
             {
                 bestSize = filteredSizes.Where(a => a.Width < maxWidth && a.Height < maxWidth).OrderByDescending(x => x.Height).FirstOrDefault();
+                if (bestSize == null)
+                {
+                    bestSize = filteredSizes.OrderByDescending(x => x.Height).First();
+                }
             }
 
             // The preview is matched to the picture's Width/Height, for example 1280/960 = 1.333.
@@ -421,9 +415,15 @@ namespace MemeCreator.Droid.CustomRenders
 
                 // The bitmap is rebuilt through the matrix with filtering on and then re-encoded
                 // as JPEG at quality 100.
+                var source = bitmap;
                 bitmap = Bitmap.CreateBitmap(bitmap, 0, 0, bitmap.Width, bitmap.Height, rotateMatrix, true);
+                if (!bitmap.Equals(source))
+                {
+                    source.Recycle();
+                }
                 MemoryStream stream = new MemoryStream();
                 bitmap.Compress(Bitmap.CompressFormat.Jpeg, 100, stream);
+                bitmap.Recycle();
 
                 return stream.ToArray();
             });
@@ -464,6 +464,7 @@ namespace MemeCreator.Droid.CustomRenders
             catch
             {
                 // If opening fails, the preview stays off until the next surface or swap event.
+                _camera?.Release();
                 _camera = null;
                 return;
             }
