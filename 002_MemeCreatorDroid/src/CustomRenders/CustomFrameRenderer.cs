@@ -26,12 +26,23 @@ namespace MemeCreator.Droid.CustomRenders
         GradientDrawable _pressed;
 
         /// <summary>
-        /// Handlers are added on every call, using NewElement, and the drawable is set before the
-        /// base renderer runs.
+        /// Handlers are removed from OldElement and added to NewElement, and the drawable is set
+        /// before the base renderer runs.
         /// </summary>
         protected override void OnElementChanged(ElementChangedEventArgs<CustomFrame> e)
         {
+            if (e.OldElement != null)
+            {
+                e.OldElement.OutLineColorChanged -= CustomFramOnOutLineColorChanged;
+                e.OldElement.VisibilityChanged -= CustomFramOnVisibilityChanged;
+            }
+
             var border = e.NewElement;
+            if (border == null)
+            {
+                base.OnElementChanged(e);
+                return;
+            }
 
             _normal = new GradientDrawable();
             _normal.SetColor(border.BackgroundColor.ToAndroid());
@@ -83,6 +94,16 @@ namespace MemeCreator.Droid.CustomRenders
         {
 
             base.OnElementPropertyChanged(sender, e);
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && Element != null)
+            {
+                Element.OutLineColorChanged -= CustomFramOnOutLineColorChanged;
+                Element.VisibilityChanged -= CustomFramOnVisibilityChanged;
+            }
+            base.Dispose(disposing);
         }
     }
 }
