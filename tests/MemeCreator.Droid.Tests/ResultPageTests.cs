@@ -119,6 +119,7 @@ namespace MemeCreator.Droid.Tests
         [InlineData("a caption that is far too long for one line", "a caption that is far too", "long for one line")]
         [InlineData("Monday, again", "Monday, again")]
         [InlineData("Hello", "Hello")]
+        [InlineData("a", "a")]
         public void DemotivatorFramesThePictureAndBreaksTheCaption(string caption, params string[] lines)
         {
             var background = ActivityThread.Run(() => _viewModel.BackgroundImageVM.RealHeight);

@@ -27,6 +27,7 @@ namespace MemeCreator.Droid.Services
             catch (Exception ex)
             {
                 Console.WriteLine(ex.ToString());
+                return null;
             }
             return filePath;
         }
@@ -36,6 +37,7 @@ namespace MemeCreator.Droid.Services
             var mainActiv = Helpers.Holder.Main;
 
             var path = string.IsNullOrEmpty(pathFile) ? SavePictureToDisk(filename, imageData) : pathFile;
+            if (path == null) return null;
             Uri pathUri = Uri.Parse($"file://{path}");
 
             var sharingIntent = new Intent();
@@ -87,6 +89,7 @@ namespace MemeCreator.Droid.Services
             if (lines.Length>1)
             {
                 blackBorder = WrapInBorder(blackBorder, Android.Graphics.Color.Black,0,0, 80*(lines.Length-1));
+                cord.Recycle();
                 cord = BitmapFactory.DecodeByteArray(blackBorder, 0, blackBorder.Length);
             }
             Array.Clear(blackBorder, 0, blackBorder.Length);
@@ -95,6 +98,7 @@ namespace MemeCreator.Droid.Services
             
             var canvas = new Canvas(b);
             canvas.DrawBitmap(cord, 0, 0, null);
+            cord.Recycle();
 
             int yLine = b.Height - 20 - lines.Length * fontSize;
             for (int i = 0; i < lines.Length; i++)
@@ -105,6 +109,7 @@ namespace MemeCreator.Droid.Services
             
             System.IO.MemoryStream stream = new System.IO.MemoryStream();
             b.Compress(Bitmap.CompressFormat.Jpeg, 100, stream);
+            b.Recycle();
 
             return stream.ToArray();
         }
@@ -127,9 +132,18 @@ namespace MemeCreator.Droid.Services
                 if (currChar == maxCharLen)
                 {
                     currChar = -1;
-                    list.Add(text.Substring(currentCycleBegin, lastWordEnd - currentCycleBegin));
-                    lastWordEnd++;
-                    currentCycleBegin = lastWordEnd;
+                    if (lastWordEnd > currentCycleBegin)
+                    {
+                        list.Add(text.Substring(currentCycleBegin, lastWordEnd - currentCycleBegin));
+                        lastWordEnd++;
+                        currentCycleBegin = lastWordEnd;
+                    }
+                    else
+                    {
+                        list.Add(text.Substring(currentCycleBegin, i - currentCycleBegin));
+                        currentCycleBegin = i;
+                        currChar = 0;
+                    }
                 }
                 if (delims.Contains(text[i]))
                 {
@@ -138,7 +152,7 @@ namespace MemeCreator.Droid.Services
                 currChar++;
             }
 
-            if ((text.Length - lastWordEnd) > 1)
+            if (text.Length > currentCycleBegin)
             {
                 list.Add(text.Substring(currentCycleBegin));
             }
@@ -159,9 +173,11 @@ namespace MemeCreator.Droid.Services
             var canvas = new Canvas(b);
             canvas.DrawColor(color);
             canvas.DrawBitmap(bmp, null, rectf, null);
+            bmp.Recycle();
 
             var stream = new System.IO.MemoryStream();
             b.Compress(Bitmap.CompressFormat.Jpeg, 100, stream);
+            b.Recycle();
             return stream.ToArray();
             
         }
@@ -174,6 +190,8 @@ namespace MemeCreator.Droid.Services
             var resultBmp = Bitmap.CreateBitmap(bmp, 15, 15, height-30, width-30);
             var stream = new System.IO.MemoryStream();
             resultBmp.Compress(Bitmap.CompressFormat.Jpeg, 100, stream);
+            bmp.Recycle();
+            resultBmp.Recycle();
             return stream.ToArray();
         }
     }
