@@ -43,6 +43,10 @@ namespace MemeCreator.Droid.Services
                     originalImage.Width, originalImage.Height,
                     matrix, false);
                 matrix.Dispose();
+                if (newImage != originalImage)
+                {
+                    originalImage.Recycle();
+                }
             }
 
             return newImage;
@@ -61,13 +65,15 @@ namespace MemeCreator.Droid.Services
             using (var stream = new MemoryStream())
             {
                 newImage.Compress(Bitmap.CompressFormat.Png, 100, stream);
+                int newWidth = newImage.Width;
+                int newHeight = newImage.Height;
                 newImage.Recycle();
                 if (!originalImage.IsRecycled)
                 {
                     originalImage.Recycle();
                 }
 
-                return new TransformedImage(stream.ToArray(), newImage.Width, newImage.Height);
+                return new TransformedImage(stream.ToArray(), newWidth, newHeight);
             }
         }
 
