@@ -59,7 +59,7 @@ namespace RALLENIX.Core.Client
 
         public void Login(RequestCallback<Token> callback, ErrorCallback errorCallback, string phoneNumber, string password)
         {
-            var requestSignIn = String.Format("username={0}&password={1}&scope={2}&grant_type=password&client_id={3}&client_secret={4}", phoneNumber,
+            var requestSignIn = String.Format("username={0}&password={1}&scope={2}&grant_type=password&client_id={3}&client_secret={4}", Uri.EscapeDataString(phoneNumber),
                 Uri.EscapeDataString(password), "all", ClientId, ClientSecret);
 
             string signInOAuthApi = String.Format(OAuthServerUrl + "Token");
@@ -120,7 +120,7 @@ namespace RALLENIX.Core.Client
 
         public void CheckIfPageExistsByPhone(RequestCallback<string> callback, ErrorCallback errorCallback, string phoneNumber)
         {
-            string url = AuthUrl + String.Format("?phoneNumber={0}", phoneNumber);
+            string url = AuthUrl + String.Format("?phoneNumber={0}", Uri.EscapeDataString(phoneNumber));
 
             _nrqst.Request(callback, errorCallback, url, NewRequestApi.MethodType.GET, null, 1);
         }
@@ -134,7 +134,7 @@ namespace RALLENIX.Core.Client
 
         public void ValidatePage(RequestCallback<string> callback, ErrorCallback errorCallback, string phoneNumber, string password)
         {
-            string url = ServerUrl + "auth/?phoneNumber=" + phoneNumber + "&password=" + password;
+            string url = ServerUrl + "auth/?phoneNumber=" + Uri.EscapeDataString(phoneNumber) + "&password=" + Uri.EscapeDataString(password);
 
             _nrqst.Request(callback, errorCallback, url, NewRequestApi.MethodType.GET, null, 1);
         }
@@ -345,9 +345,9 @@ namespace RALLENIX.Core.Client
 
         public void GetAvatarsByIs(RequestCallback<List<string>> callback, ErrorCallback errorCallback, List<string> ids)
         {
-            string joinedIdsString = ids.Aggregate((x, y) => x + "," + y);
+            string joinedIdsString = String.Join(",", ids);
             joinedIdsString = joinedIdsString.Replace("-", "");
-            string url = CommunityUrl + string.Format("/avatars?ids={0}", joinedIdsString);
+            string url = CommunityUrl + string.Format("avatars?ids={0}", joinedIdsString);
 
             _nrqst.Request(callback, errorCallback, url, NewRequestApi.MethodType.GET, null, 1);
         }
@@ -381,7 +381,7 @@ namespace RALLENIX.Core.Client
         public void RemoveUsersFromSubcommunity(RequestCallback<string> callback, ErrorCallback errorCallback, string communityId, string subcommunityId, List<PageInfo> users)
         {
             var url = CommunityUrl + String.Format("{0}/subcommunities/{1}/members", communityId, subcommunityId);
-            _nrqst.Request(callback, errorCallback, url, NewRequestApi.MethodType.DELETE, null, 1);
+            _nrqst.Request(callback, errorCallback, url, NewRequestApi.MethodType.DELETE, users, 1);
         }
 
         public void GetAdminRoles(RequestCallback<List<AdminCommunityRole>> callback, ErrorCallback errorCallback, string communityId)
@@ -489,7 +489,7 @@ namespace RALLENIX.Core.Client
 
         public void CheckNewMessagesFromUsers(RequestCallback<List<KeyValuePair<string, bool>>> callback, ErrorCallback errorCallback, List<string> userIds)
         {
-            string url = DialogUrl + String.Format("checkMessages/from/{0}", userIds);
+            string url = DialogUrl + String.Format("checkMessages/from/{0}", String.Join(",", userIds));
 
             _nrqst.Request(callback, errorCallback, url, NewRequestApi.MethodType.DELETE, null, 1);
         }
@@ -672,7 +672,7 @@ namespace RALLENIX.Core.Client
 
         public void CreateFilter(RequestCallback<string> callback, ErrorCallback errorCallback, string filterName, List<string> accountIds)
         {
-            var joinedIds = accountIds != null ? accountIds.Aggregate((x, y) => x + "," + y) : String.Empty;
+            var joinedIds = accountIds != null ? String.Join(",", accountIds) : String.Empty;
 
             string url = FilterUrl + String.Format("?filterName={0}&accountIds={1}", filterName, joinedIds);
 
@@ -1324,7 +1324,7 @@ namespace RALLENIX.Core.Client
 
         public void SearchPostsByLocation(RequestCallback<ListRALLENIX<GeneralPost>> callback, ErrorCallback errorCallback, double latitude, double longitude, string offset, string count)
         {
-            string url = SearchUrl + String.Format("postsByLocation?latitude={0}&longitude={1}&count={2}&offset={3}", latitude, longitude, count, offset);
+            string url = SearchUrl + String.Format(System.Globalization.CultureInfo.InvariantCulture, "postsByLocation?latitude={0}&longitude={1}&count={2}&offset={3}", latitude, longitude, count, offset);
 
             _nrqst.Request(callback, errorCallback, url, NewRequestApi.MethodType.GET, null, 1);
         }
@@ -1535,7 +1535,7 @@ namespace RALLENIX.Core.Client
         /// </summary>
         public void EditCommentFromPost(RequestCallback<bool> callback, ErrorCallback errorCallback, string text, string commentId, string postId)
         {
-            string url = WallUrl + String.Format("{0}/comments/{1}?text={2}", postId, commentId, text);
+            string url = WallUrl + String.Format("{0}/comments/{1}?text={2}", postId, commentId, Uri.EscapeDataString(text));
 
             _nrqst.Request(callback, errorCallback, url, NewRequestApi.MethodType.PUT, null, 1);
         }
@@ -1649,7 +1649,7 @@ namespace RALLENIX.Core.Client
 
         public void RefreshPassword(RequestCallback<string> callback, ErrorCallback errorCallback, string email, string code, string password)
         {
-            string url = ServerUrl + "password/refresh?email=" + email + "&code=" + code + "&newPassword=" + password;
+            string url = ServerUrl + "password/refresh?email=" + email + "&code=" + Uri.EscapeDataString(code) + "&newPassword=" + Uri.EscapeDataString(password);
             _nrqst.Request(callback, errorCallback, url, NewRequestApi.MethodType.POST, null, 1);
         }
         #endregion
