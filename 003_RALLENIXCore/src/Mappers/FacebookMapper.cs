@@ -28,7 +28,7 @@ namespace RALLENIX.Core.Mappers
                     page.Profile.School = new List<School>();
                     page.Profile.HighSchool = new List<HighSchool>();
                     if (highSchools != null)
-                        highSchools.ForEach(x => page.Profile.School.Add(new School() { Name = x.school.name }));
+                        highSchools.ForEach(x => page.Profile.School.Add(new School() { Name = x.school != null ? x.school.name : null }));
 
                     if (colleges != null)
                         colleges.ForEach(x => page.Profile.HighSchool.Add(new HighSchool()
@@ -45,7 +45,7 @@ namespace RALLENIX.Core.Mappers
                     {
                         var college = new Job();
                         var location = c.location == null ? "" : " (" + c.location.name + ")";
-                        college.CompanyName = c.employer.name + location;
+                        college.CompanyName = (c.employer != null ? c.employer.name : "") + location;
                         college.YearFrom = c.start_date;
                         college.YearTo = c.end_date;
                         college.Description = c.position != null ? c.position.name : "";
@@ -126,7 +126,7 @@ namespace RALLENIX.Core.Mappers
                 post.NetworkType = "Facebook";
                 post.PageInfo = new PageInfo
                 {
-                    AvatarUrl = s.from.picture.data.url,
+                    AvatarUrl = s.from.picture != null && s.from.picture.data != null ? s.from.picture.data.url : null,
                     Name = s.from.name,
                     PageId = s.from.id
                 };
@@ -195,7 +195,7 @@ namespace RALLENIX.Core.Mappers
                 comment.Like = s.likes == null ? new List<Like>() : s.likes.data.Select(x => MapToLike(x)).ToList();
                 comment.PageInfo = new PageInfo
                 {
-                    AvatarUrl = s.from == null ? null : s.from.picture.data.url,
+                    AvatarUrl = s.from == null || s.from.picture == null || s.from.picture.data == null ? null : s.from.picture.data.url,
                     Name = s.from == null ? null : s.from.name,
                     PageId = s.from == null ? null : s.from.id
                 };
@@ -229,7 +229,7 @@ namespace RALLENIX.Core.Mappers
 
         private static Attachment AddVideoToAttachment(FbPost s)
         {
-            string url = s.source;
+            string url = s.source ?? string.Empty;
 
             Attachment attachment = new Attachment();
 
@@ -266,16 +266,19 @@ namespace RALLENIX.Core.Mappers
                     if (dialog.comments != null && dialog.comments.data != null && dialog.comments.data.FirstOrDefault() != null)
                     {
                         dlgInfo.LastMessage = new Message() { Text = dialog.comments.data.Last().message, CreateDate = dialog.updated_time };
-                        if (dialog.comments.data.Count > 0 && dialog.comments.data.First().from != null)
+                        if (dialog.comments.data.Count > 0 && dialog.comments.data.Last().from != null)
                         {
-                            var participant = dialog.to.data.First(user => user.id == dialog.comments.data.Last().from.id);
-                            if (participant.id == dialogs.id && dialog.to.data.Count == 2)
+                            var participant = dialog.to.data.FirstOrDefault(user => user.id == dialog.comments.data.Last().from.id);
+                            if (participant != null && participant.id == dialogs.id && dialog.to.data.Count == 2)
                             {
                                 participant = dialog.to.data.First(user => user.id != dialogs.id);
                             }
-                            dlgInfo.DialogName = participant.name;
-                            dlgInfo.LastMessage.PageInfo = MapFbProfileToPageInfo(participant);
-                            dlgInfo.LastMessage.IsRead = dialog.unseen == 0;
+                            if (participant != null)
+                            {
+                                dlgInfo.DialogName = participant.name;
+                                dlgInfo.LastMessage.PageInfo = MapFbProfileToPageInfo(participant);
+                                dlgInfo.LastMessage.IsRead = dialog.unseen == 0;
+                            }
                         }
                     }
 
@@ -463,7 +466,7 @@ namespace RALLENIX.Core.Mappers
 
             generalFriend.PageInfo = new PageInfo
             {
-                AvatarUrl = fbFriend.picture.data.url,
+                AvatarUrl = fbFriend.picture != null && fbFriend.picture.data != null ? fbFriend.picture.data.url : null,
                 Name = fbFriend.name,
                 PageId = fbFriend.id,
                 CanPostOnWall = false
@@ -502,7 +505,7 @@ namespace RALLENIX.Core.Mappers
             generalImageAlbum._id = fbAlbum.id;
             generalImageAlbum.Count = fbAlbum.count;
             generalImageAlbum.Description = fbAlbum.description != null ? fbAlbum.description : string.Empty;
-            generalImageAlbum.Cover = fbAlbum.photos != null && fbAlbum.photos.data[0] != null ? fbAlbum.photos.data[0].source : string.Empty;
+            generalImageAlbum.Cover = fbAlbum.photos != null && fbAlbum.photos.data.Count > 0 && fbAlbum.photos.data[0] != null ? fbAlbum.photos.data[0].source : string.Empty;
             generalImageAlbum.Name = fbAlbum.name;
             generalImageAlbum.Privacy = fbAlbum.privacy;
             generalImageAlbum.Type = fbAlbum.type;
@@ -592,7 +595,7 @@ namespace RALLENIX.Core.Mappers
             var page = new GeneralCommunityMember { NetworkType = "Facebook" };
             page.PageInfo = new PageInfo
             {
-                AvatarUrl = s.picture.data.url,
+                AvatarUrl = s.picture != null && s.picture.data != null ? s.picture.data.url : null,
                 Name = s.name,
                 PageId = s.id
             };
