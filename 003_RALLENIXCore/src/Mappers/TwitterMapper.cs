@@ -233,9 +233,9 @@ namespace RALLENIX.Core.Mappers
                                    }
                                    : new PageInfo
                                    {
-                                       AvatarUrl = twTweet.user.profile_image_url.Replace("normal", "200x200"),
-                                       Name = twTweet.user.name,
-                                       PageId = twTweet.user.id.ToString()
+                                       AvatarUrl = twTweet.retweeted_status.user.profile_image_url.Replace("normal", "200x200"),
+                                       Name = twTweet.retweeted_status.user.name,
+                                       PageId = twTweet.retweeted_status.user.id.ToString()
                                    };
                                      
                                      
@@ -302,7 +302,6 @@ namespace RALLENIX.Core.Mappers
                                           };
 
                 usr.FeedBackText = twTweet.text;
-                usr.Type = NotificationType.Comment;
             }
             catch (Exception ex)
             {
@@ -486,7 +485,7 @@ namespace RALLENIX.Core.Mappers
                 foreach (var photo in tweet.extended_entities.media)
                 {
                     var generalPhoto = new GeneralImage();
-                    generalPhoto.NetworkType = "VKontakte";
+                    generalPhoto.NetworkType = "Twitter";
                     generalPhoto.CreateDate = tweet.created_at;
                     generalPhoto.Title = tweet.text;
                     generalPhoto.url = photo.media_url;
@@ -494,12 +493,12 @@ namespace RALLENIX.Core.Mappers
                     photoTable.Add(generalPhoto);
                 }
             }
-            else
+            else if (tweet.entities.media != null)
             {
                 foreach (var photo in tweet.entities.media)
                 {
                     var generalPhoto = new GeneralImage();
-                    generalPhoto.NetworkType = "VKontakte";
+                    generalPhoto.NetworkType = "Twitter";
                     generalPhoto.CreateDate = tweet.created_at;
                     generalPhoto.Title = tweet.text;
                     generalPhoto.url = photo.media_url;
