@@ -15,6 +15,7 @@ namespace RALLENIX.Core
             var result = false;
             var tf = new TaskFactory();
             var mre = new ManualResetEvent(false);
+            Task<bool> retry = null;
             var status = await tf.StartNew(() =>
             {
                 new ClientApi(account.Token).UpdateStatus(
@@ -26,18 +27,18 @@ namespace RALLENIX.Core
                         }
                         mre.Set();
                     },
-                    async err =>
+                    err =>
                     {
                         if (err.Message.Contains("401") && !string.IsNullOrEmpty(account.Token))
                         {
                             GetPage.RefreshTokens(account);
-                            result = await EditRallenixStatus(account, statusText);
+                            retry = EditRallenixStatus(account, statusText);
                         }
                         mre.Set();
                     },
                     statusText);
                 mre.WaitOne(20000);
-                return result;
+                return retry != null ? retry.Result : result;
             });
             return status;
         }
