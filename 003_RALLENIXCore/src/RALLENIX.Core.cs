@@ -112,28 +112,36 @@ namespace RALLENIX.Core
                     {
                         response = await Task<GeneralComment>.Factory.StartNew(() =>
                         {
-                            var api = new ClientApi(account.Token);
-                            api.SendCommentToPost(
-                                (GeneralComment answer) =>
-                                {
-                                    if (answer != null)
+                            var retry = false;
+                            var attempt = 0;
+                            do
+                            {
+                                attempt++;
+                                retry = false;
+                                mre.Reset();
+                                var api = new ClientApi(account.Token);
+                                api.SendCommentToPost(
+                                    (GeneralComment answer) =>
                                     {
-                                        response = answer;
-                                        response.NetworkType = "RALLENIX";
-                                    }
-                                    mre.Set();
-                                },
-                                async (Exception err) =>
-                                {
-                                    if (err.Message.Contains("401") && !string.IsNullOrEmpty(account.Token))
+                                        if (answer != null)
+                                        {
+                                            response = answer;
+                                            response.NetworkType = "RALLENIX";
+                                        }
+                                        mre.Set();
+                                    },
+                                    (Exception err) =>
                                     {
-                                        Reciever.SocialNetworkData.GetPage.RefreshTokens(account);
-                                        response = await PostComment.AddComment(account, wallMessageId, text, myPageInfo, userNameTwitter, ownerId,ch,SendByGroup);
-                                    }
-                                    mre.Set();
-                                }, wallMessageId, text, myPageInfo);
+                                        if (err.Message.Contains("401") && !string.IsNullOrEmpty(account.Token))
+                                        {
+                                            Reciever.SocialNetworkData.GetPage.RefreshTokens(account);
+                                            retry = true;
+                                        }
+                                        mre.Set();
+                                    }, wallMessageId, text, myPageInfo);
 
-                            mre.WaitOne(20000);
+                                mre.WaitOne(20000);
+                            } while (retry && attempt < 2);
                             return response;
                         });
                         return response;
@@ -193,23 +201,31 @@ namespace RALLENIX.Core
                     {
                         await Task<bool>.Factory.StartNew(() =>
                         {
-                            var api = new ClientApi(account.Token);
-                            api.DeleteCommentFromPost(
-                                (bool answer) =>
-                                {
-                                        response = answer;
-                                        mre.Set();
-                                },
-                                 async (Exception err) =>
-                                {
-                                    if (err.Message.Contains("401") && !string.IsNullOrEmpty(account.Token))
+                            var retry = false;
+                            var attempt = 0;
+                            do
+                            {
+                                attempt++;
+                                retry = false;
+                                mre.Reset();
+                                var api = new ClientApi(account.Token);
+                                api.DeleteCommentFromPost(
+                                    (bool answer) =>
                                     {
-                                        Reciever.SocialNetworkData.GetPage.RefreshTokens(account);
-                                        response = await PostComment.DeleteComment(account, commentId, postId, ownerId);
-                                    }
-                                    mre.Set();
-                                }, commentId, postId);
-                            mre.WaitOne(20000);
+                                            response = answer;
+                                            mre.Set();
+                                    },
+                                     (Exception err) =>
+                                    {
+                                        if (err.Message.Contains("401") && !string.IsNullOrEmpty(account.Token))
+                                        {
+                                            Reciever.SocialNetworkData.GetPage.RefreshTokens(account);
+                                            retry = true;
+                                        }
+                                        mre.Set();
+                                    }, commentId, postId);
+                                mre.WaitOne(20000);
+                            } while (retry && attempt < 2);
                             return response;
                         });
                         break;
@@ -260,7 +276,7 @@ namespace RALLENIX.Core
                             api.EditCommentFromPost(
                                 (bool answer) =>
                                 {
-                                    response = true;
+                                    response = answer;
                                     mre.Set();
                                 },
                                  async (Exception err) =>
@@ -278,7 +294,7 @@ namespace RALLENIX.Core
                         break;
                     }
             }
-            return true;
+            return response;
         }
     }
 }
