@@ -106,6 +106,7 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
         static LoadHelper<GeneralPost> GetBookmarksRALLENIX(Account account, LoadInfo info, string count)
         {
             ManualResetEvent mre = new ManualResetEvent(false);
+            bool retry = false;
             LoadHelper<GeneralPost> posts = new LoadHelper<GeneralPost>();
             posts.data = new List<GeneralPost>();
             posts.infos = new List<LoadInfo>();
@@ -135,13 +136,17 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
             {
                 if (err.Message.Contains("401") && !String.IsNullOrEmpty(account.Token))
                 {
-                    GetPage.RefreshTokens(account);
-                    posts = GetBookmarksRALLENIX(account, info, count);
+                    retry = true;
                 }
                 mre.Set();
             }, info.Cursor, count);
 
             mre.WaitOne(20000);
+            if (retry)
+            {
+                GetPage.RefreshTokens(account);
+                return GetBookmarksRALLENIX(account, info, count);
+            }
             posts.infos.Add(info);
             return posts;
         }
