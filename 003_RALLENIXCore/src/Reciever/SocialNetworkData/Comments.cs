@@ -78,6 +78,7 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
             {
                 ManualResetEvent mre = new ManualResetEvent(false);
                 List<GeneralComment> comments = new List<GeneralComment>();
+                LoadHelper<GeneralComment> retriedHelper = null;
                 new ClientApi(account.Token).GetCommentsFromWallMessage(commentsJson =>
                 {
                     if (commentsJson != null)
@@ -90,12 +91,16 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
                     if (err.Message.Contains("401") && !string.IsNullOrEmpty(account.Token))
                     {
                         GetPage.RefreshTokens(account);
-                        commentsHelper = await GetCommentsRallenix(account, info, count, wallMessageId);
+                        retriedHelper = await GetCommentsRallenix(account, info, count, wallMessageId);
                     }
                     mre.Set();
 
                 }, wallMessageId, count, info.Cursor);
                 mre.WaitOne(20000);
+                if (retriedHelper != null)
+                {
+                    return retriedHelper;
+                }
                 if (comments != null)
                 {
                     commentsHelper.data.AddRange(comments);
