@@ -18,6 +18,7 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
 {
     public static class GetAlbum
     {
+        [ThreadStatic] private static bool retryingAfterRefresh;
         public async static Task<LoadHelper<GeneralImageAlbum>> GetAlbums(List<Account> accounts, string pageId, List<LoadInfo> infoList, string count)
         {
             return await new TaskFactory().StartNew(() =>
@@ -52,7 +53,7 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
                                 source.data.Add(GetAlbumsFromTwitter(item));
                                 break;
                         }
-                        if (res != null && res.data != null && res.infos != null)
+                        if (res != null && res.data != null && res.infos != null && res.infos.Count > 0)
                         {
                             source.infos.Add(res.infos.FirstOrDefault());
                             source.data.AddRange(res.data);
@@ -69,10 +70,13 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
             albums.data = new List<GeneralImageAlbum>();
             albums.infos = new List<LoadInfo>();
             var mre = new ManualResetEvent(false);
+            var sync = new object();
+            var timedOut = false;
             var facebookRepo = new FacebookRepository(acc.Token);
             facebookRepo.GetAlbums((RALLENIX.DTO.Model.Facebook.FbEdge<FbAlbum> fbAlbums) =>
             {
-                if (fbAlbums != null)
+                lock (sync)
+                if (!timedOut && fbAlbums != null)
                 {
                     albums.data = fbAlbums.MapToGeneralAlbum();
                     albums.data.ForEach(a =>
@@ -93,10 +97,13 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
                 mre.Set();
             }, (Exception err) =>
             {
+                lock (sync)
+                if (!timedOut) albums.data = null;
                 mre.Set();
 
             }, count, pageId, info.Cursor);
-            mre.WaitOne(20000);
+            if (!mre.WaitOne(20000))
+                lock (sync) timedOut = true;
             return albums;
         }
         public static LoadHelper<GeneralImageAlbum> GetAlbumsFromVk(Account acc, LoadInfo info, string count, string userId = null)
@@ -124,6 +131,7 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
                 mre.Set();
             }, (Exception err) =>
             {
+                albums.data = null;
                 mre.Set();
             }, userId ?? acc.SourceNetworkId, count, info.Cursor);
             mre.WaitOne(20000);
@@ -143,6 +151,7 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
         {
             var mre = new ManualResetEvent(false);
             var albums = new LoadHelper<GeneralImageAlbum>();
+            var unauthorized = false;
 
             albums.data = new List<GeneralImageAlbum>();
             albums.infos = new List<LoadInfo>();
@@ -168,18 +177,24 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
             {
                 if (err.Message.Contains("401") && !string.IsNullOrEmpty(acc.Token))
                 {
-                    GetPage.RefreshTokens(acc);
-                    albums = GetAlbumsFromRALLENIX(acc, pageId, info, count);
+                    unauthorized = true;
                 }
                 mre.Set();
             }, userId, count, info.Cursor);
-            mre.WaitOne(20000);
+            if (mre.WaitOne(20000) && unauthorized && !retryingAfterRefresh)
+            {
+                GetPage.RefreshTokens(acc);
+                retryingAfterRefresh = true;
+                try { albums = GetAlbumsFromRALLENIX(acc, pageId, info, count); }
+                finally { retryingAfterRefresh = false; }
+            }
             return albums;
         }
         public static GeneralImageAlbum GetAlbumByName(Account acc, string pageId, string name)
         {
             var mre = new ManualResetEvent(false);
             var album = new GeneralImageAlbum();
+            var unauthorized = false;
             new ClientApi(acc.Token).GetAlbumByName((GeneralImageAlbum rallenixAlbums) =>
             {
                 if (rallenixAlbums != null)
@@ -192,12 +207,17 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
             {
                 if (err.Message.Contains("401") && !string.IsNullOrEmpty(acc.Token))
                 {
-                    GetPage.RefreshTokens(acc);
-                    album = GetAlbumByName(acc, pageId, name);
+                    unauthorized = true;
                 }
                 mre.Set();
             }, pageId, name);
-            mre.WaitOne(20000);
+            if (mre.WaitOne(20000) && unauthorized && !retryingAfterRefresh)
+            {
+                GetPage.RefreshTokens(acc);
+                retryingAfterRefresh = true;
+                try { album = GetAlbumByName(acc, pageId, name); }
+                finally { retryingAfterRefresh = false; }
+            }
             return album;
         }
 
@@ -241,7 +261,7 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
             }, (Exception err) =>
             {
                 mre.Set();
-            }, account.SourceNetworkId, "0", loadInfo.Cursor);
+            }, account.SourceNetworkId, "0", loadInfo?.Cursor ?? "0");
             mre.WaitOne(20000);
             return album;
         }
