@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
@@ -12,6 +13,7 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
         {
             var mre = new ManualResetEvent(false); var factory = new TaskFactory();
             List<PageInfo> list = new List<PageInfo>();
+            Exception error = null; bool retrying = false;
             return await factory.StartNew(() =>
             {
                 new ClientApi(account.Token).GetBlacklist(result =>
@@ -23,12 +25,16 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
                         {
                             if (err.Message.Contains("401") && !string.IsNullOrEmpty(account.Token))
                             {
+                                retrying = true;
                                 GetPage.RefreshTokens(account);
-                                list = await GetBlacklist.GetList(account);
+                                try { list = await GetBlacklist.GetList(account); }
+                                catch (Exception ex) { error = ex; }
                             }
+                            else error = err;
                             mre.Set(); //this is needed to tell the waiting thread to stop waiting
                         });
-                mre.WaitOne(20000); //wait for the response
+                if (!mre.WaitOne(20000) && retrying) mre.WaitOne(); //wait for the response
+                if (error != null) throw error;
                 return list;
             });
         }
@@ -37,6 +43,7 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
         {
             var mre = new ManualResetEvent(false); var factory = new TaskFactory();
             bool isBlacklisted = false;
+            Exception error = null; bool retrying = false;
             return await factory.StartNew(() =>
             {
                 new ClientApi(account.Token).IsBlacklistedByUser(result =>
@@ -48,12 +55,16 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
                         {
                             if (err.Message.Contains("401") && !string.IsNullOrEmpty(account.Token))
                             {
+                                retrying = true;
                                 GetPage.RefreshTokens(account);
-                                isBlacklisted = await GetBlacklist.IsBlacklistedByUser(account, userId);
+                                try { isBlacklisted = await GetBlacklist.IsBlacklistedByUser(account, userId); }
+                                catch (Exception ex) { error = ex; }
                             }
+                            else error = err;
                             mre.Set(); //this is needed to tell the waiting thread to stop waiting
                         }, userId);
-                mre.WaitOne(20000); //wait for the response
+                if (!mre.WaitOne(20000) && retrying) mre.WaitOne(); //wait for the response
+                if (error != null) throw error;
                 return isBlacklisted;
             });
         }
@@ -62,6 +73,7 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
         {
             var mre = new ManualResetEvent(false); var factory = new TaskFactory();
             bool isUserInBlacklist = false;
+            Exception error = null; bool retrying = false;
             return await factory.StartNew(() =>
             {
                 new ClientApi(account.Token).IsUserInBlacklist(result =>
@@ -73,12 +85,16 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
                         {
                             if (err.Message.Contains("401") && !string.IsNullOrEmpty(account.Token))
                             {
+                                retrying = true;
                                 GetPage.RefreshTokens(account);
-                                isUserInBlacklist = await GetBlacklist.IsUserInBlacklist(account, userId);
+                                try { isUserInBlacklist = await GetBlacklist.IsUserInBlacklist(account, userId); }
+                                catch (Exception ex) { error = ex; }
                             }
+                            else error = err;
                             mre.Set(); //this is needed to tell the waiting thread to stop waiting
                         }, userId);
-                mre.WaitOne(20000); //wait for the response
+                if (!mre.WaitOne(20000) && retrying) mre.WaitOne(); //wait for the response
+                if (error != null) throw error;
                 return isUserInBlacklist;
             });
         }
