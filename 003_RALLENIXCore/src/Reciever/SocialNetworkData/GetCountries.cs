@@ -12,6 +12,7 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
         public static async Task<List<GeneralCountry>> GetCountriesList(Account account)
         {
             var mre = new ManualResetEvent(false);
+            var retrying = false;
             var cList = new List<GeneralCountry>();
             return await new TaskFactory().StartNew(() =>
                 {
@@ -27,12 +28,14 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
                         {
                             if (err.Message.Contains("401") && !string.IsNullOrEmpty(account.Token))
                             {
+                                retrying = true;
                                 GetPage.RefreshTokens(account);
                                 cList = await GetCountriesList(account);
                             }
                             mre.Set(); //this is needed to tell the waiting thread to stop waiting
                         });
                     mre.WaitOne(7000); //wait for the response
+                    if (retrying) mre.WaitOne(); //the retry has its own timeout
                     return cList;
                 });
         }
