@@ -61,8 +61,6 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
 
                     if (page != null && page.data != null && page.data.FirstOrDefault() != null && page.infos.FirstOrDefault() != null)
                     {
-                        loadingHelper.infos.Add(page.infos.First());
-
                         if (loadingHelper.data == null)
                         {
                             loadingHelper.data = new List<GeneralPage>();
@@ -300,6 +298,7 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
             var retVal = await new TaskFactory().StartNew(() =>
             {
                 string result = null;
+                bool retry = false;
                 var mreUserSearch = new ManualResetEvent(false);
                 object obj = new object();
                 new ClientApi(account.Token).GetDialogId(dialogId =>
@@ -316,17 +315,18 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
                     }
 
                 },
-                 async err =>
+                 err =>
                 {
                     if (err.Message.Contains("401") && !string.IsNullOrEmpty(account.Token))
                     {
                         GetPage.RefreshTokens(account);
-                        if (result == null)
-                            result = await GetRallenixDialogId(account, opponentId);
+                        retry = true;
                     }
                     mreUserSearch.Set();
                 }, account.SourceNetworkId, opponentId);
                 mreUserSearch.WaitOne(20000);
+                if (retry && result == null)
+                    result = GetRallenixDialogId(account, opponentId).Result;
                 return result;
             });
             return retVal;
@@ -628,6 +628,8 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
                 }
                 catch (Exception ex)
                 {
+                    vkPagesWithDialogs.data = null;
+                    vkPagesWithDialogs.infos.Clear();
                     mre.Set();
                     return;
                 }
