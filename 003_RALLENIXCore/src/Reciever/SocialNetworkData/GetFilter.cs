@@ -17,6 +17,7 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
             var mre = new ManualResetEvent(false);
             var lockObject = new object();
             var filters = new List<GeneralAccountFilter>();
+            Exception failure = null;
             return await taskFact.StartNew(() =>
             {
                 new ClientApi(token).GetUserFilters((List<GeneralAccountFilter> rallenixFilters) =>
@@ -32,10 +33,12 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
                         }
                     }, (Exception err) =>
                     {
+                        failure = err;
                         mre.Set();
                     }
                     );
                 mre.WaitOne(20000);
+                if (failure != null) throw failure;
                 return filters;
             });
         }
@@ -46,6 +49,7 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
             var mre = new ManualResetEvent(false);
             var lockObject = new object();
             var filter = new GeneralAccountFilter();
+            Exception failure = null;
             return await taskFact.StartNew(() =>
             {
                 new ClientApi(token).GetActiveFilter((GeneralAccountFilter rallenixFilter) =>
@@ -61,10 +65,12 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
                     }
                 }, (Exception er) =>
                 {
+                    failure = er;
                     mre.Set();
                 }
                     );
                 mre.WaitOne(20000);
+                if (failure != null) throw failure;
                 return filter;
             });
         }
@@ -75,6 +81,7 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
             var mre = new ManualResetEvent(false);
             var lockObject = new object();
             var filter = new GeneralAccountFilter();
+            Exception failure = null;
             return await taskFact.StartNew(() =>
             {
                 new ClientApi(token).GetDefaultFilter((GeneralAccountFilter f) =>
@@ -90,10 +97,12 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
                     }
                 }, (Exception err) =>
                 {
+                    failure = err;
                     mre.Set();
                 }
                     );
                 mre.WaitOne(20000);
+                if (failure != null) throw failure;
                 return filter;
             });   
         }
@@ -108,6 +117,7 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
             var mreName = new ManualResetEvent(false);
             var lockObject = new object();
             var accounts = new List<Account>();
+            Exception failure = null;
             return await taskFact.StartNew(() =>
             {
                 new ClientApi(token).GetAllAccounts((List<Account> a) =>
@@ -124,10 +134,12 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
 
         }, (Exception err) =>
         {
+                failure = err;
                 mreName.Set();
         }
             );
                 mreName.WaitOne(20000);
+                if (failure != null) throw failure;
                 return accounts;
             });
         }
@@ -138,6 +150,7 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
             var mreName = new ManualResetEvent(false);
             var lockObject = new object();
             var accounts = new List<Account>();
+            Exception failure = null;
             return await taskFact.StartNew(() =>
             {
                 new ClientApi(token).GetActiveAccounts((List<Account> a) =>
@@ -154,10 +167,12 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
 
            }, (Exception err) =>
            {
+                   failure = err;
                    mreName.Set();
            }
                );
                 mreName.WaitOne(20000);
+                if (failure != null) throw failure;
                 return accounts;
             });
         }
