@@ -593,7 +593,7 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
                             socialDataHelper = await GetRequestsFromRALLENIX(account, tempInfo, count, pageId);
                             temp.data.AddRange(socialDataHelper.data);
                             temp.infos.AddRange(socialDataHelper.infos);
-                            temp.totalCount = socialDataHelper.totalCount;
+                            temp.totalCount += socialDataHelper.totalCount;
                             break;
                     }
                 }
@@ -732,8 +732,8 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
                             }
                             else
                             {
-                                mre.Set();
                                 result = 0;
+                                mre.Set();
                             }
                         },
                         async err =>
@@ -755,8 +755,8 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
                             },
                             err =>
                             {
-                                mre.Set();
                                 result = 0;
+                                mre.Set();
                             }, "3", "0", pageId);
                         break;
                     case "Twitter":
