@@ -136,6 +136,8 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
             VKRepository vkRep = new VKRepository(account.TokenSecret, account.Token);           
             LoadInfo loadH = new LoadInfo();
             loadH.AccountId = account._id;
+            var gate = new object();
+            bool done = false;
 
             vkRep.GetGroups(new RequestCallback<VKGenericRoot<VKList<VKGroup>>>((VKGroups) =>
             {
@@ -143,14 +145,18 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
                 var vkL = VKGroups.response;
 
                 List<GeneralCommunity> items = VKontakteMapper.MapToGeneralCommunityList(vkL);
-                vkGroups.data.AddRange(items);
-                foreach (var g in vkGroups.data)
+                lock (gate)
                 {
-                    g.AccountId = account._id;
+                    if (done) return;
+                    vkGroups.data.AddRange(items);
+                    foreach (var g in vkGroups.data)
+                    {
+                        g.AccountId = account._id;
+                    }
+                    info.Cursor = VKGroups.response.count <= (int.Parse(info.Cursor) + int.Parse(count)) ? "0" : (int.Parse(info.Cursor)+int.Parse(count)).ToString();
+                    vkGroups.infos.Add(info);
+                    vkGroups.totalCount = vkL.count;
                 }
-                info.Cursor = VKGroups.response.count <= (int.Parse(info.Cursor) + int.Parse(count)) ? "0" : (int.Parse(info.Cursor)+int.Parse(count)).ToString();
-                vkGroups.infos.Add(info);
-                vkGroups.totalCount = vkL.count;
 
                 mre.Set();
             }), new ErrorCallback((err) =>
@@ -159,6 +165,7 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
                 mre.Set();
             }), pageId, count, info.Cursor, filter);
             mre.WaitOne(20000);
+            lock (gate) done = true;
 
             return vkGroups;
         }
@@ -240,7 +247,7 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
                         {
                             eventsLoadHelper.infos.Add(loadHelper.infos.First<LoadInfo>());
                             eventsLoadHelper.data.AddRange(loadHelper.data);
-                            eventsLoadHelper.totalCount = loadHelper.totalCount;
+                            eventsLoadHelper.totalCount += loadHelper.totalCount;
                         }
                     }
                 }
@@ -883,7 +890,7 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
                             #endregion
                         }
 
-                        if ((loadHelper != null) && (loadHelper.data != null) && (loadHelper.infos != null))
+                        if ((loadHelper != null) && (loadHelper.data != null) && (loadHelper.infos != null) && loadHelper.infos.Any())
                         {
                             groupsLoadHelper.infos.Add(loadHelper.infos.First<LoadInfo>());
                             groupsLoadHelper.data.AddRange(loadHelper.data);
@@ -1190,7 +1197,7 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
                             #endregion
                         }
 
-                        if ((loadHelper != null) && (loadHelper.data != null) && (loadHelper.infos != null))
+                        if ((loadHelper != null) && (loadHelper.data != null) && (loadHelper.infos != null) && loadHelper.infos.Any())
                         {
                             groupsLoadHelper.infos.Add(loadHelper.infos.First<LoadInfo>());
                             groupsLoadHelper.data.AddRange(loadHelper.data);
