@@ -62,6 +62,7 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
             RallenixNot.data = new List<GeneralNotificationInfo>();
             RallenixNot.infos = new List<LoadInfo>();
             var mre = new ManualResetEvent(false);
+            var retry = false;
             if (loadInfo != null && loadInfo.Cursor != null)
             {
                 new ClientApi(account.Token).GetNotifications(t =>
@@ -97,8 +98,7 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
                 {
                     if (err.Message.Contains("401") && !string.IsNullOrEmpty(account.Token))
                     {
-                        GetPage.RefreshTokens(account);
-                        RallenixNot = GetRallenixNotifications(account, loadInfo, count);
+                        retry = true;
                     }
                     mre.Set();
                 },
@@ -106,6 +106,13 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
                     loadInfo.Cursor);
             }
             mre.WaitOne(20000);
+            if (retry)
+            {
+                string oldToken = account.Token;
+                GetPage.RefreshTokens(account);
+                if (account.Token != oldToken)
+                    RallenixNot = GetRallenixNotifications(account, loadInfo, count);
+            }
             return RallenixNot;
         }
 
