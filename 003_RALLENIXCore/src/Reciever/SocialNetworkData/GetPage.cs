@@ -125,8 +125,10 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
                 {
                     if (err.Message.Contains("401") && !string.IsNullOrEmpty(rallenixAccount.Token))
                     {
+                        string oldToken = rallenixAccount.Token;
                         RefreshTokens(rallenixAccount);
-                        outPage = await GetGeneralPage(rallenixAccount, pageId, parts);
+                        if (rallenixAccount.Token != oldToken)
+                            outPage = await GetGeneralPage(rallenixAccount, pageId, parts);
                     }
                     mre.Set();
                 }, pageId, parts);
@@ -148,8 +150,10 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
             {
                 if (err.Message.Contains("401") && !string.IsNullOrEmpty(rallenixAccount.Token))
                 {
+                    string oldToken = rallenixAccount.Token;
                     RefreshTokens(rallenixAccount);
-                    outPage = GetGeneralPageSync(rallenixAccount, pageId, parts);
+                    if (rallenixAccount.Token != oldToken)
+                        outPage = GetGeneralPageSync(rallenixAccount, pageId, parts);
                 }
                 mre.Set();
             }, pageId, parts);
@@ -173,8 +177,10 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
                 {
                     if (err.Message.Contains("401") && !string.IsNullOrEmpty(account.Token))
                     {
+                        string oldToken = account.Token;
                         RefreshTokens(account);
-                        accountExists = await CheckIfAccountExists(account, sourceNetworkId);
+                        if (account.Token != oldToken)
+                            accountExists = await CheckIfAccountExists(account, sourceNetworkId);
                     }
                     mre.Set();
                 }, sourceNetworkId);
@@ -278,7 +284,7 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
             ManualResetEvent mre = new ManualResetEvent(false);
             new VKRepository(account.SourceNetworkId, account.Token).GetProfile(vkProfile =>
             {
-                if (vkProfile != null)
+                if (vkProfile != null && vkProfile.response.FirstOrDefault() != null)
                 {
                     vkPage = VKontakteMapper.MapToGeneralPage(vkProfile.response.First(), id == account.SourceNetworkId);
                     vkPage.AccountId = account._id;
@@ -341,8 +347,10 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
             {
                 if (err.Message.Contains("401") && !string.IsNullOrEmpty(account.Token))
                 {
+                    string oldToken = account.Token;
                     RefreshTokens(account);
-                    rallenixPage = GetRALLENIXUserPage(account, id, parts);
+                    if (account.Token != oldToken)
+                        rallenixPage = GetRALLENIXUserPage(account, id, parts);
                 }
                 mre.Set();
             }, id, parts);
