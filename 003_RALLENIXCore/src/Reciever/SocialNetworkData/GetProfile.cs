@@ -76,7 +76,7 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
                 return null;
             }
             pageToReturn.AccountId = account._id;
-            pageToReturn.IsMyPage = account.SourceNetworkId == userId;
+            pageToReturn.IsMyPage = userId == null || account.SourceNetworkId == userId;
             return pageToReturn;
 
         }
@@ -85,21 +85,21 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
         private static async Task<GeneralPage> GetProfileFromVK(Account account, string userId = null)
         {
             var vkPage = new GeneralPage();
-            ManualResetEvent mre = new ManualResetEvent(false);
+            ManualResetEventSlim mre = new ManualResetEventSlim(false);
             return await Task.Factory.StartNew(() =>
             {
                 {
                     new VKRepository(account.SourceNetworkId, account.Token).GetProfile(
                         (t) =>
                         {
-                            if (t.response != null && t.response.First() != null)
+                            if (t.response != null && t.response.FirstOrDefault() != null)
                             {
                                 vkPage = VKontakteMapper.MapToGeneralPage(t.response.First(),false);
                             }
                             mre.Set();
                         },
                         (err) => { mre.Set(); }, userId);
-                    mre.WaitOne(20000);
+                    mre.Wait(20000);
                     return vkPage;
                 }
             });
@@ -108,7 +108,7 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
         private static async Task<GeneralPage> GetProfileFromFb(Account account, string userId = null)
         {
 
-            ManualResetEvent mre = new ManualResetEvent(false);
+            ManualResetEventSlim mre = new ManualResetEventSlim(false);
             GeneralPage fbPage = new GeneralPage();
             return await Task.Factory.StartNew(() =>
             {
@@ -124,7 +124,7 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
                             mre.Set();
                         },
                         (err) => { mre.Set(); }, userId);
-                    mre.WaitOne(20000);
+                    mre.Wait(20000);
                     return fbPage;
                 }
             });
@@ -132,7 +132,7 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
 
         private static async Task<GeneralPage> GetProfileFromTw(Account account, string userId = null)
         {
-            ManualResetEvent mre = new ManualResetEvent(false);
+            ManualResetEventSlim mre = new ManualResetEventSlim(false);
             GeneralPage twPage = new GeneralPage();
             return await Task.Factory.StartNew(() =>
             {
@@ -148,7 +148,7 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
                             mre.Set();
                         },
                         (err) => { mre.Set(); }, userId);
-                    mre.WaitOne(20000);
+                    mre.Wait(20000);
                     return twPage;
                 }
             });
@@ -156,7 +156,7 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
 
         private static async Task<GeneralPage> GetProfileFromLi(Account account, string userId = null ,bool isMyPage = false)
         {
-            ManualResetEvent mre = new ManualResetEvent(false);
+            ManualResetEventSlim mre = new ManualResetEventSlim(false);
             GeneralPage liPage = new GeneralPage();
             return await Task.Factory.StartNew(() =>
             {
@@ -172,7 +172,7 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
                             mre.Set();
                         },
                         (err) => { mre.Set(); }, userId ?? "~");
-                    mre.WaitOne(20000);
+                    mre.Wait(20000);
                     return liPage;
                 }
             });
