@@ -15,6 +15,7 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
             var taskFactory = new TaskFactory();
             ManualResetEvent mreUserSearch = new ManualResetEvent(false);
             var result = String.Empty;
+            var requestFailed = false;
             var resultString = await taskFactory.StartNew<string>(() =>
                 {
                     var clientApi = new ClientApi(null);
@@ -28,9 +29,14 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
                                 mreUserSearch.Set();
                             }, error =>
                                 {
+                                    requestFailed = true;
                                     mreUserSearch.Set();
                                 },myPhone,myEmail,myName);
                     mreUserSearch.WaitOne(20000);
+                    if (requestFailed)
+                    {
+                        throw new InvalidOperationException("The account lookup request failed.");
+                    }
                     Regex rg = new Regex(@"[\dabcdef]+");
                     result = rg.Match(result).Value;
                     
