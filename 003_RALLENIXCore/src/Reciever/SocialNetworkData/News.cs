@@ -222,6 +222,8 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
 
             LoadHelper<GeneralPost> posts = new LoadHelper<GeneralPost>();
             posts.infos = new List<LoadInfo>();
+            var sync = new object();
+            var timedOut = false;
 
             return
                await
@@ -253,10 +255,10 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
                            {
                                new FacebookRepository(account.Token).GetNews((t) =>
                                {
-                                   posts.data = new List<GeneralPost>();
+                                   var newsData = new List<GeneralPost>();
                                    foreach (var item in t.data)
                                    {
-                                       posts.data.Add(FacebookMapper.MapToGeneralPost(item));
+                                       newsData.Add(FacebookMapper.MapToGeneralPost(item));
                                    }
                                    for (int i = 0; i < t.data.Count; i++)
                                    {
@@ -275,16 +277,17 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
 
                                                var innerMre = new System.Threading.ManualResetEvent(false);
                                                innerMre.Reset();
+                                               var targetPost = newsData[i];
                                                new FacebookRepository(account.Token).GetWallMessageById((resultFb) =>
                                                {
                                                    GeneralPost resultPost = FacebookMapper.MapToGeneralPost(resultFb);
 
-                                                   if (posts.data[i].Repost == null)
+                                                   if (targetPost.Repost == null)
                                                    {
-                                                       posts.data[i].Repost = new Repost();
+                                                       targetPost.Repost = new Repost();
                                                    }
 
-                                                   posts.data[i].Repost = new Repost()
+                                                   targetPost.Repost = new Repost()
                                                    {
                                                        Text = resultPost.Text,
                                                        CreateDate = resultPost.CreateDate,
@@ -302,18 +305,36 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
                                        }
                                    }
 
-                                   posts.data = posts.data.Where(x => !(x.Type == "status" && x.Text == null)).ToList();
+                                   lock (sync)
+                                   {
+                                       if (!timedOut)
+                                       {
+                                           posts.data = newsData.Where(x => !(x.Type == "status" && x.Text == null)).ToList();
 
-                                   info.Cursor = t.paging == null ? ("0") : (t.paging.next);
+                                           info.Cursor = t.paging == null ? ("0") : (t.paging.next);
+                                       }
+                                   }
 
                                    mre.Set();
                                }, (err) =>
                                {
-                                   info.Cursor = "0";
+                                   lock (sync)
+                                   {
+                                       if (!timedOut)
+                                       {
+                                           info.Cursor = "0";
+                                       }
+                                   }
                                    mre.Set();
                                }, count, info.Cursor, null); 
                            }
-                           mre.WaitOne(20000);
+                           if (!mre.WaitOne(20000))
+                           {
+                               lock (sync)
+                               {
+                                   timedOut = true;
+                               }
+                           }
 
                            posts.infos.Add(info);
                            return posts;
@@ -471,8 +492,10 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
                                     {
                                         if (!string.IsNullOrEmpty(account.Token))
                                         {
+                                            string oldToken = account.Token;
                                             GetPage.RefreshTokens(account);
-                                            posts = await GetNewsRALLENIX(account, info, count);
+                                            if (account.Token != oldToken)
+                                                posts = await GetNewsRALLENIX(account, info, count);
                                         }
                                     }
                                     mre.Set();
