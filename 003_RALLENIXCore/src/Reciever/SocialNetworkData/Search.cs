@@ -290,22 +290,31 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
 			vkPostsList.data = new List<GeneralPost>();
 			vkPostsList.infos = new List<LoadInfo>();
 			var mre = new ManualResetEvent(false);
+			var resultLock = new Object();
+			var finished = false;
 			var vkPosts = await rallenixAPI.StartNew(() =>
 			{
 				var vkApi = new VKRepository(account.SourceNetworkId, account.Token);
 				vkApi.SearchPosts(new RequestCallback<VKGenericRoot<VKNewsFeed<VKWallPost>>>((VkontaktePosts) =>
 				{
-					var tempPosts = new List<GeneralPost>();
-					tempPosts = VKontakteMapper.MapToGeneralPost(VkontaktePosts.response);
-					foreach (var post in tempPosts)
+					lock (resultLock)
 					{
-						post.AccountId = account._id;
+						if (finished)
+						{
+							return;
+						}
+						var tempPosts = new List<GeneralPost>();
+						tempPosts = VKontakteMapper.MapToGeneralPost(VkontaktePosts.response);
+						foreach (var post in tempPosts)
+						{
+							post.AccountId = account._id;
+						}
+						vkPostsList.data.AddRange(tempPosts);
+						loadInfo.Cursor = (int.Parse(loadInfo.Cursor) + tempPosts.Count).ToString();
+						vkPostsList.totalCount = VkontaktePosts.response.count;
+						vkPostsList.infos.Add(loadInfo);
+						mre.Set();
 					}
-					vkPostsList.data.AddRange(tempPosts);
-					loadInfo.Cursor = (int.Parse(loadInfo.Cursor) + tempPosts.Count).ToString();
-					vkPostsList.totalCount = VkontaktePosts.response.count;
-					vkPostsList.infos.Add(loadInfo);
-					mre.Set();
 				}),
 				(err) =>
 				{
@@ -313,6 +322,10 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
 				}
 				, searchAttributes, count.ToString(), loadInfo.Cursor);
 				mre.WaitOne(20000);
+				lock (resultLock)
+				{
+					finished = true;
+				}
 				return vkPostsList;
 			});
 
@@ -1653,6 +1666,10 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
 			{
 				var tempAllSearch = new LoadHelper<GeneralImage>();
 				var tempInfo = loadHelper.FirstOrDefault(inforespond => inforespond.AccountId == accounts[i]._id);
+				if (tempInfo == null)
+				{
+					continue;
+				}
 
 				switch (accounts[i].NetworkType)
 				{
