@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
@@ -117,11 +118,11 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
                               //обновляем токен для страницы при повторном запросе
                               GetPage.RefreshTokens(account);
                               var result = await GetWallRallenix(account, info, count, pageId, isDeferredPostLoad, IsLoadCommunityPosts);
-                              postsLoadHelper = result;
+                              posts = result != null ? result.data : null;
                           }                           
                           mre.Set();
                       }, pageId, account.SourceNetworkId, count, info.Cursor, isDeferredPostLoad, IsLoadCommunityPosts);
-                      mre.WaitOne();
+                      mre.WaitOne(20000);
                       postsLoadHelper.data = posts;
                       postsLoadHelper.infos = posts != null ? new List<LoadInfo>
                                                               {
@@ -158,7 +159,7 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
                             postsLoadHelper.infos.Add(info);
                         }
 
-                        for (int i = 0; i < facebookProfile.data.Count; i++)
+                        for (int i = 0; facebookProfile != null && i < facebookProfile.data.Count; i++)
                         {
                             FbPost wallpost = facebookProfile.data[i];
                             if (wallpost.link != null)
@@ -175,14 +176,15 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
 
                                     ManualResetEvent innerMre = new ManualResetEvent(false);
                                     innerMre.Reset();
+                                    int postIndex = i;
 
                                     new Repository.FacebookRepository(account.Token).GetWallMessageById(new RequestCallback<FbPost>(resultFb =>
                                     {
                                         var genPost = FacebookMapper.MapToGeneralPost(resultFb);
-                                        if (postsLoadHelper.data[i].Repost == null)
-                                            postsLoadHelper.data[i].Repost = new Repost();
+                                        if (postsLoadHelper.data[postIndex].Repost == null)
+                                            postsLoadHelper.data[postIndex].Repost = new Repost();
 
-                                        postsLoadHelper.data[i].Repost = new Repost
+                                        postsLoadHelper.data[postIndex].Repost = new Repost
                                         {
                                             Text = genPost.Text,
                                             CreateDate = genPost.CreateDate,
@@ -311,7 +313,7 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
                     if (cPost != null)
                     {
                         post = cPost;
-                        if (post.Like.Any(x => x.PageInfo.PageId == account.SourceNetworkId))
+                        if (post.Like != null && post.Like.Any(x => x.PageInfo.PageId == account.SourceNetworkId))
                         {
                             post.IsLiked = true;
                         }
@@ -380,9 +382,9 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
                             if (wallpost.link != null && wallpost.link.Contains("https://www.facebook.com/permalink.php?story"))
                             {
                                 string resultadoPostId = wallpost.link.Substring(wallpost.link.LastIndexOf("fbid=") + 5);
-                                wallMessageId = wallMessageId.Replace("&id=", "_");
+                                resultadoPostId = resultadoPostId.Replace("&id=", "_");
 
-                                string[] auxArreglo = wallMessageId.Split('_'); ;
+                                string[] auxArreglo = resultadoPostId.Split('_'); ;
 
                                 wallMessageId = auxArreglo[1] + "_" + auxArreglo[0];
 
@@ -524,8 +526,8 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
 
             if (rallenixAcc != null)
             {
-                var info = loadHelper.FirstOrDefault(a => a.AccountId == rallenixAcc._id);
-                var osnpost = await GetRALLENIXPostsByLocation(rallenixAcc, latitude, longitude, info.Cursor, "10");
+                var info = loadHelper == null ? null : loadHelper.FirstOrDefault(a => a.AccountId == rallenixAcc._id);
+                var osnpost = await GetRALLENIXPostsByLocation(rallenixAcc, latitude, longitude, info == null ? "0" : info.Cursor, "10");
                 if (osnpost != null)
                 {
                     resultList.AddRange(osnpost);
@@ -533,7 +535,7 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
             }
             if (vkAcc != null)
             {
-                var info = loadHelper.FirstOrDefault(a => a.AccountId == vkAcc._id);
+                var info = loadHelper == null ? null : loadHelper.FirstOrDefault(a => a.AccountId == vkAcc._id);
                 var ids = await GetWallMessageIdByLocation(vkAcc, latitude, longitude, info);
                 var postsIds = new List<string>();
                 var usersIds = new List<string>();
@@ -550,9 +552,9 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
             }
             if (twAcc != null)
             {
-                var info = loadHelper.FirstOrDefault(a => a.AccountId == twAcc._id);
-                var coords = new Dictionary<int, string> { { 4, string.Format("{0},{1},{2}", latitude.ToString(), longitude.ToString(), "1mi") } };
-                var twpost = await Search.GetTweets(twAcc, JsonConvert.SerializeObject(coords), info, 10);
+                var info = loadHelper == null ? null : loadHelper.FirstOrDefault(a => a.AccountId == twAcc._id);
+                var coords = new Dictionary<int, string> { { 4, string.Format("{0},{1},{2}", latitude.ToString(CultureInfo.InvariantCulture), longitude.ToString(CultureInfo.InvariantCulture), "1mi") } };
+                var twpost = await Search.GetTweets(twAcc, JsonConvert.SerializeObject(coords), info ?? new LoadInfo { Cursor = "0" }, 10);
                 if (twpost != null)
                 {
                     resultList.AddRange(twpost.data);
