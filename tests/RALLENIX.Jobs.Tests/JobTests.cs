@@ -166,7 +166,7 @@ namespace RALLENIX.Jobs.Tests
         {
             var user = await NewUser("Cross");
             var accounts = new List<Account> { user, As(user, "VKontakte"), As(user, "Twitter"), As(user, "Facebook") };
-            var info = new NewWallMessageInfo { RallenixText = "hello", VkText = "hello vk & #1", TwText = "hello tw", FbText = "hello fb" };
+            var info = new NewWallMessageInfo { RallenixText = "hello", VkText = "hello vk & #1", TwText = "hello tw", FbText = "hello fb & #1" };
             var sent = await Within(PostWallMessage.SendWallMessage(accounts, info, null, new List<byte[]> { Png, Png }, new List<string> { "p.png", "q.png" }));
             await Within(PostWallMessage.SendWallMessage(accounts.Skip(1).Take(2).ToList(), new NewWallMessageInfo { VkText = "second vk", TwText = "second tw" }, null, new List<byte[]>(), new List<string>()));
             Assert.Equal(4, sent.Count);
@@ -178,6 +178,7 @@ namespace RALLENIX.Jobs.Tests
             Assert.Equal("second vk", (await Within(Wall.GetWallMessageById(accounts[1], vkWall.data[0]._id, user.SourceNetworkId))).Text);
             var fbWall = await Within(Wall.GetWallFb(accounts[3], new LoadInfo { AccountId = accounts[3]._id, Cursor = "0" }, "10", user.SourceNetworkId));
             Assert.Equal(2, fbWall.data.Single().Attachment.Count);
+            Assert.Equal("hello fb & #1", fbWall.data.Single().Text);
         }
 
         [Fact]

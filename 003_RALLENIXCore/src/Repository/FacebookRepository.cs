@@ -65,7 +65,7 @@ namespace RALLENIX.Core.Repository
             var fields_query = string.Empty;
             for (int i = 0; i < fields.Length; i++)
             {
-                fields_query = fields_query + fields[i] + "=" + data[i] + "&";
+                fields_query = fields_query + fields[i] + "=" + Uri.EscapeDataString(data[i] ?? string.Empty) + "&";
             }
 
             if (fields_query != string.Empty)
@@ -343,7 +343,7 @@ namespace RALLENIX.Core.Repository
             var query = this.PostRequestUrl(
                 "me/feed?",
                 new[] { "message", "link" },
-                new[] { message, "www.facebook.com%2Fpermalink.php%3Fstory_fbid=" + splittedString[1] + "%26id=" + splittedString[0] });
+                new[] { message, "www.facebook.com/permalink.php?story_fbid=" + splittedString[1] + "&id=" + splittedString[0] });
             this.rqst.PostRequest(callback, errorCallback, query);
         }
         #endregion Wall
@@ -357,7 +357,7 @@ namespace RALLENIX.Core.Repository
                 objectId = "me";
             }
 
-            var query = this.GetRequestUrl("me/statuses?fields=id,message,from", new string[] { });
+            var query = this.GetRequestUrl(objectId + "/statuses?fields=id,message,from", new string[] { });
             query = query.Replace("?limit", "&limit");
             this.rqst.Request(callback, errorCallback, query);
         }
@@ -480,6 +480,7 @@ namespace RALLENIX.Core.Repository
             if (string.IsNullOrEmpty(dialogId))
             {
                 errorCallback(new ArgumentNullException());
+                return;
             }
 
             var query = this.GetRequestUrl(dialogId + "?fields=to{id,name,picture},id,message,comments", new string[] { });
@@ -517,6 +518,7 @@ namespace RALLENIX.Core.Repository
             if (string.IsNullOrEmpty(pageId))
             {
                 errorCallback(new ArgumentNullException());
+                return;
             }
 
             var query = this.GetRequestUrl(pageId, new string[] { });
@@ -532,6 +534,7 @@ namespace RALLENIX.Core.Repository
             if (string.IsNullOrEmpty(eventId))
             {
                 errorCallback(new ArgumentNullException());
+                return;
             }
 
             var query = this.GetRequestUrl(eventId + "?fields=cover,id,name,description,picture.width(600)", new string[] { });
@@ -548,6 +551,7 @@ namespace RALLENIX.Core.Repository
             if (string.IsNullOrEmpty(groupId))
             {
                 errorCallback(new ArgumentNullException());
+                return;
             }
 
             var query = this.GetRequestUrl(groupId + "?fields=cover,id,name,description,privacy,updated_time,link,icon,parent,email,owner,venue,picture.width(600),members{administrator}", new string[] { });
@@ -588,7 +592,7 @@ namespace RALLENIX.Core.Repository
 
         public void CreateNewPhotoAlbum(RequestCallback<FbAlbum> callback, ErrorCallback errorCallback, string pageId, string albumName, string albumDescription)
         {
-            var query = this.PostRequestUrl(pageId + "/albums?name=" + albumName + "&description=" + albumDescription, new string[] { });
+            var query = this.PostRequestUrl(pageId + "/albums?name=" + Uri.EscapeDataString(albumName ?? string.Empty) + "&description=" + Uri.EscapeDataString(albumDescription ?? string.Empty), new string[] { });
             this.rqst.PostRequest(callback, errorCallback, query);
         }
 
@@ -602,7 +606,7 @@ namespace RALLENIX.Core.Repository
 
         public void AddPhotoToAlbumFromUrl(RequestCallback<FbPhoto> callback, ErrorCallback errorCallback, string albumId, string photoURL)
         {
-            var query = this.PostRequestUrl(albumId + "/photos?url=" + photoURL, new string[] { });
+            var query = this.PostRequestUrl(albumId + "/photos?url=" + Uri.EscapeDataString(photoURL), new string[] { });
             this.rqst.PostRequest(callback, errorCallback, query);
         }
 
@@ -676,7 +680,7 @@ namespace RALLENIX.Core.Repository
         {
             if (cursor == "0")
             {
-                var request = this.GetRequestUrl("search?q=" + query + "&type=user&limit=" + count + "&fields=id,name,picture,hometown", new string[] { });
+                var request = this.GetRequestUrl("search?q=" + Uri.EscapeDataString(query) + "&type=user&limit=" + count + "&fields=id,name,picture,hometown", new string[] { });
                 request = request.Replace("?limit=25", "");
                 this.rqst.Request(callback, errorCallback, request);
             }
@@ -688,7 +692,7 @@ namespace RALLENIX.Core.Repository
 
         public void SearchPages(RequestCallback<FbEdge<FbPage>> callback, ErrorCallback errorCallback, string query)
         {
-            var request = this.GetRequestUrl("search?q=" + query + "&type=page&limit=10&fields=id,name,category,picture,description", new string[] { });
+            var request = this.GetRequestUrl("search?q=" + Uri.EscapeDataString(query) + "&type=page&limit=10&fields=id,name,category,picture,description", new string[] { });
             request = request.Replace("?limit=25", "");
             this.rqst.Request(callback, errorCallback, request);
         }
@@ -697,7 +701,7 @@ namespace RALLENIX.Core.Repository
         {
             if (cursor == "0")
             {
-                var request = this.GetRequestUrl("search?q=" + query + "&type=event&limit=10&fields=id,name,picture,description,location", new string[] { });
+                var request = this.GetRequestUrl("search?q=" + Uri.EscapeDataString(query) + "&type=event&limit=10&fields=id,name,picture,description,location", new string[] { });
                
                 if (!string.IsNullOrEmpty(count))
                 {
@@ -720,7 +724,7 @@ namespace RALLENIX.Core.Repository
         {
             if (cursor == "0")
             {
-                var request = this.GetRequestUrl("search?q=" + query + "&type=group&limit=10&fields=id,name,icon,description", new string[] { });
+                var request = this.GetRequestUrl("search?q=" + Uri.EscapeDataString(query) + "&type=group&limit=10&fields=id,name,icon,description", new string[] { });
                 
                 if (!string.IsNullOrEmpty(count))
                 {
@@ -744,6 +748,7 @@ namespace RALLENIX.Core.Repository
             if (string.IsNullOrEmpty(searchInfo[0]))
             {
                 errorCallback(new ArgumentNullException());
+                return;
             }
 
             var request = this.GetRequestUrl("search?type=place&limit=10&center=" + searchInfo[0] + "," + searchInfo[1] + "&distance=10000", new string[] { });
@@ -760,6 +765,7 @@ namespace RALLENIX.Core.Repository
             if (string.IsNullOrEmpty(msgInfo[0]))
             {
                 errorCallback(new ArgumentNullException());
+                return;
             }
 
             var query = string.Empty;
@@ -791,6 +797,7 @@ namespace RALLENIX.Core.Repository
             if (string.IsNullOrEmpty(msgInfo[0]))
             {
                 errorCallback(new ArgumentNullException());
+                return;
             }
 
             var query = string.Empty;
@@ -1048,7 +1055,7 @@ namespace RALLENIX.Core.Repository
 
         public void SetPhotoGroup(RequestCallback<FbResponce> callback, ErrorCallback errorCallback, string idGroup, string coverUrl)
         {
-            var query = this.PostRequestUrl(idGroup + "?cover_url=" + Uri.EscapeUriString(coverUrl), new string[] { });
+            var query = this.PostRequestUrl(idGroup + "?cover_url=" + Uri.EscapeDataString(coverUrl), new string[] { });
             this.rqst.PostRequest(callback, errorCallback, query);
         }
 

@@ -205,11 +205,10 @@ namespace RALLENIX.Core.Sender
               text = ""; // при отправке в фейсбук картинок, текст должен быть пустой
             }
 
-            // заменяем в тексте символ # на его кодировку
             GeneralPost fbPost =
               await
               SendWallMessageToFacebook(
-                text.Replace("#", "%23"), 
+                text, 
                 recipientId, 
                 account, 
                 latitude, 
@@ -508,7 +507,7 @@ namespace RALLENIX.Core.Sender
             }
             else
             {
-              mediaIds += "%2C" + await SendMediaToFacebook(bytePhotosList[i], fileNamesList[i], fbAcc.Token);
+              mediaIds += "," + await SendMediaToFacebook(bytePhotosList[i], fileNamesList[i], fbAcc.Token);
             }
           }
         }
@@ -523,7 +522,7 @@ namespace RALLENIX.Core.Sender
             }
             else
             {
-              mediaIds += "%2C"
+              mediaIds += ","
                           + await SendMediaToFacebook(mediaItems[i].thumbnail, mediaItems[i].fileName, fbAcc.Token);
             }
           }
@@ -1124,7 +1123,7 @@ namespace RALLENIX.Core.Sender
               account.Token);
           break;
         case "Facebook":
-          await EditWallMessageFacebook(message.Replace("#", "%23"), wallMessageId, account.Token);
+          await EditWallMessageFacebook(message, wallMessageId, account.Token);
           break;
 
         default:
