@@ -90,7 +90,7 @@ namespace RALLENIX.Core.Repository
                             break;
                     }
                 }
-                string urlRequest = SetAuth(companySearch + ":(companies:(id,name,type,size,industry,logo-url))") + "&keywords=" + keywords;
+                string urlRequest = SetAuth(companySearch + ":(companies:(id,name,type,size,industry,logo-url))") + "&keywords=" + Uri.EscapeDataString(keywords ?? string.Empty);
                 rqst.Request(callback, errorCallback, urlRequest);
             }
             catch (Exception ex)
@@ -195,7 +195,7 @@ namespace RALLENIX.Core.Repository
             if (id != null)
                 url = "/id=" + id.Replace(":", "%3A").Replace("/", "%2F");
             else
-                url = "/" + url;
+                url = "/~";
 
             var rqURL = GetRequestUrl("GET",
                 people,
