@@ -431,10 +431,10 @@ namespace RALLENIX.Core.Repository
                         nameValueCollection.Add(new KeyValuePair<string, string>("q", WebUtility.UrlEncode(pair.Value)));
                         break;
                     case 2:
-                        nameValueCollection.Add(new KeyValuePair<string, string>("country", pair.Value));
+                        nameValueCollection.Add(new KeyValuePair<string, string>("country_id", pair.Value));
                         break;
                     case 4:
-                        nameValueCollection.Add(new KeyValuePair<string, string>("city", pair.Value));
+                        nameValueCollection.Add(new KeyValuePair<string, string>("city_id", pair.Value));
                         break;
                 }
             }
@@ -480,10 +480,10 @@ namespace RALLENIX.Core.Repository
                         nameValueCollection.Add(new KeyValuePair<string, string>("q", WebUtility.UrlEncode(pair.Value)));
                         break;
                     case 2:
-                        nameValueCollection.Add(new KeyValuePair<string, string>("country", pair.Value));
+                        nameValueCollection.Add(new KeyValuePair<string, string>("country_id", pair.Value));
                         break;
                     case 4:
-                        nameValueCollection.Add(new KeyValuePair<string, string>("city", pair.Value));
+                        nameValueCollection.Add(new KeyValuePair<string, string>("city_id", pair.Value));
                         break;
                 }
             }
@@ -630,7 +630,7 @@ namespace RALLENIX.Core.Repository
 
 			// Lists the users invited to the community through groups.getInvitedUsers, with the
 			// same field set as GetFriends.
-			String url = GetReqestUrl("groups.getInvitedUsers", "group_id=" + communityId +
+			String url = GetReqestUrl("groups.getInvitedUsers", "group_id=" + communityId + "&offset=" + offset + "&count=" + count +
                                      "&fields=nickname,domain,sex,bdate,city,country,timezone,photo_50,photo_100," +
                                               "photo_200_orig,has_mobile,contacts,education,online,relation,last_seen,status,can_write_private_message,can_see_all_posts,can_post,universities" ,  API_VERSION);
 			rqst.Request<VKGenericRoot<VKList<VKUser>>>(callback, errorCallback, url);
@@ -899,12 +899,14 @@ namespace RALLENIX.Core.Repository
             string albumId = "";
             string respUserId = "";
             string attachments = ""; 
-            // Released when the last photo is saved or when any step fails, which ends the overall
+            // Released once every photo is saved or when any step fails, which ends the overall
             // wait.
             ManualResetEvent mre = new ManualResetEvent(false);
             // Released after each photo's save finishes or fails, so the loop uploads the photos
             // strictly one after another.
             ManualResetEvent innerMre = new ManualResetEvent(false);
+            object attachmentsLock = new object();
+            int savedCount = 0;
 
             // The whole upload loop runs inside this callback, on whatever thread rqst uses to
             // deliver it, while the calling thread waits on mre.
@@ -921,16 +923,19 @@ namespace RALLENIX.Core.Repository
                     {
                         SaveWallPhoto(re =>
                         {
-                            // The loop variable i is captured. Here it still holds the current
-                            // photo's index, because the loop does not advance until innerMre is
-                            // set. No comma follows the element whose index is
-                            // fileNamesList.Count() - 1.
-                            attachments += "photo" + re.response.First().owner_id + "_" + re.response.First().id + (i != fileNamesList.Count() - 1 ? "," : "");
-                            // Only the last photo's successful save releases the outer wait.
-                            // Earlier photos only release innerMre, so the loop moves on.
-                            if ((i == fileNamesList.Count() - 1))
+                            // A save may complete after its 20 second wait has ended, so the
+                            // string is built under a lock and a comma goes before every element
+                            // except the first.
+                            lock (attachmentsLock)
                             {
-                                mre.Set();
+                                attachments += (attachments == "" ? "" : ",") + "photo" + re.response.First().owner_id + "_" + re.response.First().id;
+                                // The outer wait is released once every photo has been saved.
+                                // Earlier saves only release innerMre, so the loop moves on.
+                                savedCount++;
+                                if (savedCount == fileNamesList.Count())
+                                {
+                                    mre.Set();
+                                }
                             }
                             innerMre.Set();
                         }, error =>
@@ -954,11 +959,14 @@ namespace RALLENIX.Core.Repository
             }, error =>
             {
                 mre.Set();
-            });
+            }, !String.IsNullOrWhiteSpace(ownerId) && ownerId.StartsWith("-") ? ownerId.TrimStart('-') : null);
             // Returns after the last save, after a failure, or after 60 seconds, whichever comes
             // first. On a timeout the string holds only the photos saved so far.
             mre.WaitOne(60000);
-            return attachments;
+            lock (attachmentsLock)
+            {
+                return attachments;
+            }
         }
 
         /// <summary>
@@ -1205,7 +1213,7 @@ namespace RALLENIX.Core.Repository
 			url += "&text=" + EscapeParameter(text);
 			url += (replyToComment == null) ? "" : "&reply_to_comment=" + replyToComment;
 			url += (attachments == null) ? "" : "&attachments=" + attachments;
-			url += (Sticker == null) ? "" : "&stiker_id=" + Sticker;
+			url += (Sticker == null) ? "" : "&sticker_id=" + Sticker;
 			url += (FromGroup == null) ? "" : "&from_group=" + FromGroup;
 
 			url = GetReqestUrl("wall.addComment", url, API_VERSION);
@@ -1269,7 +1277,7 @@ namespace RALLENIX.Core.Repository
 			// when they are non-empty.
 			string url = "object=" + objectId;
 			url += !string.IsNullOrEmpty(message) ? "&message=" + EscapeParameter(message) : string.Empty;
-			url += !string.IsNullOrEmpty(groupId) ? "&groupId=" + groupId : string.Empty;
+			url += !string.IsNullOrEmpty(groupId) ? "&group_id=" + groupId : string.Empty;
 
 			url = GetReqestUrl("wall.repost", url, API_VERSION);
 			rqst.Request<VKGenericRoot<VKRepost>>(callback, errorCallback, url);
@@ -1545,7 +1553,7 @@ namespace RALLENIX.Core.Repository
         private void GetWallPhotoUploadServer(RequestCallback<VKGenericRoot<VKPhotoGetUploadUrlResponse>> callback, ErrorCallback errorCallback, string groupId = null)
         {
             // Without a groupId the parameter string stays empty, so GetReqestUrl produces a
-            // version-only query. GetAttachmentsString always calls this method that way.
+            // version-only query. GetAttachmentsString calls it that way unless the owner is a community.
             string url = "";
             if (!string.IsNullOrWhiteSpace(groupId))
             {
@@ -1648,16 +1656,14 @@ namespace RALLENIX.Core.Repository
 
         public void GetPostsByLocation(RequestCallback<VKGenericRoot<VKNewsFeed<VKCheckin>>> callback, ErrorCallback errorCallback, double latitude, double longitude, bool friendsOnly, int count = 10, string offset = "0")
         {
-            // double.ToString follows the current culture and may write a comma as the decimal
-            // separator, for example 49,94.
-            string url = "latitude=" + latitude.ToString();
-            url += "&longitude=" + longitude.ToString();
+            string url = "latitude=" + latitude.ToString(System.Globalization.CultureInfo.InvariantCulture);
+            url += "&longitude=" + longitude.ToString(System.Globalization.CultureInfo.InvariantCulture);
             url += friendsOnly == true ? "&friends_only=1" : "";
             url += "&count=" + count;
             url += "&offset=" + offset;
             url = GetReqestUrl("places.getCheckins", url, API_VERSION);
-            // The comma-to-dot replacement runs on the complete URL, token included, so besides
-            // fixing decimal separators it changes every other comma in the query as well.
+            // The comma-to-dot replacement runs on the complete URL, token included, so it changes
+            // every comma in the query.
             url = url.Replace(',', '.');
             rqst.Request<VKGenericRoot<VKNewsFeed<VKCheckin>>>(callback, errorCallback, url);
         }
