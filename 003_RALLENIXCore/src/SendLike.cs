@@ -290,8 +290,7 @@ namespace RALLENIX.Core
                     res = await LikeToRALLENIXPhoto(acc, photoId);
                 break;
                 case "VKontakte":
-                    await SetLikeVKObject(acc, photoId, ownerId, "photo");
-                    res = true;
+                    res = await SetLikeVKObject(acc, photoId, ownerId, "photo") != null;
                     break;
             }
 
@@ -387,8 +386,7 @@ namespace RALLENIX.Core
                         result = UnlikeToRALLENIXPhoto(acc, photoId);
                         break;
                     case "VKontakte":
-                        DeleteLikeVKObject(acc, photoId, ownerId, "photo");
-                        result = true;
+                        result = DeleteLikeVKObject(acc, photoId, ownerId, "photo").Result != null;
                         break;
                 }
 
@@ -490,8 +488,7 @@ namespace RALLENIX.Core
                         result = UnlikeCommentToRALLENIXPhoto(acc, photoId, commentId);
                         break;
                     case "VKontakte":
-                        DeleteLikeVKObject(acc, commentId, ownerId ?? acc.SourceNetworkId, "photo_comment");
-                        result = true;
+                        result = DeleteLikeVKObject(acc, commentId, ownerId ?? acc.SourceNetworkId, "photo_comment").Result != null;
                         break;
                 }
 
@@ -529,7 +526,7 @@ namespace RALLENIX.Core
         {
             var tf = new TaskFactory();
             var mre = new ManualResetEvent(false);
-            var response = new VKLikes();
+            VKLikes response = null;
             var result = await tf.StartNew(() =>
             {
                 new VKRepository(account.SourceNetworkId, account.Token).AddLike(
@@ -552,7 +549,7 @@ namespace RALLENIX.Core
         {
             var tf = new TaskFactory();
             var mre = new ManualResetEvent(false);
-            var response = new VKLikes();
+            VKLikes response = null;
             if (ownerId == null)
             {
                 ownerId = account.SourceNetworkId;
