@@ -268,12 +268,12 @@ namespace RALLENIX.Core.Sender
             List<string> urlList)
         {
             var tFactory = new TaskFactory();
-            var newPhotoId = string.Empty;
-            var mre = new ManualResetEvent(false);
             var photoIds = new List<string>();
 
             foreach (string url in urlList)
             {
+                string newPhotoId = null;
+                var mre = new ManualResetEvent(false);
                 await tFactory.StartNew(() =>
                 {
                     mre.Reset();
@@ -500,7 +500,7 @@ namespace RALLENIX.Core.Sender
         public static async Task<string> UploadPhotoToFBAlbum(Account fbAccount, string albumId, string url)
         {
             var tFactory = new TaskFactory();
-            var newPhotoId = string.Empty;
+            string newPhotoId = null;
             var mre = new ManualResetEvent(false);
             return await tFactory.StartNew(() =>
             {
