@@ -37,7 +37,10 @@ namespace RALLENIX.Core.Sender
                     mre.Set();
                 },
                 pageInfo);
-                mre.WaitOne(20000);
+                if (mre.WaitOne(20000))
+                {
+                    mre.Dispose();
+                }
                 return success;
             });
 
@@ -67,7 +70,10 @@ namespace RALLENIX.Core.Sender
                     mre.Set();
                 },
                 userId);
-                mre.WaitOne(20000);
+                if (mre.WaitOne(20000))
+                {
+                    mre.Dispose();
+                }
                 return success;
             });
 
