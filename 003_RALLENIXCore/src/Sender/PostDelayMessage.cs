@@ -81,7 +81,7 @@ namespace RALLENIX.Core.Sender
                 var task = new TaskFactory();
                 var mre = new ManualResetEvent(false);
                 recipientId = string.IsNullOrEmpty(recipientId) ? account.SourceNetworkId : recipientId;
-                GeneralPost wm = new GeneralPost();
+                GeneralPost wm = null;
 
                 return await task.StartNew(() =>
                {
@@ -134,7 +134,7 @@ namespace RALLENIX.Core.Sender
                     if (err.Message.Contains("401") && !string.IsNullOrEmpty(account.Token))
                     {
                         GetPage.RefreshTokens(account);
-                        await AddExternalPostInfoToDefferedWallMessage(account, wallMessageId, externalPosts);
+                        result = await AddExternalPostInfoToDefferedWallMessage(account, wallMessageId, externalPosts);
                     }
                     mre.Set();
                 }, wallMessageId, externalPosts);
