@@ -73,7 +73,7 @@ namespace RALLENIX.Core.Sender
                         {
                             GetPage.RefreshTokens(account);
                             newDialogId = await PostDialogNew.CreateNewRallenixDialog(account, messageText, title, participantIds,
-                                null, null, null, null);
+                                fileNamesList, bytePhotosList, mediaItems, location);
                         }
                     }
                     if (error.Message.Contains("403"))
@@ -139,8 +139,10 @@ namespace RALLENIX.Core.Sender
                     {
                         if (!string.IsNullOrEmpty(account.Token))
                         {
+                            var oldToken = account.Token;
                             GetPage.RefreshTokens(account);
-                            result = await PostDialogNew.RenameDialog(account, dialogId, newDialogName);
+                            if (account.Token != oldToken)
+                                result = await PostDialogNew.RenameDialog(account, dialogId, newDialogName);
                         }
                     }
                     mre.Set();
@@ -238,7 +240,7 @@ namespace RALLENIX.Core.Sender
                     messageId =
                         await
                             SendMessageToVkontakteDialog(account, dialogId, messageText, isMultiDialog, location,
-                                fileNamesList, bytePhotosList);
+                                fileNamesList, bytePhotosList, mediaItems);
                     break;
 
                 case "Twitter":
@@ -257,6 +259,7 @@ namespace RALLENIX.Core.Sender
             string messageId = null;
             var taskToGet = new TaskFactory();
             var mre = new ManualResetEvent(false);
+            var retrying = false;
             messageId = await taskToGet.StartNew(() =>
             {
                 new ClientApi(account.Token).SendMessageToDialog(messageIdResult =>
@@ -269,6 +272,7 @@ namespace RALLENIX.Core.Sender
                     {
                         if (!string.IsNullOrEmpty(account.Token))
                         {
+                            retrying = true;
                             GetPage.RefreshTokens(account);
                             messageId = await PostDialogNew.SendMessageToRallenixDialog(account, dialogId, messageText, myPageInfo, fileNamesList, bytePhotosList, mediaItems, location);
                         }
@@ -278,7 +282,8 @@ namespace RALLENIX.Core.Sender
                             messageId = "Blacklisted by user"; }
                         mre.Set();
                     }, messageText, dialogId, location, myPageInfo, fileNamesList, bytePhotosList, mediaItems);
-                mre.WaitOne(60000);
+                if (!mre.WaitOne(60000) && retrying)
+                    mre.WaitOne(60000);
                 return messageId;
             });
             return messageId;
