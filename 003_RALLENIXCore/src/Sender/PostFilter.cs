@@ -124,6 +124,7 @@ namespace RALLENIX.Core.Sender
         public static async Task<string> CreateFilter(Account account, string filterName, List<string> accountIds = null)
         {
             string result = "-1";
+            bool retrying = false;
             ManualResetEvent mreName = new ManualResetEvent(false);
             object lockObject = new object();
 
@@ -140,6 +141,7 @@ namespace RALLENIX.Core.Sender
             {
                 if (err.Message.Contains("401") && !string.IsNullOrEmpty(account.Token))
                 {
+                    retrying = true;
                     GetPage.RefreshTokens(account);
                     result = await CreateFilter(account, filterName, accountIds);
                 }
@@ -153,7 +155,8 @@ namespace RALLENIX.Core.Sender
             var task = Task.Factory.StartNew(() =>
             {
                 new ClientApi(account.Token).CreateFilter(success, error, filterName, accountIds);
-                mreName.WaitOne(20000);
+                if (!mreName.WaitOne(20000) && retrying)
+                    mreName.WaitOne();
                 return result;
             }
             );
