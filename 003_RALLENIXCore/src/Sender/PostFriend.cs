@@ -276,6 +276,8 @@ namespace RALLENIX.Core.Sender
                     });
                     return task;
                 case "VKontakte":
+                    return await new TaskFactory().StartNew(() =>
+                    {
                     new VKRepository(account.TokenSecret, account.Token).DeleteFromFriendsList(
                         (VKGenericRoot<VKFriends> isFriend) =>
                         {
@@ -287,11 +289,12 @@ namespace RALLENIX.Core.Sender
                         }
                         , (Exception err) =>
                         {
-                            result = "true";
+                            result = "false";
                             mre.Set();
                         }, opponentPageId);
                     mre.WaitOne(20000);
                     return result;
+                    });
                 default:
                     return "false";
             }
