@@ -61,6 +61,7 @@ namespace RALLENIX.Core.Sender
                    }
                    catch (Exception e)
                    {
+                       communityId.ErrorCode = TypeOfError.Uncknown.ToString();
                        mreCommunities.Set();
                    }
                },
