@@ -53,7 +53,7 @@ namespace RALLENIX.Core.Sender
                     }
                     mre.Set();
                 });
-                mre.WaitOne(20000);
+                if (mre.WaitOne(20000)) mre.Dispose();
                 return success;
             });
 
@@ -84,7 +84,7 @@ namespace RALLENIX.Core.Sender
                 {
                     mre.Set();
                 });
-            mre.WaitOne(20000);
+            if (mre.WaitOne(20000)) mre.Dispose();
             return result == 0 || result == 1;
         }
     }
