@@ -60,7 +60,7 @@ namespace RALLENIX.Core.Sender
                     comment= await SendCommentToPhotoRallenix(acc,myPageInfo, photoId, text);
                     break;
                 case "Facebook":
-                    comment._id= await SendCommentToPhotoFb(acc, photoId, text.Replace("#", "%23"));
+                    comment._id= await SendCommentToPhotoFb(acc, photoId, Uri.EscapeDataString(text));
                     break;
                 case "VKontakte":
                     comment._id= await SendCommentToPhotoVk(acc, photoId, text.Replace("#", "%23"),ownerId);
@@ -128,7 +128,8 @@ namespace RALLENIX.Core.Sender
                         if (err.Message.Contains("401") && !string.IsNullOrEmpty(acc.Token)) {
 
                             GetPage.RefreshTokens(acc);
-                            comment = await PostPhoto.SendCommentToPhotoRallenix(acc, myPageInfo, photoId, text);
+                            new ClientApi(acc.Token).SendCommentToPhoto(cr2 => { comment = cr2; mre.Set(); }, err2 => mre.Set(), myPageInfo, photoId, text);
+                            return;
                         }
                         mre.Set();
                     }, 
@@ -171,7 +172,8 @@ namespace RALLENIX.Core.Sender
             }, err => {
                     if (err.Message.Contains("401") && !string.IsNullOrEmpty(acc.Token)) {
                         GetPage.RefreshTokens(acc);
-                        result = DeleteCommentToPhotoRallenix(acc, photoId, commentId);
+                        new ClientApi(acc.Token).DeleteCommentToPhoto(success2 => { result = success2; mre.Set(); }, err2 => mre.Set(), photoId, commentId);
+                        return;
                     }
                     mre.Set();
                 }, photoId, commentId);
