@@ -36,6 +36,7 @@ namespace RALLENIX.Core.Sender
                 mre.WaitOne();
                 return result;
             });
+            mre.Dispose();
             return push;
         }
 
@@ -58,7 +59,7 @@ namespace RALLENIX.Core.Sender
                         if (err.Message.Contains("401") && !string.IsNullOrEmpty(account.Token))
                         {
                             GetPage.RefreshTokens(account);
-                            RemoveDeviceFromPage(account, registrationId);
+                            result = RemoveDeviceFromPage(account, registrationId).GetAwaiter().GetResult();
                         }
                         mre.Set();
                     },
