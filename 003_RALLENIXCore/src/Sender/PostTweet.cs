@@ -27,7 +27,8 @@ namespace RALLENIX.Core.Sender
                     }, tweetId);
             });
 
-            mre.WaitOne(20000);
+            if (mre.WaitOne(20000))
+                mre.Dispose();
             return response;
         }
 
@@ -48,7 +49,8 @@ namespace RALLENIX.Core.Sender
                     }, tweetId);
             });
 
-            mre.WaitOne(20000);
+            if (mre.WaitOne(20000))
+                mre.Dispose();
             return response;
         }
 
@@ -69,7 +71,8 @@ namespace RALLENIX.Core.Sender
                     }, userId);
             });
 
-            mre.WaitOne(20000);
+            if (mre.WaitOne(20000))
+                mre.Dispose();
             return response;
         }
     }
