@@ -22,7 +22,7 @@ namespace RALLENIX.Core.Sender {
                     response = true;
                     mre.Set();
                 }), new ErrorCallback(err => { mre.Set(); }), "wall" + postOwnerId + "_" + postId,
-                    message.Replace("#", "%23"), "");
+                    message, "");
                 mre.WaitOne(20000);
                 return response;
             });
@@ -54,7 +54,7 @@ namespace RALLENIX.Core.Sender {
                 _repository.Repost(new RequestCallback<FbPost>(callback => {
                     response = true;
                     mre.Set();
-                }), new ErrorCallback(err => { mre.Set(); }), postId, message.Replace("#", "%23"));
+                }), new ErrorCallback(err => { mre.Set(); }), postId, message);
                 mre.WaitOne(20000);
                 return response;
             });
