@@ -15,9 +15,9 @@ namespace RALLENIX.DTO.Model.Facebook
         [JsonProperty]
         public float longitude { get; set; }
         [JsonProperty]
-        public float name { get; set; }
+        public string name { get; set; }
         [JsonProperty]
-        public float region { get; set; }
+        public string region { get; set; }
         [JsonProperty]
         public string state { get; set; }
         [JsonProperty]
