@@ -43,7 +43,7 @@ namespace RALLENIX.DTO.Model.RALLENIX
         public KeyValuePair<Job, string> GetPopularJob(List<Job> jobList)
         {
             var sortedList = jobList.GroupBy(x => x.CompanyName).OrderByDescending(x => x.Count()).ToList();
-            var firstJob = jobList.FirstOrDefault();
+            var firstJob = sortedList.Select(x => x.First()).FirstOrDefault();
             var groupByCount = sortedList.Count();
 
             var state = groupByCount == 1 ? "all" : (groupByCount == jobList.Count()) ? "nowhere" : "notAll";
@@ -58,7 +58,7 @@ namespace RALLENIX.DTO.Model.RALLENIX
 
             var state = groupByCount == 1 ? "all" : (groupByCount == schoolList.Count()) ? "nowhere" : "notAll";
 
-            return new KeyValuePair<School, string>(schoolList.FirstOrDefault(), state);
+            return new KeyValuePair<School, string>(sortedList.Select(x => x.First()).FirstOrDefault(), state);
         }
 
         public KeyValuePair<HighSchool, string> GetPopularHighSchool(List<HighSchool> highSchoolList)
@@ -68,7 +68,7 @@ namespace RALLENIX.DTO.Model.RALLENIX
 
             var state = groupByCount == 1 ? "all" : (groupByCount == highSchoolList.Count()) ? "nowhere" : "notAll";
 
-            return new KeyValuePair<HighSchool, string>(highSchoolList.FirstOrDefault(), state);
+            return new KeyValuePair<HighSchool, string>(sortedList.Select(x => x.First()).FirstOrDefault(), state);
         }
 
         public KeyValuePair<Address, string> GetPopularLocation(List<Address> locationList)
@@ -78,7 +78,7 @@ namespace RALLENIX.DTO.Model.RALLENIX
 
             var state = groupByCount == 1 ? "all" : (groupByCount == locationList.Count()) ? "nowhere" : "notAll";
 
-            return new KeyValuePair<Address, string>(locationList.FirstOrDefault(), state);
+            return new KeyValuePair<Address, string>(sortedList.Select(x => x.First()).FirstOrDefault(), state);
         }
 
         public AggregatedPage GetPopular(List<GeneralPage> generalPages)
