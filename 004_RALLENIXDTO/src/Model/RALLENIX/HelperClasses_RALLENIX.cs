@@ -172,7 +172,7 @@ namespace RALLENIX.DTO.Model.RALLENIX
                         });
                     }
                 }
-                accList = accList.OrderBy(x => x.NetworkType).ToList().OrderBy(y=>y.Name).ToList();
+                accList = accList.OrderBy(x => x.NetworkType).ThenBy(y=>y.Name).ToList();
                 df.Accounts = accList;
                 resultList.Add(df);
             }
