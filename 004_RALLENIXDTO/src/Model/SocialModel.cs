@@ -449,7 +449,7 @@ namespace RALLENIX.DTO.Model
             set;
         }
         
-        [ProtoMember(4)]
+        [ProtoMember(7)]
         public virtual string SnType { get; set; }
 
         [ProtoMember(5)]
@@ -738,7 +738,7 @@ namespace RALLENIX.DTO.Model
         /// <summary>
         /// AccountId
         /// </summary>
-        [ProtoMember(25)]
+        [ProtoMember(29)]
         public virtual int AccountId
         {
             get;
@@ -1005,7 +1005,7 @@ namespace RALLENIX.DTO.Model
 
         public virtual string originalType { get; set; }
 
-        [ProtoMember(6)]
+        [ProtoMember(22)]
         public virtual int CountLikes { get; set; }
     }
 
