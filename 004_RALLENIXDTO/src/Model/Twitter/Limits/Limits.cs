@@ -20,7 +20,7 @@ namespace RALLENIX.DTO.Model.Twitter.Limits
 
     public class Application
     {
-        [JsonProperty(PropertyName = "application/rate_limit_status")]
+        [JsonProperty(PropertyName = "/application/rate_limit_status")]
         public ApplicationRateLimitStatus rate_limit_status { get; set; }
     }
 
