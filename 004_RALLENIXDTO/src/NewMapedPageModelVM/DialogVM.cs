@@ -37,6 +37,7 @@ namespace RALLENIX.DTO.NewMapedPageModelVM
         }
 
         public DialogVM(string networkType, bool hasNewMessages, int? newMessageCount = null, UserInfoVM lastMessageUserInfo = null)
+            : this()
         {
             NetworkType = networkType;
             HasNewMessages = hasNewMessages;
