@@ -124,6 +124,7 @@ namespace RALLENIX.DTO.NewMapedPageModelVM
 
         public MapedWallMesageVM(string networkType, DateTime postedDate)
         {
+            Attachment = new Attachment();
             NetworkType = networkType;
             PostedDate = postedDate;
         }
