@@ -1,3 +1,4 @@
+using System.Globalization;
 using Newtonsoft.Json.Converters;
 
 namespace RALLENIX.DTO.Twitter.Helpers
@@ -9,6 +10,7 @@ namespace RALLENIX.DTO.Twitter.Helpers
         {
             //устанавливаем формат даты
             DateTimeFormat = @"ddd MMM dd HH:mm:ss zzzz yyyy";
+            Culture = CultureInfo.InvariantCulture;
         }
     }
 }
