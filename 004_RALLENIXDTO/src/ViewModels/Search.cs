@@ -33,7 +33,7 @@ namespace RALLENIX.DTO.ViewModels
         [ProtoMember(6)]
         public LoadHelper<GeneralPost> Posts { get; set; }
 
-        [ProtoMember(6)]
+        [ProtoMember(8)]
         public LoadHelper<GeneralImage> Images { get; set; }
 
         public string SearchTarget { get; set; }
