@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Newtonsoft.Json;
 using RALLENIX.DTO.Model.Facebook.Helpers;
 using RALLENIX.DTO.Model.Twitter;
@@ -12,6 +13,22 @@ namespace RALLENIX.DTO.Tests
         public void MalformedTwitterDateIsRejected()
         {
             Assert.Throws<FormatException>(() => JsonConvert.DeserializeObject<TwDirectMessage>("{\"created_at\":\"yesterday\"}"));
+        }
+
+        [Fact]
+        public void TwitterDateIsReadUnderANonEnglishCulture()
+        {
+            var saved = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("ru-RU");
+            try
+            {
+                var dm = JsonConvert.DeserializeObject<TwDirectMessage>("{\"created_at\":\"Wed Aug 27 13:08:45 +0000 2008\"}");
+                Assert.Equal(new DateTime(2008, 8, 27, 13, 8, 45), dm.created_at.ToUniversalTime());
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = saved;
+            }
         }
     }
 

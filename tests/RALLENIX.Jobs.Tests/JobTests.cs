@@ -79,6 +79,9 @@ namespace RALLENIX.Jobs.Tests
             Assert.True(await Within(PostPage.RefreshPassword(email, code, "second")));
             Assert.Null(await Within(GetPage.GetToken(email, "first")));
             Assert.NotNull(await Within(GetPage.GetToken(email, "second")));
+            Assert.True(await Within(PostPage.ForgotPassword(email)));
+            Assert.True(await Within(PostPage.RefreshPassword(email, standIn.Server.Codes[email], "th&rd+3")));
+            Assert.NotNull(await Within(GetPage.GetToken(email, "th&rd+3")));
         }
 
         [Fact]
@@ -111,6 +114,7 @@ namespace RALLENIX.Jobs.Tests
             var user = await NewUser("Reader");
             var page = await Within(GetProfile.GetProfileAsync(user));
             Assert.Equal("Reader", page.FirstName);
+            Assert.True(page.IsMyPage);
             Assert.Equal("Reader Tester", (await Within(GetProfile.GetProfileAsync(As(user, "Twitter")))).FirstName);
             var vk = await Within(GetProfile.GetProfileAsync(As(user, "VKontakte")));
             Assert.Equal(user.SourceNetworkId, vk._id);
@@ -221,6 +225,9 @@ namespace RALLENIX.Jobs.Tests
             await Within(PostComment.AddComment(user, post._id, "two", null, null));
             var comments = await Within(RALLENIX.Core.Reciever.SocialNetworkData.Comments.GetCommentsRallenix(user, new LoadInfo { AccountId = user._id, Cursor = "0" }, "10", post._id));
             Assert.Equal(new[] { "one", "two" }, comments.data.Select(c => c.Text));
+            Assert.True(await Within(PostComment.EditComment(user, "one & #1", comments.data[0]._id, post._id)));
+            var edited = await Within(RALLENIX.Core.Reciever.SocialNetworkData.Comments.GetCommentsRallenix(user, new LoadInfo { AccountId = user._id, Cursor = "0" }, "10", post._id));
+            Assert.Equal("one & #1", edited.data[0].Text);
             var vk = As(user, "VKontakte");
             var vkPost = (await Within(PostWallMessage.SendWallMessage(new List<Account> { vk }, new NewWallMessageInfo { VkText = "discuss vk" }, null, new List<byte[]>(), new List<string>())))[0];
             await Within(PostComment.AddComment(vk, vkPost._id, "vk hi & #1", null, null, user.SourceNetworkId));
@@ -357,6 +364,7 @@ namespace RALLENIX.Jobs.Tests
             await Within(PostWallMessage.SendWallMessage(accounts, new NewWallMessageInfo { VkText = "in lviv", TwText = "in lviv" }, null, new List<byte[]>(), new List<string>(), null, 49.8397, 24.0297));
             var found = await Within(Wall.GetPostsByLocation(accounts, 49.8397, 24.0297, accounts.Select(a => new LoadInfo { AccountId = a._id, Cursor = "0" }).ToList()));
             Assert.Equal(new[] { "in lviv", "in lviv" }, found.Select(p => p.Text.TrimEnd()));
+            Assert.Equal(2, (await Within(Wall.GetPostsByLocation(accounts, 49.8397, 24.0297))).Count);
             int ukraine = Search.GetAllVkCountry(accounts[0]).items.Single(c => c.title == "Ukraine").id;
             var lviv = await Within(Search.GetVkCityByName(accounts[0], ukraine, "Lviv"));
             Assert.Equal(new[] { "Lviv" }, Cities.GetVkontakteCities(accounts[0], lviv.id.ToString()));
@@ -388,7 +396,7 @@ namespace RALLENIX.Jobs.Tests
             var twAuthor = As(author, "Twitter");
             await Within(PostWallMessage.SendWallMessage(new List<Account> { As(fan, "Twitter") }, new NewWallMessageInfo { TwText = "@user" + author.SourceNetworkId + " hi" }));
             var mentions = await Within(GetNotification.GetNotifications(new List<Account> { twAuthor }, new List<LoadInfo> { new LoadInfo { AccountId = twAuthor._id, Cursor = "0", RequestAttribute = "Mentions" } }));
-            Assert.Single(mentions.data);
+            Assert.Equal(NotificationType.MentionsMe, mentions.data.Single().Type);
         }
 
         [Fact]
