@@ -1,10 +1,10 @@
-// Stand-in for the other networks that 003_RALLENIXCore calls (see SocialServer.cs). Here: VK users, walls, news feed,
+// Stand-in for the other networks that RALLENIX.Core calls (see SocialServer.cs). Here: VK users, walls, news feed,
 // posts, comments, likes, reposts, photo upload and read, status, profile and friends (the rest of VK is in Vk.cs),
 // Twitter (api.twitter.com, upload.twitter.com), LinkedIn (people, connections, shares and their likes, the mailbox,
 // groups, company search), the OSM geocoder and the URL shortener; Facebook Graph is in Facebook.cs.
 // A user of each network is a user registered with the RALLENIX stand-in (the same numeric id), and each network
 // accepts the tokens the RALLENIX OAuth stand-in issued. Written from the callers in
-// 003_RALLENIXCore/src/Repository and src/Request; Twitter's OAuth signature is not checked, only its token.
+// RALLENIX.Core/src/Repository and src/Request; Twitter's OAuth signature is not checked, only its token.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

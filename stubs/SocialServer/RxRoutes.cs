@@ -1,5 +1,5 @@
 // Stand-in for the RALLENIX API and its OAuth server (see SocialServer.cs): the route table, written from the
-// callers in 003_RALLENIXCore/src/Client/ClientApi.cs. Paths are relative to ClientApi.ServerUrl ("/api/").
+// callers in RALLENIX.Core/src/Client/ClientApi.cs. Paths are relative to ClientApi.ServerUrl ("/api/").
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Stand-in (not the real service) for every host that 003_RALLENIXCore calls: the RALLENIX API
+// Stand-in (not the real service) for every host that RALLENIX.Core calls: the RALLENIX API
 // (ClientApi.ServerUrl) and its OAuth server, VK (api.vk.com), Facebook Graph, Twitter (api.twitter.com,
 // upload.twitter.com), LinkedIn, the OSM geocoder and the URL shortener. It is not a social network: it keeps in
 // memory what it is sent and answers reads from that, in the shapes the library's callers deserialise. Requests
