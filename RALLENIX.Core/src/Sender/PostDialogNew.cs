@@ -139,9 +139,7 @@ namespace RALLENIX.Core.Sender
                     {
                         if (!string.IsNullOrEmpty(account.Token))
                         {
-                            var oldToken = account.Token;
-                            GetPage.RefreshTokens(account);
-                            if (account.Token != oldToken)
+                            if (GetPage.RefreshTokens(account))
                                 result = await PostDialogNew.RenameDialog(account, dialogId, newDialogName);
                         }
                     }

@@ -108,9 +108,7 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
             mre.WaitOne(20000);
             if (retry)
             {
-                string oldToken = account.Token;
-                GetPage.RefreshTokens(account);
-                if (account.Token != oldToken)
+                if (GetPage.RefreshTokens(account))
                     RallenixNot = GetRallenixNotifications(account, loadInfo, count);
             }
             return RallenixNot;

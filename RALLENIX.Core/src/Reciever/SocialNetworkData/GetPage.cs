@@ -57,8 +57,12 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
             });
         }
 
-        public static void RefreshTokens(Account account)
+        /// <summary>
+        /// Returns whether the refresh gave the account a new token.
+        /// </summary>
+        public static bool RefreshTokens(Account account)
         {
+            string oldToken = account.Token;
             Token token;
             ManualResetEvent mre = new ManualResetEvent(false);
             new ClientApi().RefreshToken(success =>
@@ -80,6 +84,7 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
                 mre.Set();
             }, account.TokenSecret);
             mre.WaitOne(20000);
+            return account.Token != oldToken;
         }
 
         public static async Task<string> GetPageId(string token)
@@ -125,9 +130,7 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
                 {
                     if (err.Message.Contains("401") && !string.IsNullOrEmpty(rallenixAccount.Token))
                     {
-                        string oldToken = rallenixAccount.Token;
-                        RefreshTokens(rallenixAccount);
-                        if (rallenixAccount.Token != oldToken)
+                        if (RefreshTokens(rallenixAccount))
                             outPage = await GetGeneralPage(rallenixAccount, pageId, parts);
                     }
                     mre.Set();
@@ -150,9 +153,7 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
             {
                 if (err.Message.Contains("401") && !string.IsNullOrEmpty(rallenixAccount.Token))
                 {
-                    string oldToken = rallenixAccount.Token;
-                    RefreshTokens(rallenixAccount);
-                    if (rallenixAccount.Token != oldToken)
+                    if (RefreshTokens(rallenixAccount))
                         outPage = GetGeneralPageSync(rallenixAccount, pageId, parts);
                 }
                 mre.Set();
@@ -177,9 +178,7 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
                 {
                     if (err.Message.Contains("401") && !string.IsNullOrEmpty(account.Token))
                     {
-                        string oldToken = account.Token;
-                        RefreshTokens(account);
-                        if (account.Token != oldToken)
+                        if (RefreshTokens(account))
                             accountExists = await CheckIfAccountExists(account, sourceNetworkId);
                     }
                     mre.Set();
@@ -347,9 +346,7 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
             {
                 if (err.Message.Contains("401") && !string.IsNullOrEmpty(account.Token))
                 {
-                    string oldToken = account.Token;
-                    RefreshTokens(account);
-                    if (account.Token != oldToken)
+                    if (RefreshTokens(account))
                         rallenixPage = GetRALLENIXUserPage(account, id, parts);
                 }
                 mre.Set();

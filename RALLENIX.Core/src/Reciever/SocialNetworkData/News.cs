@@ -492,9 +492,7 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
                                     {
                                         if (!string.IsNullOrEmpty(account.Token))
                                         {
-                                            string oldToken = account.Token;
-                                            GetPage.RefreshTokens(account);
-                                            if (account.Token != oldToken)
+                                            if (GetPage.RefreshTokens(account))
                                                 posts = await GetNewsRALLENIX(account, info, count);
                                         }
                                     }
