@@ -12,20 +12,22 @@ namespace MemeCreator.Helpers
     {
         public Color VisibleColor { get; set; }
 
+        /// <summary>
+        /// A VisibleColor left unset equals default(Color), so the fixed hex color is used instead;
+        /// Convert gives this color for true and ConvertBack compares against it.
+        /// </summary>
+        private Color OnColor => this.VisibleColor == default(Color) ? Color.FromHex("ff009688") : this.VisibleColor;
+
         #region Методы
 
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            // A VisibleColor left unset equals default(Color), so the fixed hex color is used
-            // instead; ConvertBack compares against that same effective color.
-            var color = this.VisibleColor == default(Color) ? Color.FromHex("ff009688") : this.VisibleColor;
-            return (bool) value ? color : Color.FromHex("0fff");
+            return (bool) value ? this.OnColor : Color.FromHex("0fff");
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            var color = this.VisibleColor == default(Color) ? Color.FromHex("ff009688") : this.VisibleColor;
-            return (Color)value == color;
+            return (Color)value == this.OnColor;
         }
 
         #endregion
