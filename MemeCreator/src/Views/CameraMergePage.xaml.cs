@@ -38,7 +38,6 @@ namespace MemeCreator.Views
 
             _overlayImageSource = overlayImageSource;
             SizeChanged += MergeImagePage_SizeChanged;
-            App.OrientationChanged += AppOnOrientationChanged;
 
             StackLayoutWrapper.RotationChanged += StackLayoutWrapperOnRotationChanged;
             StackLayoutWrapper.ScaleChanged += StackLayoutWrapperOnScaleChanged;
@@ -87,7 +86,6 @@ namespace MemeCreator.Views
         protected override async void OnAppearing()
         {
             base.OnAppearing();
-            App.OrientationChanged -= AppOnOrientationChanged;
             App.OrientationChanged += AppOnOrientationChanged;
             await ShowCameraView();
         }
