@@ -178,6 +178,8 @@ namespace SocialServer
                 }).ToArray()) };
             if (S(post, "copy_of") is string original && Find("vk.posts", original, false) is JsonObject source)
                 result["copy_history"] = new JsonArray(VkPost(source, me));
+            if (S(post, "lat") != null)
+                result["geo"] = new JsonObject { ["type"] = "point", ["coordinates"] = S(post, "lat") + " " + S(post, "long") };
             return result;
         }
 

@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using Newtonsoft.Json;
+using RALLENIX.DTO.Model.Facebook;
 using RALLENIX.DTO.Model.Facebook.Helpers;
 using RALLENIX.DTO.Model.Twitter;
 using Xunit;
@@ -29,6 +30,17 @@ namespace RALLENIX.DTO.Tests
             {
                 CultureInfo.CurrentCulture = saved;
             }
+        }
+    }
+
+    public class NetworkNumberTests
+    {
+        [Fact]
+        public void HalfHourTimezoneAndLongCursorsAreRead()
+        {
+            Assert.Equal(5.5, JsonConvert.DeserializeObject<FbUser>("{\"timezone\":5.5}").timezone);
+            var ids = JsonConvert.DeserializeObject<TwUsersIds>("{\"next_cursor\":1489467234237774933,\"previous_cursor\":-1489467234237774933}");
+            Assert.Equal((1489467234237774933, -1489467234237774933), (ids.next_cursor, ids.previous_cursor));
         }
     }
 

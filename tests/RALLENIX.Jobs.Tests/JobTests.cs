@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 using RALLENIX.Core;
@@ -94,6 +95,14 @@ namespace RALLENIX.Jobs.Tests
             Assert.NotEqual(oldToken, user.Token);
             var page = await Within(GetProfile.GetProfileAsync(user));
             Assert.Equal("back again", page.Status);
+
+            standIn.Server.Expire(user.Token);
+            var token = new Token { access_token = user.Token, refresh_token = user.TokenSecret };
+            Assert.True(await Within(PostRegistrationIds.AddDeviceToPage(token, "device-1", "registration-1")));
+            standIn.Server.Expire(token.access_token);
+            user.TokenSecret = "revoked";
+            var wall = await Wall.GetWallRallenix(user, new LoadInfo { AccountId = user._id, Cursor = "0" }, "10", user.SourceNetworkId).WaitAsync(TimeSpan.FromSeconds(10));
+            Assert.Null(wall.data);
         }
 
         [Fact]
@@ -139,7 +148,10 @@ namespace RALLENIX.Jobs.Tests
             var page = await Within(GetPage.GetGeneralPage(user, user.SourceNetworkId, new List<string> { "Profile" }));
             Assert.Equal(("Eddie", "Changed", "busy", "http://example.org", "about me"), (page.FirstName, page.LastName, page.Status, page.Profile.Website, page.Profile.AboutMyself));
             Assert.True(await Within(PostPage.EditTwitterName(As(user, "Twitter"), "Eddie T")));
-            Assert.False(await Within(PostPage.EditTwitterName(new Account { NetworkType = "Twitter", Token = "not-issued", TokenSecret = "secret" }, "Nobody")));
+            var notIssued = new Account { NetworkType = "Twitter", Token = "not-issued", TokenSecret = "secret" };
+            Assert.False(await Within(PostPage.EditTwitterName(notIssued, "Nobody")));
+            Assert.False(await Within(PostPage.EditTwitterBIO(notIssued, "no bio")));
+            Assert.False(await Within(PostPage.EditTwitterLocation(notIssued, "nowhere")));
         }
 
         [Fact]
@@ -183,6 +195,12 @@ namespace RALLENIX.Jobs.Tests
             var fbWall = await Within(Wall.GetWallFb(accounts[3], new LoadInfo { AccountId = accounts[3]._id, Cursor = "0" }, "10", user.SourceNetworkId));
             Assert.Equal(2, fbWall.data.Single().Attachment.Count);
             Assert.Equal("hello fb & #1", fbWall.data.Single().Text);
+
+            CultureInfo.CurrentCulture = new CultureInfo("ru-RU");
+            var withoutRallenix = accounts.Skip(1).Append(As(user, "LinkedIn")).ToList();
+            Assert.Equal(4, (await Within(PostWallMessage.SendWallMessage(withoutRallenix, new NewWallMessageInfo { RallenixText = "third", TwRule = "Link" }, null, null, null, null, 50.5, 30.5))).Count);
+            var located = (await Within(Wall.GetWallVk(accounts[1], new LoadInfo { AccountId = accounts[1]._id, Cursor = "0" }, "10", user.SourceNetworkId))).data[0].Location;
+            Assert.Equal((50.5, 30.5), (located.Latitude, located.Longitude));
         }
 
         [Fact]
@@ -203,6 +221,13 @@ namespace RALLENIX.Jobs.Tests
             var info = new LoadInfo { AccountId = user._id, Cursor = "0" };
             Assert.Equal("tomorrow", (await Within(Wall.GetWallRallenix(user, info, "10", user.SourceNetworkId, true))).data.Single().Text);
             Assert.Empty((await Within(Wall.GetWallRallenix(user, info, "10", user.SourceNetworkId))).data);
+
+            var vk = As(user, "VKontakte");
+            CultureInfo.CurrentCulture = new CultureInfo("ru-RU");
+            await Within(PostDelayMessage.SendDefferedWallMessage(new List<Account> { vk }, new NewWallMessageInfo { VkText = "later #1" }, null, new List<byte[]> { Png }, new List<string> { "p.png" }, null, 50.5, 30.5, "12/12/2030 10:30"));
+            var deferred = (await Within(Wall.GetWallVk(vk, new LoadInfo { AccountId = vk._id, Cursor = "0" }, "10", user.SourceNetworkId, true))).data.Single();
+            Assert.Equal(("later #1", 50.5, 30.5), (deferred.Text, deferred.Location.Latitude, deferred.Location.Longitude));
+            Assert.NotEmpty(deferred.Attachment);
         }
 
         [Fact]

@@ -698,12 +698,15 @@ namespace RALLENIX.Core.Repository
 
             rqst.Request<VKGenericRoot<VKNewsFeed<VKWallPost>>>(callback, errorCallback, url);
         }
-        public void DeferredPost(RequestCallback<VKGenericRoot<VKWallPost>> callback, ErrorCallback errorCallback, string text, long unixTime, string ownerId = null)
+        public void DeferredPost(RequestCallback<VKGenericRoot<VKWallPost>> callback, ErrorCallback errorCallback, string text, long unixTime, string ownerId = null, List<byte[]> bytePhotosList = null, List<string> fileNamesList = null, string latitude = "", string longitude = "")
         {
-            // Posts text to ownerId's wall with publish_date set to the given seconds value. A
-            // null ownerId leaves owner_id empty. The extra "SendDeferredPostOnWall" string is
-            // handed to Request together with the URL, unlike most calls here.
-            String url = GetReqestUrl("wall.post", "owner_id=" + ownerId + "&message=" + EscapeParameter(text) + "&publish_date=" + unixTime, API_VERSION);
+            // Posts to ownerId's wall with publish_date set to the given seconds value, with the
+            // photos and the check-in as PostOnWall sends them. A null ownerId leaves owner_id
+            // empty. The extra "SendDeferredPostOnWall" string is handed to Request together with
+            // the URL, unlike most calls here.
+            string attachments = fileNamesList != null && fileNamesList.Count != 0 ? GetAttachmentsString(fileNamesList, bytePhotosList, ownerId) : "";
+            string formedCheckin = !String.IsNullOrWhiteSpace(latitude) && !String.IsNullOrWhiteSpace(longitude) ? "&lat=" + latitude + "&long=" + longitude : "";
+            String url = GetReqestUrl("wall.post", "owner_id=" + ownerId + "&message=" + EscapeParameter(text) + "&publish_date=" + unixTime + formedCheckin + (String.IsNullOrWhiteSpace(attachments) ? "" : "&attachments=" + attachments), API_VERSION);
             rqst.Request<VKGenericRoot<VKWallPost>>(callback, errorCallback, url, "SendDeferredPostOnWall");
         }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
@@ -52,7 +53,7 @@ namespace RALLENIX.Core.Sender
                 {
                     case "VKontakte":
                         if (info.VkText != null) { text = info.VkText; }
-                        GeneralPost vk = await SendDeferredWallMessageToVKontakte(text.Replace("#", "%23"), recipientId, account.SourceNetworkId, account.Token, UnixTime, bytePhotosList, fileNamesList, latitude.ToString(), longitude.ToString(), mediaItems);
+                        GeneralPost vk = await SendDeferredWallMessageToVKontakte(text, recipientId, account.SourceNetworkId, account.Token, UnixTime, bytePhotosList, fileNamesList, Convert.ToString(latitude, CultureInfo.InvariantCulture), Convert.ToString(longitude, CultureInfo.InvariantCulture), mediaItems);
                         if (vk != null)
                         {
                             resultWallMessages.Add(vk);
@@ -98,9 +99,8 @@ namespace RALLENIX.Core.Sender
                    };
                    ErrorCallback error = async delegate (System.Exception err)
                    {
-                       if (err.Message.Contains("401") && !string.IsNullOrEmpty(account.Token))
+                       if (err.Message.Contains("401") && !string.IsNullOrEmpty(account.Token) && GetPage.RefreshTokens(account))
                        {
-                           GetPage.RefreshTokens(account);
                            wm = await SendDefferedWallMessageToRallenix(text, recipientId, account, bytePhotosList, fileNamesList, mediaItems, repost, date, latitude, longitude, myPageInfo);
                        }
                        mre.Set();
@@ -131,9 +131,8 @@ namespace RALLENIX.Core.Sender
                     mre.Set();
                 }, async delegate (System.Exception err)
                 {
-                    if (err.Message.Contains("401") && !string.IsNullOrEmpty(account.Token))
+                    if (err.Message.Contains("401") && !string.IsNullOrEmpty(account.Token) && GetPage.RefreshTokens(account))
                     {
-                        GetPage.RefreshTokens(account);
                         result = await AddExternalPostInfoToDefferedWallMessage(account, wallMessageId, externalPosts);
                     }
                     mre.Set();
@@ -156,7 +155,9 @@ namespace RALLENIX.Core.Sender
             }
             GeneralPost sendMessageResult = null;
 
-            List<string> tempNameList = new List<string>();
+            List<string> tempNameList = new List<string>(fileNamesList ?? new List<string>());
+            List<byte[]> tempPhotoList = new List<byte[]>(bytePhotosList ?? new List<byte[]>());
+            mediaItems?.ForEach(mediaItem => { tempNameList.Add(mediaItem.fileName); tempPhotoList.Add(mediaItem.thumbnail); });
 
             return await task.StartNew(() =>
            {
@@ -181,7 +182,7 @@ namespace RALLENIX.Core.Sender
                     {
                         sendMessageResult = null;
                         mre.Set();
-                    }, text, TimeToSent, ownerId);
+                    }, text, TimeToSent, ownerId, tempPhotoList, tempNameList, latitude, longitude);
                     mre.WaitOne(20000);
                    return sendMessageResult;
                }

@@ -219,9 +219,8 @@ namespace RALLENIX.Core.Sender
                     mre.Set();
                 }, async delegate(Exception err)
                 {
-                    if (err.Message.Contains("401") && !String.IsNullOrEmpty(rallenixAccount.Token))
+                    if (err.Message.Contains("401") && !String.IsNullOrEmpty(rallenixAccount.Token) && GetPage.RefreshTokens(rallenixAccount))
                     {
-                        GetPage.RefreshTokens(rallenixAccount);
                         successfullyAdded = await PostPage.AddAccountToPage(rallenixAccount, accToAdd);
                     }
                     mre.Set();
@@ -248,9 +247,8 @@ namespace RALLENIX.Core.Sender
                     mre.Set();
                 }, async delegate(Exception err)
                 {
-                    if (err.Message.Contains("401") && !String.IsNullOrEmpty(rallenixAccount.Token))
+                    if (err.Message.Contains("401") && !String.IsNullOrEmpty(rallenixAccount.Token) && GetPage.RefreshTokens(rallenixAccount))
                     {
-                        GetPage.RefreshTokens(rallenixAccount);
                         successfullyDeleted = await PostPage.DeleteAccountById(rallenixAccount, accountId);
                     }
                     mre.Set();
@@ -277,9 +275,8 @@ namespace RALLENIX.Core.Sender
                     mre.Set();
                 }, async delegate(Exception err)
                 {
-                    if (err.Message.Contains("401") && !String.IsNullOrEmpty(acc.Token))
+                    if (err.Message.Contains("401") && !String.IsNullOrEmpty(acc.Token) && GetPage.RefreshTokens(acc))
                     {
-                        GetPage.RefreshTokens(acc);
                         result = await PostPage.DeleteRallenixProfile(acc);
                     }
                     mre.Set();
@@ -315,9 +312,8 @@ namespace RALLENIX.Core.Sender
                     }, async delegate(Exception err)
                     {
 
-                        if (err.Message.Contains("401") && !String.IsNullOrEmpty(account.Token))
+                        if (err.Message.Contains("401") && !String.IsNullOrEmpty(account.Token) && GetPage.RefreshTokens(account))
                         {
-                            GetPage.RefreshTokens(account);
                             result = await PostPage.EditRallenixData(account, fields);
                         }
                         mre.Set();

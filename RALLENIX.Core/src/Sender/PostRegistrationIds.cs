@@ -26,9 +26,9 @@ namespace RALLENIX.Core.Sender
                     },
                     err =>
                     {
-                        if (err.Message.Contains("401") && !string.IsNullOrEmpty(token.access_token))
+                        if (err.Message.Contains("401") && !string.IsNullOrEmpty(token.access_token) && RefreshToken(token))
                         {
-                            AddDeviceToPage(token, registrationId, osType);
+                            result = AddDeviceToPage(token, registrationId, osType).GetAwaiter().GetResult();
                         }
                         mre.Set();
                     },
@@ -56,9 +56,8 @@ namespace RALLENIX.Core.Sender
                     },
                     err =>
                     {
-                        if (err.Message.Contains("401") && !string.IsNullOrEmpty(account.Token))
+                        if (err.Message.Contains("401") && !string.IsNullOrEmpty(account.Token) && GetPage.RefreshTokens(account))
                         {
-                            GetPage.RefreshTokens(account);
                             result = RemoveDeviceFromPage(account, registrationId).GetAwaiter().GetResult();
                         }
                         mre.Set();
@@ -86,9 +85,9 @@ namespace RALLENIX.Core.Sender
                     },
                     err =>
                     {
-                        if (err.Message.Contains("401") && !string.IsNullOrEmpty(token.access_token))
+                        if (err.Message.Contains("401") && !string.IsNullOrEmpty(token.access_token) && RefreshToken(token))
                         {
-                            AddDeviceToPage(token, deviceId, registrationId);
+                            result = AddDeviceToPage(token, deviceId, registrationId).GetAwaiter().GetResult();
                         }
                         mre.Set();
                     },
@@ -97,6 +96,19 @@ namespace RALLENIX.Core.Sender
                 return result;
             });
             return push;
+        }
+
+        /// <summary>
+        /// Refreshes the token in place; returns whether it gave a new one.
+        /// </summary>
+        private static bool RefreshToken(Token token)
+        {
+            var account = new Account { Token = token.access_token, TokenSecret = token.refresh_token };
+            if (!GetPage.RefreshTokens(account))
+                return false;
+            token.access_token = account.Token;
+            token.refresh_token = account.TokenSecret;
+            return true;
         }
     }
 }

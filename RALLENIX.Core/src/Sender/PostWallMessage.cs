@@ -21,6 +21,7 @@ namespace RALLENIX.Core.Sender
 
   using System;
   using System.Collections.Generic;
+  using System.Globalization;
   using System.Linq;
   using System.Text.RegularExpressions;
   using System.Threading;
@@ -112,9 +113,8 @@ namespace RALLENIX.Core.Sender
                 {
                   // если 401 - истек токен, обновляем его в базе, тут же ставим его в обьект account (передаваемый аргумент)
                   // чтобы дальше в newsService не возникало сложности с повторным обновлением
-                  if (err.Message.Contains("401") && !string.IsNullOrEmpty(account.Token))
+                  if (err.Message.Contains("401") && !string.IsNullOrEmpty(account.Token) && SocialNetworkData.GetPage.RefreshTokens(account))
                   {
-                    SocialNetworkData.GetPage.RefreshTokens(account);
                     response = await DeleteWallMessage(account, wallMessageId, pageId);
                   }
 
@@ -200,7 +200,7 @@ namespace RALLENIX.Core.Sender
             {
               text = info.FbText;
             }
-            else if (bytePhotosList.Count != 0 || mediaItems.Count != 0)
+            else if ((bytePhotosList != null && bytePhotosList.Count != 0) || (mediaItems != null && mediaItems.Count != 0))
             {
               text = ""; // при отправке в фейсбук картинок, текст должен быть пустой
             }
@@ -236,7 +236,7 @@ namespace RALLENIX.Core.Sender
             {
               text = info.TwText;
             }
-            else if (bytePhotosList.Count != 0 || mediaItems.Count != 0)
+            else if ((bytePhotosList != null && bytePhotosList.Count != 0) || (mediaItems != null && mediaItems.Count != 0))
             {
               // если нужно отправлять пост с media, тогда текст должен быть пустой
               text = "";
@@ -246,21 +246,21 @@ namespace RALLENIX.Core.Sender
 
             switch (info.TwRule)
             {
-              case "Link":
+              case "Link" when rallenixWallMessage != null:
 
                 // генерим ссылку + ID поста, которые будут вставлены в твит
                 string linkToPostInRallenix = ShortenUrlsInTweet( // сокращаем длинные ссылки в тексте
                   "http://localhost:30073/Wall/ShowWallMessage?wallMsgId="
                   + rallenixWallMessage._id + "&"
-                  + "pageId=" + accounts.FirstOrDefault(x => x.NetworkType == "RALLENIX"));
+                  + "pageId=" + rallenixAcc.SourceNetworkId);
 
                 shortenedTweetText = linkToPostInRallenix; // генерим новый текст с ссылкой и в него же заносим shortenedTweetText
                 break;
-              case "Both":
+              case "Both" when rallenixWallMessage != null:
                 linkToPostInRallenix = ShortenUrlsInTweet( // сокращаем длинные ссылки в тексте
                   "http://localhost:30073/Wall/ShowWallMessage?wallMsgId="
                   + rallenixWallMessage._id + "&"
-                  + "pageId=" + accounts.FirstOrDefault(x => x.NetworkType == "RALLENIX"));
+                  + "pageId=" + rallenixAcc.SourceNetworkId);
 
                 // добавляем к имеющемуся тексту ссылку + пробел + id поста (т.е. shortenedTweetText  будет хранить текст + пробел + ссылку)
                 shortenedTweetText = shortenedTweetText + " " + linkToPostInRallenix;
@@ -302,7 +302,7 @@ namespace RALLENIX.Core.Sender
 
             // если original page было только фото, тогда заполняем submittedImageUrl
             string submittedImageUrl = string.Empty;
-            if (rallenixWallMessage.Attachment.FirstOrDefault(attach => attach.Type == "photo") != null)
+            if (rallenixWallMessage?.Attachment?.FirstOrDefault(attach => attach.Type == "photo") != null)
             {
               submittedImageUrl =
                 rallenixWallMessage.Attachment.FirstOrDefault(attach => attach.Type == "photo").Url;
@@ -326,7 +326,7 @@ namespace RALLENIX.Core.Sender
             {
               text = info.VkText;
             }
-            else if (bytePhotosList.Count != 0 || (mediaItems != null && mediaItems.Count != 0))
+            else if ((bytePhotosList != null && bytePhotosList.Count != 0) || (mediaItems != null && mediaItems.Count != 0))
             {
               text = ""; // при отправке в вк картинок, текст должен быть пустой
             }
@@ -340,8 +340,8 @@ namespace RALLENIX.Core.Sender
                 account.Token, 
                 bytePhotosList, 
                 fileNamesList, 
-                latitude.ToString(), 
-                longitude.ToString(), 
+                Convert.ToString(latitude, CultureInfo.InvariantCulture), 
+                Convert.ToString(longitude, CultureInfo.InvariantCulture), 
                 mediaItems, 
                 sendByGroup ? "1" : "0",
                 link);
@@ -401,9 +401,9 @@ namespace RALLENIX.Core.Sender
       var mre = new ManualResetEvent(false);
       GeneralPost sendMessageResult = null;
       var tempPhotoList = new List<byte[]>(); // получили временные листы ренее переданных параметров фоток, имен и видосиков.
-      tempPhotoList.AddRange(bytePhotosList);
+      tempPhotoList.AddRange(bytePhotosList ?? new List<byte[]>());
       var tempNameList = new List<string>();
-      tempNameList.AddRange(fileNamesList);
+      tempNameList.AddRange(fileNamesList ?? new List<string>());
       if (mediaItems != null)
       {
         foreach (MediaItem mediaItem in mediaItems)
@@ -838,9 +838,8 @@ namespace RALLENIX.Core.Sender
               {
                 // если 401 - истек токен, обновляем его в базе, тут же ставим его в обьект account (передаваемый аргумент)
                 // чтобы дальше в newsService не возникало сложности с повторным обновлением
-                if (err.Message.Contains("401") && !string.IsNullOrEmpty(account.Token))
+                if (err.Message.Contains("401") && !string.IsNullOrEmpty(account.Token) && SocialNetworkData.GetPage.RefreshTokens(account))
                 {
-                  SocialNetworkData.GetPage.RefreshTokens(account);
                   wm = await
                        SendWallMessageToRallenix(
                          text, 
@@ -1004,9 +1003,8 @@ namespace RALLENIX.Core.Sender
             {
               // если 401 - истек токен, обновляем его в базе, тут же ставим его в обьект account (передаваемый аргумент)
               // чтобы дальше в newsService не возникало сложности с повторным обновлением
-              if (err.Message.Contains("401") && !string.IsNullOrEmpty(account.Token))
+              if (err.Message.Contains("401") && !string.IsNullOrEmpty(account.Token) && SocialNetworkData.GetPage.RefreshTokens(account))
               {
-                SocialNetworkData.GetPage.RefreshTokens(account);
                 result = await AddExternalPostInfoToWallMessage(account, wallMessageId, externalPosts);
               }
 
@@ -1046,9 +1044,8 @@ namespace RALLENIX.Core.Sender
             {
               // если 401 - истек токен, обновляем его в базе, тут же ставим его в обьект account (передаваемый аргумент)
               // чтобы дальше в newsService не возникало сложности с повторным обновлением
-              if (err.Message.Contains("401") && !string.IsNullOrEmpty(account.Token))
+              if (err.Message.Contains("401") && !string.IsNullOrEmpty(account.Token) && SocialNetworkData.GetPage.RefreshTokens(account))
               {
-                SocialNetworkData.GetPage.RefreshTokens(account);
                 result = await PublishDelayPostNow(account, wallMessageId, pageId, message);
               }
 
@@ -1098,9 +1095,8 @@ namespace RALLENIX.Core.Sender
             {
               // если 401 - истек токен, обновляем его в базе, тут же ставим его в обьект account (передаваемый аргумент)
               // чтобы дальше в newsService не возникало сложности с повторным обновлением
-              if (err.Message.Contains("401") && !string.IsNullOrEmpty(account.Token))
+              if (err.Message.Contains("401") && !string.IsNullOrEmpty(account.Token) && SocialNetworkData.GetPage.RefreshTokens(account))
               {
-                SocialNetworkData.GetPage.RefreshTokens(account);
                 post = await EditWallMessage(account, message, wallMessageId, pageId, bytePhotosList, fileNamesList, mediaItems);
               }
 

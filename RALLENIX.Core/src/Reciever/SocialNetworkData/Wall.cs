@@ -113,10 +113,9 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
                       }),
                       async err =>
                       {
-                          if(err.Message.Contains("401") && !string.IsNullOrEmpty(account.Token))
+                          if(err.Message.Contains("401") && !string.IsNullOrEmpty(account.Token) && GetPage.RefreshTokens(account))
                           {
                               //обновляем токен для страницы при повторном запросе
-                              GetPage.RefreshTokens(account);
                               var result = await GetWallRallenix(account, info, count, pageId, isDeferredPostLoad, IsLoadCommunityPosts);
                               posts = result != null ? result.data : null;
                           }                           
@@ -322,10 +321,9 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
                 }
             }), err =>
             {
-                if(err.Message.Contains("401") && !string.IsNullOrEmpty(account.Token))
+                if(err.Message.Contains("401") && !string.IsNullOrEmpty(account.Token) && GetPage.RefreshTokens(account))
                 {
                     //обновляем токен для страницы при повторном запросе
-                    GetPage.RefreshTokens(account);
                     post = GetWallMessageById(account, wallmessageId);
                 }
                 
@@ -503,10 +501,9 @@ namespace RALLENIX.Core.Reciever.SocialNetworkData
                     mre.Set();
                 }), async err =>
                 {
-                    if (err.Message.Contains("401") && !string.IsNullOrEmpty(account.Token))
+                    if (err.Message.Contains("401") && !string.IsNullOrEmpty(account.Token) && GetPage.RefreshTokens(account))
                     {
                         //обновляем токен для страницы при повторном запросе
-                        GetPage.RefreshTokens(account);
                         result.data = await GetRALLENIXPostsByLocation(account, latitude, longitude, offset, count);
                     }                    
                     mre.Set();

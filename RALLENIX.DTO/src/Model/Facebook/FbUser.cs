@@ -105,10 +105,11 @@ namespace RALLENIX.DTO.Model.Facebook
         [JsonProperty]
         public FbUser significant_other { get; set; }
         /// <summary>
-        /// Plain int, so a missing timezone reads as 0, the same as a real zero offset.
+        /// Plain double, so a half-hour zone such as 5.5 is read, and a missing timezone reads
+        /// as 0, the same as a real zero offset.
         /// </summary>
         [JsonProperty]
-        public int timezone { get; set; }
+        public double timezone { get; set; }
         [JsonProperty]
         public string third_party_id { get; set; }
         [JsonProperty]

@@ -156,13 +156,13 @@ namespace RALLENIX.DTO.Model.Twitter
         public List<string> ids { get; set; } // массив IDs пользователей
 
         [JsonProperty]
-        public int next_cursor { get; set; } // id курсора для следующей страницы с результатами
+        public long next_cursor { get; set; } // id курсора для следующей страницы с результатами
 
         [JsonProperty]
         public string next_cursor_str { get; set; } // id курсора для следующей страницы с результатами
         
         [JsonProperty]
-        public int previous_cursor { get; set; } // id курсора для предыдущей страницы с результатами
+        public long previous_cursor { get; set; } // id курсора для предыдущей страницы с результатами
         
         [JsonProperty]
         public string previous_cursor_str { get; set; } // id курсора для предыдущей страницы с результатами
