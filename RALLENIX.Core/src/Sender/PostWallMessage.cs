@@ -158,10 +158,8 @@ namespace RALLENIX.Core.Sender
       string link = null)
     {
       var resultWallMessages = new List<GeneralPost>();
-      string text =
-        info.RallenixText == null && ((bytePhotosList != null && bytePhotosList.Count > 0)
-                                 || (mediaItems != null && mediaItems.Count > 0))
-          ? "" : info.RallenixText;
+      bool hasMedia = (bytePhotosList != null && bytePhotosList.Count > 0) || (mediaItems != null && mediaItems.Count > 0);
+      string text = info.RallenixText == null && hasMedia ? "" : info.RallenixText;
       Account rallenixAcc = accounts.FirstOrDefault(x => x.NetworkType == "RALLENIX");
       GeneralPost rallenixWallMessage = null;
       if (rallenixAcc != null)
@@ -200,7 +198,7 @@ namespace RALLENIX.Core.Sender
             {
               text = info.FbText;
             }
-            else if ((bytePhotosList != null && bytePhotosList.Count != 0) || (mediaItems != null && mediaItems.Count != 0))
+            else if (hasMedia)
             {
               text = ""; // при отправке в фейсбук картинок, текст должен быть пустой
             }
@@ -236,7 +234,7 @@ namespace RALLENIX.Core.Sender
             {
               text = info.TwText;
             }
-            else if ((bytePhotosList != null && bytePhotosList.Count != 0) || (mediaItems != null && mediaItems.Count != 0))
+            else if (hasMedia)
             {
               // если нужно отправлять пост с media, тогда текст должен быть пустой
               text = "";
@@ -326,7 +324,7 @@ namespace RALLENIX.Core.Sender
             {
               text = info.VkText;
             }
-            else if ((bytePhotosList != null && bytePhotosList.Count != 0) || (mediaItems != null && mediaItems.Count != 0))
+            else if (hasMedia)
             {
               text = ""; // при отправке в вк картинок, текст должен быть пустой
             }
